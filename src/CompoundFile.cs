@@ -1,0 +1,520 @@
+using System;
+using System.IO;
+using System.Collections;
+using System.Collections.Generic; 
+
+namespace Docs.Excel
+{
+    class DirectoryTree
+    {
+        public static void Build(DirectoryEntry rootEntry)
+        {
+            if (rootEntry.Members.Count > 0)
+            {
+                rootEntry.MembersTreeNodeDID = BuildStorageEntry(rootEntry);
+            }
+        }
+
+        static private int BuildStorageEntry(DirectoryEntry storageEntry)
+        {
+            RedBlackTree<DirectoryEntry> dirEntryTree = new RedBlackTree<DirectoryEntry>();
+
+            DirectoryEntry dirEntry;
+
+            foreach (DirectoryEntry chieldEntry in storageEntry.Members.Values)
+            {
+                dirEntry = chieldEntry;
+                dirEntryTree.Add(dirEntry);
+            }
+
+            foreach (RedBlackTreeNode<DirectoryEntry> node in dirEntryTree.InorderTreeWalk(dirEntryTree.Root))
+            {
+                dirEntry = node.Data;
+                dirEntry.NodeColor = GetNodeColor(node.Color);
+                dirEntry.LeftChildDID = GetNodeID(node.Left);
+                dirEntry.RightChildDID = GetNodeID(node.Right);
+
+                if (dirEntry.Members.Count > 0)
+                {
+                    dirEntry.EntryType = (byte)LocalStgType.STGTY_STORAGE;
+                    dirEntry.MembersTreeNodeDID = BuildStorageEntry(dirEntry);
+                }
+                else
+                {
+                    dirEntry.EntryType = (byte)LocalStgType.STGTY_STREAM;
+                    dirEntry.MembersTreeNodeDID = -1;
+                }
+            }
+
+            return dirEntryTree.Root.Data.ID;
+        }
+
+        static private int GetNodeID(RedBlackTreeNode<DirectoryEntry> node)
+        {
+            if ((object)node == (object)RedBlackTreeNode<DirectoryEntry>.Nil)
+            {
+                return -1;
+            }
+            else
+            {
+                return node.Data.ID;
+            }
+        }
+
+        static private byte GetNodeColor(NodeColor nodeColor)
+        {
+            switch (nodeColor)
+            {
+                case NodeColor.Black:
+                    return (byte)DECORATION.BLACK;
+                case NodeColor.Red:
+                    return (byte)DECORATION.RED;
+                default:
+                    throw new ArgumentException();
+            }
+        }
+    }
+}
+
+namespace Docs.Excel
+{
+	internal class FatTable
+	{
+        private const int FatSectInHead = 109;  // количество номеров (SID) FAT-секторов, перечисленных в заголовке файла
+        private const byte FatRecordsInSector = 128;  // количество ячеек таблицы FAT, которые помещаются в 1 секторе
+
+		public List<int> fatTable;
+		
+		public FatTable()
+		{
+            fatTable = new List<int>();
+		}
+		
+        public FatTable(CompoundFile CompoundFile)
+        {
+            XlsHeader xlsHead = CompoundFile.Header;
+            SectorCollection Sectors = CompoundFile.Sectors;
+
+            DifTable difTable = null;
+
+            fatTable = new List<int>();
+
+            Sector settingStream;
+
+            int sectFatCount = xlsHead.numSectFat;  // общее количество FAT-секторов
+			if (xlsHead.sectDif > 0) { sectFatCount = FatSectInHead; difTable = new DifTable(CompoundFile); }
+			
+
+            for (int i = 0; i < sectFatCount; i++)
+            {
+                settingStream = Sectors[xlsHead.sectFat[i]];
+
+                for (int j = 0; j < FatRecordsInSector; j++)
+                {
+                    fatTable.Add(BitConverter.ToInt32(settingStream.data, 4 * j));
+                }
+            }
+
+            if (xlsHead.sectDif > 0)
+            {
+                for (int i = 0; i < difTable.Count; i++)
+                {
+                    settingStream = Sectors[difTable[i]];
+
+                    for (int j = 0; j < FatRecordsInSector; j++)
+                    {
+                        fatTable.Add(BitConverter.ToInt32(settingStream.data, 4 * j));
+                    }
+                }
+            }
+        }
+
+        public int this[int number]
+        {
+            get
+            {
+                return fatTable[number];
+            }
+            set
+            {
+                fatTable[number] = value;
+            }
+        }
+
+        public void Add(int Value)
+        {
+            fatTable.Add(Value);
+        }
+
+        public int Count
+        {
+            get
+            {
+                return fatTable.Count;
+            }
+        }
+
+        public ArrayList FindChain(int StartNumber)
+        {
+            ArrayList result = new ArrayList();
+
+            int position = StartNumber;
+            while (fatTable[position] >= 0)
+            {
+                if (result.Count >= fatTable.Count) throw new Exception("Invalid sector chain.");
+                result.Add(position);
+                position = fatTable[position];
+            }
+
+            switch (fatTable[position])
+            {
+                case Sector.ENDOFCHAIN: result.Add(position); break;
+                case Sector.FREETEXT: break;
+                case Sector.FATSECT: break;
+                case Sector.DIFSECT: break;
+            }
+            return result;
+        }
+
+        public MemoryStream GetStream()
+        {
+            int StreamSize = this.Count * 4;
+
+            MemoryStream stream = new MemoryStream(StreamSize);
+            BinaryWriter Writer = new BinaryWriter(stream);
+
+            for (int i = 0; i < fatTable.Count; i++)
+            {
+                Writer.Write(fatTable[i]);
+            }
+
+            //выравнивание до 512 байта
+            if (stream.Length % Sector.SECTOR_SIZE != 0)
+            {
+                int sectorCount = StreamSize / Sector.SECTOR_SIZE;
+                stream.SetLength((sectorCount + 1) * Sector.SECTOR_SIZE);
+            }
+
+            for (int i = StreamSize; i < stream.Length; i++)
+                stream.WriteByte(255);
+
+            stream.Position = 0;
+            return stream;
+        }
+    }
+}
+
+namespace Docs.Excel
+{
+    class MiniFatTable
+    {
+        private const byte blockNumber = 128;
+
+        public List<int> miniFatTable;
+
+        public MiniFatTable()
+        {
+            miniFatTable = new List<int>();
+        }
+
+        public MiniFatTable(CompoundFile CompoundFile)
+        {
+            XlsHeader xlsHead = CompoundFile.Header;
+            FatTable FAT = CompoundFile.FAT;
+            SectorCollection Sectors = CompoundFile.Sectors;
+
+            miniFatTable = new List<int>();
+
+            ArrayList miniFatSectors = FAT.FindChain(xlsHead.sectMiniFatStart);
+
+            for (int i = 0; i < miniFatSectors.Count; i++)
+            {
+                Sector settingStream = Sectors[(int)miniFatSectors[i]];
+
+                for (int j = 0; j < blockNumber; j++)
+                {
+                    miniFatTable.Add(BitConverter.ToInt32(settingStream.data, 4 * j));
+                }
+            }
+        }
+
+        public int this[int number]
+        {
+            get
+            {
+                return miniFatTable[number];
+            }
+            set
+            {
+                miniFatTable[number] = value;
+            }
+        }
+
+        public void Add(int Value)
+        {
+            miniFatTable.Add(Value);
+        }
+
+        public int Count
+        {
+            get
+            {
+                return miniFatTable.Count;
+            }
+        }
+
+        public ArrayList FindChain(int StartNumber)
+        {
+            ArrayList result = new ArrayList();
+
+            int position = StartNumber;
+            while (miniFatTable[position] >= 0)
+            {
+                if (result.Count >= miniFatTable.Count) throw new Exception("Invalid sector chain.");
+                result.Add(position);
+                position = miniFatTable[position];
+            }
+
+            switch (miniFatTable[position])
+            {
+                case Sector.ENDOFCHAIN: result.Add(position); break;
+                case Sector.FREETEXT: break;
+                case Sector.FATSECT: break;
+                case Sector.DIFSECT: break;
+            }
+            return result;
+        }
+
+        public MemoryStream GetStream()
+        {
+            int StreamSize = this.Count * 4;
+
+            MemoryStream stream = new MemoryStream(StreamSize);
+            BinaryWriter Writer = new BinaryWriter(stream);
+
+            for (int i = 0; i < miniFatTable.Count; i++)
+            {
+                Writer.Write(miniFatTable[i]);
+            }
+
+            //выравнивание до 512 байта
+            if (stream.Length % Sector.SECTOR_SIZE != 0)
+            {
+                int sectorCount = StreamSize / Sector.SECTOR_SIZE;
+                stream.SetLength((sectorCount + 1) * Sector.SECTOR_SIZE);
+            }
+
+            for (int i = StreamSize; i < stream.Length; i++)
+                stream.WriteByte(255);
+
+            stream.Position = 0;
+            return stream;
+        }
+    }
+}
+
+namespace Docs.Excel
+{
+    class Sector
+    {
+        public const int ENDOFCHAIN = -2;    // конец цепочки
+        public const int FREETEXT = -1;      // свободно
+        public const int FATSECT = -3;       // сектор таблицы FAT
+        public const int DIFSECT = -4;       // сектор таблицы DIF
+
+        public const int SECTOR_SIZE = 512;       // размер стандартного сектора в байтах
+        public const int SECTOR_SIZE_MINI = 64;   // размер миникатегории в байтах
+
+        public byte[] data;
+
+        public Sector(Stream steam)
+        {
+            ReadSector(steam, SECTOR_SIZE);
+        }
+
+        public Sector(Stream stream, int SectorSize)
+        {
+            ReadSector(stream, SectorSize);
+        }
+
+        public void ReadSector(Stream stream, int SectorSize)
+        {
+            data = new byte[SectorSize];
+            int count = stream.Read(data, 0, SectorSize);
+        }
+
+        public MemoryStream GetStream()
+        {
+            return new MemoryStream(data);
+        }
+    }
+}
+
+namespace Docs.Excel
+{
+    class SectorCollection
+    {
+        public ArrayList SectorList;
+
+        public SectorCollection()
+        {
+            SectorList = new ArrayList();
+        }
+   
+        public void Add(Sector ExempSect)
+        {
+            SectorList.Add(ExempSect);
+        }
+
+		public Sector this[int index]
+        {
+			get
+            {
+                return (Sector)SectorList[index];
+            }
+			set
+            {
+                SectorList[index] = value;
+            }
+        }
+
+        public int Count
+        {
+            get
+            {
+                return SectorList.Count;
+            }
+        }
+
+        public MemoryStream GetStream()
+        {
+            MemoryStream stream = new MemoryStream();
+            for (int i = 0; i < this.Count; i++)
+            {
+                Sector settingStream = (Sector)SectorList[i];
+                settingStream.GetStream().WriteTo(stream);
+            }
+            return stream;
+        }
+    }
+}
+
+namespace Docs.Excel
+{
+	internal class XlsHeader
+	{
+        public const ulong MAGIC_NUMBER = 0xE11AB1A1E011CFD0;   // сигнатура файла (D0 CF 11 E0 A1 B1 1A E1)
+
+        public byte[] buffHead = new byte[512];
+
+		//------------------- секция заголовка структурированного хранилища -------------------//
+        public ulong sig;               // сигнатура файла
+        public ulong clsID1;            // первая часть индентификационного номера XLS документа
+        public ulong clsID2;            // вторая часть индентификационного номера XLS документа
+        public short minorVersion;      // минорный номер версии документа
+        public short dllVersion;        // мажорный номер версии документа (обычно 0x3 или 0x4)
+        public ushort byteOrder;        // порядок следования байтов
+        public short sectorShift;       // структурированные хранилища основываются на "секторах"; номер сектора определяется с помощью (2 в степени sectorShift)
+        public short miniSectorShift;   // важно для последующей работы с BIFF-документом
+        public short reserved;          // зарезервированное поле
+        public int reserved1;           // зарезервированное поле
+        public int reserved2;           // зарезервированное поле
+        public int numSectFat;          // количество секторов, содержащих таблицу файла
+        public int sectDirStart;        // SID первого сектора каталога (в котором хранятся записи каталога)
+        public int signature;           // зарезервированное поле
+        public int miniSectorCutoff;    // максимальное количество байтов в маленьком сектора (должно быть 4096)
+        public int sectMiniFatStart;    // SID'ы маленькой таблицы FAT
+        public int numSectMiniFat;      // количество секторов MiniFAT
+        public int sectDifStart;        // SID первого сектора DIF
+        public int sectDif;             // количество секторов DIF (обычно 0)
+        public int[] sectFat = new int[109];  // номера (SID) FAT-секторов, перечисленных в заголовке файла
+
+        //---------------------------------------- конец ----------------------------------------//
+
+        public XlsHeader(Sector InputSector)
+        {
+            buffHead = InputSector.data;
+
+            sig = BitConverter.ToUInt64(buffHead, 0);
+
+            if (sig != MAGIC_NUMBER) throw new Exception("Invalid header identification number.");
+
+            clsID1 = BitConverter.ToUInt64(buffHead, 8);
+            clsID2 = BitConverter.ToUInt64(buffHead, 16);
+            minorVersion = BitConverter.ToInt16(buffHead, 24);
+            dllVersion = BitConverter.ToInt16(buffHead, 26);
+            byteOrder = BitConverter.ToUInt16(buffHead, 28);
+            sectorShift = BitConverter.ToInt16(buffHead, 30);
+            miniSectorShift = BitConverter.ToInt16(buffHead, 32);
+            reserved = BitConverter.ToInt16(buffHead, 34);
+            reserved1 = BitConverter.ToInt32(buffHead, 36);
+            reserved2 = BitConverter.ToInt32(buffHead, 40);
+            numSectFat = BitConverter.ToInt32(buffHead, 44);
+            sectDirStart = BitConverter.ToInt32(buffHead, 48);
+            signature = BitConverter.ToInt32(buffHead, 52);
+            miniSectorCutoff = BitConverter.ToInt32(buffHead, 56);
+            sectMiniFatStart = BitConverter.ToInt32(buffHead, 60);
+            numSectMiniFat = BitConverter.ToInt32(buffHead, 64);
+            sectDifStart = BitConverter.ToInt32(buffHead, 68);
+            sectDif = BitConverter.ToInt32(buffHead, 72);
+            for (int i = 0; i < sectFat.Length; i++)
+            {
+                sectFat[i] = BitConverter.ToInt32(buffHead, 76 + 4 * i);
+            }
+        }
+
+        public XlsHeader()
+        {
+            sig = MAGIC_NUMBER;
+            clsID1 = 0;
+            clsID2 = 0;
+            minorVersion = 0x3E;
+            dllVersion = 0x3;
+            byteOrder = 0xFFFE;
+            sectorShift = 0x9;
+            miniSectorShift = 0x6;
+            reserved = 0;
+            reserved1 = 0;
+            reserved2 = 0;
+            numSectFat = 0;
+            sectDirStart = 0;
+            signature = 0;
+            miniSectorCutoff = 0x1000;
+            sectMiniFatStart = Sector.ENDOFCHAIN;
+            numSectMiniFat = 0;
+            sectDifStart = Sector.ENDOFCHAIN;
+            sectDif = 0;
+            sectFat = new int[109];
+            for (byte i = 0; i < 109; i++) sectFat[i] = Sector.FREETEXT;
+        }
+
+        public MemoryStream GetStream()
+        {
+            MemoryStream stream = new MemoryStream();
+            BinaryWriter Writer = new BinaryWriter(stream);
+
+            Writer.Write(sig);
+            Writer.Write(clsID1);
+            Writer.Write(clsID2);
+            Writer.Write(minorVersion);
+            Writer.Write(dllVersion);
+            Writer.Write(byteOrder);
+            Writer.Write(sectorShift);
+            Writer.Write(miniSectorShift);
+            Writer.Write(reserved);
+            Writer.Write(reserved1);
+            Writer.Write(reserved2);
+            Writer.Write(numSectFat);
+            Writer.Write(sectDirStart);
+            Writer.Write(signature);
+            Writer.Write(miniSectorCutoff);
+            Writer.Write(sectMiniFatStart);
+            Writer.Write(numSectMiniFat);
+            Writer.Write(sectDifStart);
+            Writer.Write(sectDif);
+            foreach (int i in sectFat) Writer.Write(i);
+            stream.Position = 0;
+            return stream;
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using System;
+
+namespace Docs.Excel
+{
+    /// <summary>
+    /// Spreadsheet IF with 2 or 3 arguments. It returns one of them unchanged, so the result class
+    /// is 'R'.
+    /// </summary>
+    class FunctionIF : Function
+    {
+        public FunctionIF(int locationId)
+        {
+            string[] localName = { "IF", //EN
+                                         "HVIS", //NO
+                                         "WENN", //DE
+                                         "SI", //ES
+                                         "SI", //FR
+                                         "SE", //IT
+                                         "SE" //PT
+            };
+            _ID = 1;
+            _Name = "IF";
+            LocalName = localName[locationId];
+            _MinPar = 2;
+            _MaxPar = 3;
+            _RetClass = 'R';
+
+            _ParamClass = new char[3];
+            _ParamClass[0] = 'V';
+            _ParamClass[1] = 'R';
+            _ParamClass[2] = 'R';
+        }
+
+        override public object Calculate(object[] values)
+        {
+            // Last-first order: the condition is the last element, the then-value comes next, and
+            // the else-value is at index 0.
+            if (values.Length == 3)
+            {
+                // Only a condition whose text is exactly "true" picks the then-value. Any other
+                // text picks the else-value.
+                if (Convert.ToString(values[2]) == "true")
+                    return values[1];
+                else
+                    return values[0];
+            }
+            else
+            {
+                // Without an else-argument, a condition other than "true" returns the bool false.
+                if (Convert.ToString(values[1]) == "true")
+                    return values[0];
+                else
+                    return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,33 @@
+namespace Docs.Excel {
+    /// <summary>
+    /// Executes the NOT excel function
+    /// </summary>
+    internal class FunctionNOT : Function {
+        /// <summary>
+        /// Create instance of the NOT function class
+        /// </summary>
+        public FunctionNOT(int locationId) {
+            string[] local = { "NOT", "IKKE", "NICHT", "NO", "NON", "NON", "NÃO" };
+
+            _ID = 0x26;
+            _Name = "NOT";
+            LocalName = local[locationId];
+            _MinPar = 1;
+            _MaxPar = 1;
+            _RetClass = 'V';
+            _ParamClass = new char[_MaxPar];
+            _ParamClass[0] = 'V';
+        }
+
+        /// <summary>
+        /// Calculates the value for the function
+        /// </summary>
+        /// <param name="Values">array of function parameters</param>
+        /// <returns>function value</returns>
+        public override object Calculate(object[] Values) {
+            // The argument is turned into text before Functions.IsBool sees it, and that result is
+            // returned as is. A null argument throws on ToString.
+            return Functions.IsBool(Values[0].ToString());
+        }
+    }
+}

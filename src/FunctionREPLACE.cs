@@ -1,0 +1,47 @@
+using System;
+
+namespace Docs.Excel {
+    /// <summary>
+    /// Executes the REPLACE excel function
+    /// </summary>
+    internal class FunctionREPLACE : Function {
+        /// <summary>
+        /// Create instance of the REPLACE function class
+        /// </summary>
+        public FunctionREPLACE(int locationId) {
+            string[] local = { "REPLACE", "ERSTATT", "ERSETZEN", "REEMPLAZAR", "REMPLACER", "RIMPIAZZA", "SUBSTITUIR" };
+
+            _ID = 0x77;
+            _Name = "REPLACE";
+            LocalName = local[locationId];
+            _MinPar = 4;
+            _MaxPar = 4;
+            _RetClass = 'V';
+
+            _ParamClass = new char[_MaxPar];
+            for (byte I = 0; I < _MaxPar; I++) _ParamClass[I] = 'V';
+        }
+
+        /// <summary>
+        /// Calculates the value for the function
+        /// </summary>
+        /// <param name="Values">array of function parameters</param>
+        /// <returns>function value</returns>
+        public override object Calculate(object[] Values) {
+            // Read from the highest index down: original text at 3, start at 2, count at 1, new
+            // text at 0.
+            string param1 = Convert.ToString(Values[3]);
+            int param2 = Convert.ToInt32(Values[2]);
+            int param3 = Convert.ToInt32(Values[1]);
+            string param4 = Convert.ToString(Values[0]);
+            // Start must be 1 or more and count 0 or more. A start or count reaching past the end
+            // makes Remove throw.
+            if (param2 < 1 | param3 < 0) throw new Exception("Incorrect value.");
+            param2--;
+            // Remove then insert at the same index. REPLACE("abcdef", 2, 3, "X") gives "aXef".
+            param1 = param1.Remove(param2, param3);
+            param1 = param1.Insert(param2, param4);
+            return param1;
+        }
+    }
+}

@@ -1,0 +1,55 @@
+using System;
+
+namespace Docs.Excel
+{
+	internal class FunctionTRUNC: Function
+	{
+		public FunctionTRUNC(int locationId)
+		{			
+			string [] langId = new string[7] {"TRUNC", "AVKORT", "KÜRZEN", "TRUNCAR", "TRONQUE", "TRONCA", "TRUNCAR"};
+
+			_ID = 197;
+			_Name = "TRUNC";
+			LocalName = langId[locationId];
+			_MinPar = 1;
+			_MaxPar = 1;
+			_RetClass = 'V';
+			_ParamClass = new char[_MaxPar];
+
+			_ParamClass[0] = 'V';
+		}
+
+		public override object Calculate(object [] Values)
+		{
+			// Values arrive last argument first: args[0] is the digit count and args[1] the
+			// number.
+			double [] args = Functions.ObjectToDouble(Values);
+			int sign = Math.Sign(args[0]);
+
+			double t1 = 0.0;
+			double d = 0.0;
+
+			if ( sign > 0 )
+			{
+				d = 0.1;
+				args[0] = Math.Abs(args[0]);
+				for ( byte i = 1; i < args[0]; i++ ) d *= 0.1;
+			}
+			if ( sign==0 ) d = 1;
+			if ( sign < 0 )
+			{
+				d = 10;
+				args[0] = Math.Abs(args[0]);
+				for ( byte i = 1; i <args[0]; i++ ) d *= 10;
+			}
+
+			// d is ten to the minus digit count. With 2 digits, 3.14159 becomes 314, then 3.14.
+			// With -1, 1234 becomes 1230.
+			double temp = args[1]/d;
+			double t2 = Math.Truncate(temp);
+			
+			t1 = t2*d;
+			return t1;
+		}
+	}
+}

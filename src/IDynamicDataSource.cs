@@ -1,0 +1,22 @@
+using System;
+using System.IO;
+
+
+using DateTime = System.DateTime;
+
+
+
+namespace Docs.Excel
+{
+	/// <summary>
+	/// Supplies data per entry, given the entry and its name; IStaticDataSource takes neither.
+	/// </summary>
+	public interface IDynamicDataSource
+	{
+		Stream GetSource(ZipEntry entry, string name);
+	}
+	public interface IStaticDataSource
+	{
+		Stream GetSource();
+	}
+}

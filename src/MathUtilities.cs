@@ -1,0 +1,34 @@
+using System;
+
+namespace Docs.Excel
+{
+	/// <summary>
+	/// This calss containa methods which are not exsist in .Net Framework.
+	/// </summary>
+	internal class MathUtilities
+	{
+		static int[] powers = new int[] {1, 10, 100, 1000, 10000, 100000, 1000000, 10000000, 100000000, 1000000000};
+		public static double round(double number, int decimal_places)
+		{
+			// The allowed range matches the ten entries of the powers table.
+			if ( decimal_places < 0 || decimal_places > 9 )
+			{
+				throw new ArgumentException("Precision out of range [0,9]", "decimal_places");
+			}
+			int factor = powers[decimal_places];
+			// Adding 0.5 and then flooring rounds halves upward: 2.5 becomes 3 and -2.5 becomes
+			// -2.
+			int tmp = (int)Math.Floor( number * factor + 0.5 );
+			return (double)tmp / (double)factor;
+		}
+		public static double rad2deg(double radians)
+		{
+			return radians / Math.PI * 180;
+		}
+		public static double deg2rad(double degrees)
+		{
+			return degrees * Math.PI / 180;
+		}
+
+	}
+}

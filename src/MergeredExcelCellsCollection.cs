@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+namespace Docs.Excel
+{
+	/// <summary>
+	/// Merged cell ranges of a sheet; Num mirrors the list size and is what gets written.
+	/// </summary>
+	internal class MergeredExcelCellsCollection
+	{
+		private Int16 Num;
+		private System.Collections.Generic.List<MergedExcelCells> MegeredCells;
+		public MergeredExcelCellsCollection(GenericBiff Biff)
+		{
+			
+			try
+			{
+				MegeredCells = new System.Collections.Generic.List<MergedExcelCells>();
+				Stream Strem = new MemoryStream(Biff.Data);
+				BinaryReader BinRead = new BinaryReader(Strem);
+				// A short body throws and is wrapped as a format error; a negative count reads
+				// nothing.
+				Num = (Int16)BinRead.ReadInt16();
+				for(int i=0; i< Num; i++)
+				MegeredCells.Add(new MergedExcelCells(BinRead));
+			}
+			catch (Exception ex)
+			{
+				throw new ExcelDataFormatException("Invalid data of MergedCells record.", ex);
+			}
+		}
+		public MergeredExcelCellsCollection()
+		{
+			Num = 0;
+			MegeredCells = new System.Collections.Generic.List<MergedExcelCells>();
+		}
+		public MergedExcelCells this[int Index]
+		{
+			get
+			{
+				return MegeredCells[Index];
+			}
+		}
+		public void AddMERGEDCELLS(MergedExcelCells MegeredCell)
+		{
+			
+			// Duplicates by Equals are dropped so Num and the list stay equal in size.
+			bool OK = true;
+			foreach(MergedExcelCells Cell in MegeredCells)
+				if (Cell.Equals(MegeredCell))
+					OK = false;
+			if (OK)
+			{
+				MegeredCells.Add(MegeredCell);
+				Num++;
+			}
+		}
+		public int Count
+		{
+			get
+			{
+				return Num;
+			}
+		}
+		///<exception cref="System.OverflowException"></exception>
+		public void WriteTo(WorkbookWriter writer)
+		{
+			// Record id 0xE5 with length 2+Num*8: four 16-bit fields per range, e.g. 2 ranges give
+			// 18 bytes.
+			writer.NotCryptedWrite((Int16)0xE5);
+			writer.NotCryptedWrite((Int16)(2+Num*8));
+			writer.Write((Int16)Num);
+			foreach (MergedExcelCells Cell in MegeredCells)
+			{
+				writer.Write((Int16)Cell.FirstRow);
+				writer.Write((Int16)Cell.LastRow);
+				writer.Write((Int16)Cell.FirstColumn);
+				writer.Write((Int16)Cell.LastColumn);
+			}
+		}
+	}
+}

@@ -1,0 +1,14 @@
+namespace Docs.Excel
+{
+    /// <summary>
+    /// Holds no data; the constructor does nothing.
+    /// </summary>
+    internal class XmlXf
+    {
+        public XmlXf()
+        { 
+        
+        }
+    }
+
+}
