@@ -532,7 +532,7 @@ namespace Docs.Excel
 
 		public void WriteTo (WorkbookWriter writer)
 		{
-			writer.NotCryptedWrite((short)Biff.Formats.BoundSheet);
+			writer.NotCryptedWrite((short)BIFF8Types.BoundSheet);
 			// The length is 4 for BOfPos, 4 single bytes, then 2 bytes per UTF-16 character. For
 			// example, "Sheet1" gives 8 + 12 = 20.
 			writer.NotCryptedWrite((short)(8 + Length*2));
@@ -752,7 +752,7 @@ namespace Docs.Excel
 			if(topLeft != bottomRight)
 				range = true;
 
-			writer.NotCryptedWrite((short)Biff.Formats.Name);
+			writer.NotCryptedWrite((short)BIFF8Types.Name);
 			// The length field excludes the 4-byte header, so it must match the bytes written
 			// below for the record to parse.
 			writer.NotCryptedWrite((short)(StreamLength - 4));
@@ -872,7 +872,7 @@ namespace Docs.Excel
 		public ContinueRecord(GenericBiff Biff)
 		{
 			// For any other record id, Data stays null.
-			if(Biff.Id == (int)Docs.Excel.Biff.Formats.ContinueRecord)
+			if(Biff.Id == (int)BIFF8Types.ContinueRecord)
 			{
 				Data = Biff.Data;
 			}
@@ -887,7 +887,7 @@ namespace Docs.Excel
 		{
 			System.IO.MemoryStream MemoryStream = new System.IO.MemoryStream();
 			System.IO.BinaryWriter BinaryWriter = new System.IO.BinaryWriter(MemoryStream);
-			BinaryWriter.Write((short)Biff.Formats.ContinueRecord);
+			BinaryWriter.Write((short)BIFF8Types.ContinueRecord);
 			BinaryWriter.Write((short)Data.Length);
 			BinaryWriter.Write(Data);
 
@@ -931,7 +931,7 @@ namespace Docs.Excel
 
 		public void WriteTo(WorkbookWriter writer)
 		{
-			writer.NotCryptedWrite((short)Biff.Formats.DBCell);
+			writer.NotCryptedWrite((short)BIFF8Types.DBCell);
 			// The length is the 4-byte first-row offset plus 2 bytes per stored offset.
 			writer.NotCryptedWrite((short)(4+2*ArrayOffsets.Length));
 			writer.Write(FirstRowOffset);
@@ -1000,7 +1000,7 @@ namespace Docs.Excel
 		{
 			System.IO.MemoryStream MemoryStream = new System.IO.MemoryStream();
 			System.IO.BinaryWriter BinaryWriter = new System.IO.BinaryWriter(MemoryStream);
-			BinaryWriter.Write((short)Biff.Formats.DefinedStyle);//id
+			BinaryWriter.Write((short)BIFF8Types.DefinedStyle);//id
 			BinaryWriter.Write((short)Data.Length);//length
 			BinaryWriter.Write(Data);
 			MemoryStream.Seek(0, System.IO.SeekOrigin.Begin);
@@ -1009,7 +1009,7 @@ namespace Docs.Excel
 
 		public long WriteTo(WorkbookWriter writer)
 		{
-			writer.NotCryptedWrite((short)Biff.Formats.DefinedStyle);//id
+			writer.NotCryptedWrite((short)BIFF8Types.DefinedStyle);//id
 			writer.NotCryptedWrite((short)Data.Length);//length
 			writer.Write(Data);
 			return StreamLength;

@@ -196,7 +196,7 @@ namespace Docs.Excel
             try
             {
                 // For any other record id IsHeader stays false, and the object acts as a footer.
-                if (Biff.Id == (int)BiffRecordId.Type.HEADER)
+                if (Biff.Id == (int)BIFF8Types.HEADER)
                     IsHeader = true;
 
                 MemoryStream _stream = new MemoryStream(Biff.Data);
@@ -475,7 +475,7 @@ namespace Docs.Excel
 
         internal void WriteTo(WorkbookWriter writer)
         {
-            writer.NotCryptedWrite((short)(BiffRecordId.Type.PANE));
+            writer.NotCryptedWrite((short)(BIFF8Types.PANE));
             // The payload is four shorts, the pane byte and the trailing zero byte, 10 bytes in
             // all.
             writer.NotCryptedWrite((short)10);
@@ -868,7 +868,7 @@ namespace Docs.Excel
 
         internal void WriteTo(WorkbookWriter writer)
         {
-            writer.NotCryptedWrite((short)BiffRecordId.Type.ROW);
+            writer.NotCryptedWrite((short)BIFF8Types.ROW);
             // The 16-byte payload holds row index, first and last column, height, four zero bytes,
             // then options and the XF index.
             writer.NotCryptedWrite((short)16);

@@ -535,7 +535,7 @@ namespace Docs.Excel
 									break;
 								case 0x1B8:
 									//HyperlinkRecord
-									HyperlinkRecord link = new HyperlinkRecord(gbrec);
+									wsheet.HyperlinkList.Add(new HyperlinkRecord(gbrec));
 									break;
 								case 0x800:
 									//HyperlinkToolTip

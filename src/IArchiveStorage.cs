@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using ICSharpCode.SharpZipLib.Core;
+using ICSharpCode.SharpZipLib.Zip;
 
 
 using Path = System.IO.Path;
@@ -149,7 +151,6 @@ namespace Docs.Excel
 		void Dispose();
 		FileUpdateMode UpdateMode { get; }
 	}
-	public delegate void ProgressEventHandler(object sender, ProgressEventArgs e);
 	public delegate void DirectoryFailureDelegate(object sender, ScanFailureEventArgs e);
 	public delegate void FileFailureDelegate(object sender, ScanFailureEventArgs e);
 	public delegate void ProcessDirectoryDelegate(object sender, DirectoryEventArgs e);

@@ -1,9 +1,11 @@
+using ICSharpCode.SharpZipLib.Zip;
+
 namespace Docs.Excel
 {
 	internal interface IEntryFactory
 	{
-		Docs.Excel.ZipEntry MakeFileEntry(string fileName);
-		Docs.Excel.ZipEntry MakeDirectoryEntry(string directoryName);
+		ZipEntry MakeFileEntry(string fileName);
+		ZipEntry MakeDirectoryEntry(string directoryName);
 		INameTransform NameTransform { get; set;}
 	}
 }

@@ -61,7 +61,7 @@ namespace Docs.Excel
 
 		public void WriteTo(WorkbookWriter writer)
 		{
-			writer.NotCryptedWrite((short)Biffs.Index);
+			writer.NotCryptedWrite((short)BIFF8Types.Index);
 			// The size is the 16-byte header plus four bytes per offset, so 3 offsets give 28.
 			writer.NotCryptedWrite((short)(4 * 4 + 4 * OffsetInDBCell.Length));
 			writer.Write(Reserved);

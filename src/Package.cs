@@ -3,6 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Xml;
 using System.Text;
+using ICSharpCode.SharpZipLib.Zip;
 
 namespace Docs.Excel
 	{
