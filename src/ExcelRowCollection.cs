@@ -136,17 +136,17 @@ namespace Docs.Excel
             // move toward a higher index only.
             for (int i = RowIndex+1; i <= positionIndex; i++)
             {
-                BasicExcelCell[] cells = this.Rows[i].GetCells();
+                BasicExcelCell[] cells = this[i].GetCells();
                 for (int j = 0; j < cells.Length ; j++)
                 {
                     cells[j]._CellIndex.RowIndex--;
                     // Each shifted cell has its reference rebuilt from its new row index.
                     cells[j].ResetReference();
                 }
-                this.Rows[i].RowIndex--;
+                this[i].RowIndex--;
                 // The moved row is stored under its lower index; the moved row's own slot is
                 // overwritten by the first shifted row.
-                this.Rows[this.Rows[i].RowIndex] = this.Rows[i];
+                this.Rows[this[i].RowIndex] = this[i];
             }
             BasicExcelCell[] cls = Row.GetCells();
             for (int i = 0; i < cls.Length; i++)

@@ -2384,7 +2384,6 @@ namespace Docs.Excel
 					temp = "";
 				}
 			}
-			_Worksheets.Remove(_Worksheets.Count - 1);
 			OnProgress( 100 - progressing );
 		}
 

@@ -193,6 +193,7 @@ namespace Docs.Excel
             Worksheets.RemoveAt(Index);
             for (int i = 0; i < Worksheets.Count; i++)
             {
+                Worksheets[i].WorksheetNumber = i;
                 ExcelRow[] Rows = Worksheets[i].Rows.GetRows();
                 foreach (ExcelRow Row in Rows)
                 {
@@ -251,10 +252,12 @@ namespace Docs.Excel
             // A name already used is rejected here, not changed as in Add.
             if (this.GetIndex(Name) != -1) throw new ExcelWorksheetIndexException("Incorrect name of worksheet.");
             ExcelWorksheet Worksheet = new ExcelWorksheet(Name,ParentWbook);
+            Worksheet.WorksheetNumber = Index;
             Worksheets.Insert(Index, Worksheet);
             // Sheets after the new one move up by one, so their cells take the new sheet position.
             for (int i = Index + 1; i < Worksheets.Count; i++)
             {
+                Worksheets[i].WorksheetNumber = i;
                 ExcelRow[] Rows = Worksheets[i].Rows.GetRows();
                 foreach (ExcelRow Row in Rows)
                 {

@@ -1,4 +1,8 @@
 using System;
+using System.IO;
+using System.Data;
+using System.Text;
+using System.Drawing;
 using Docs.Excel;
 using Xunit;
 
@@ -7,14 +11,135 @@ namespace Docs.Excel.Tests
 	public class WorkbookTests
 	{
 		[Fact]
-		public void CellValuesAreSetAndReadBack()
+		public void WorksheetsAreAddedInsertedAndRemovedWithinTheTrialLimit()
 		{
 			ExcelWorkbook workbook = new ExcelWorkbook();
-			ExcelWorksheet sheet = workbook.Worksheets.Add("Data");
+			workbook.Worksheets.Add("Sheet");
+			workbook.Worksheets.Add("Sheet");
+			workbook.Worksheets.Insert(0, "First");
+			Assert.Equal(new[] { "First", "Sheet", "Sheet(1)" }, workbook.Worksheets.Names);
+			Assert.Throws<ExcelTrialException>(() => workbook.Worksheets.Add("Fourth"));
+
+			workbook.Worksheets[1].Cells[0, 0].Value = 7.0;
+			workbook.Worksheets[1].Cells[0, 0].DefinedName = "seven";
+			Assert.Equal(7.0, workbook.GetCellByName("seven").Value);
+
+			workbook.Worksheets.Remove("First");
+			Assert.Equal(new[] { "Sheet", "Sheet(1)" }, workbook.Worksheets.Names);
+		}
+
+		[Fact]
+		public void ValuesAndStylesAreReadBack()
+		{
+			ExcelWorksheet sheet = new ExcelWorkbook().Worksheets.Add("Data");
 			sheet.Cells[0, 0].Value = "text";
-			sheet.Cells[0, 1].Value = 12.5;
-			Assert.Equal("text", sheet.Cells[0, 0].Value);
-			Assert.Equal(12.5, sheet.Cells[0, 1].Value);
+			sheet.Cells[0, 1].Value = 1234.567;
+			sheet.Cells[0, 2].Value = new DateTime(2024, 3, 5);
+			sheet.Cells[0, 3].Value = true;
+			sheet.Cells[0, 1].Style.StringFormat = "#,##0.00";
+			sheet.Cells[1, 0].Style.Font.Bold = true;
+			sheet.Cells[1, 0].Style.Font.Size = 16;
+			sheet.Cells[1, 1].SetBordersStyles(TypeOfMultipleBorders.Outside, TypeOfBorderLine.Thin, Color.Red);
+			sheet.Cells[1, 2].SetFillColorOfCell(Color.Yellow, Color.Black, TypeOfFillPattern.Solid);
+			sheet.Cells[1, 3].Style.HorizontalAlignment = TypeOfHAlignment.Right;
+			sheet.Cells[2, 0, 3, 1].IsMerged = true;
+
+			Assert.Equal("text", sheet.Cells["A1"].Value);
+			Assert.Equal(new DateTime(2024, 3, 5), sheet.Cells[0, 2].Value);
+			Assert.Equal(true, sheet.Cells[0, 3].Value);
+			Assert.Equal(1234.567.ToString("#,##0.00"), sheet.Cells[0, 1].ValueWithFormat());
+			Assert.True(sheet.Cells[1, 0].Style.Font.Bold);
+			Assert.Equal(16, sheet.Cells[1, 0].Style.Font.Size);
+			Assert.Equal(TypeOfBorderLine.Thin, sheet.Cells[1, 1].Style.Borders.LeftLineStyle);
+			Assert.Equal(Color.Red.ToArgb(), sheet.Cells[1, 1].Style.Borders.BottomLineColor.ToArgb());
+			Assert.Equal(TypeOfFillPattern.Solid, sheet.Cells[1, 2].Style.PatternFillStyle);
+			Assert.Equal(TypeOfHAlignment.Right, sheet.Cells[1, 3].Style.HorizontalAlignment);
+			Assert.True(sheet.Cells[3, 1].IsMerged);
+			Assert.False(sheet.Cells[3, 2].IsMerged);
+		}
+
+		[Fact]
+		public void RowsAndColumnsAreInsertedRemovedMovedAndSized()
+		{
+			ExcelWorksheet sheet = new ExcelWorkbook().Worksheets.Add("Data");
+			sheet.Cells[0, 0].Value = "a";
+			sheet.Cells[1, 0].Value = "b";
+			sheet.Rows.Insert(0);
+			Assert.Equal("a", sheet.Cells[1, 0].Value);
+			sheet.Rows.Remove(1);
+			Assert.Equal("b", sheet.Cells[1, 0].Value);
+			sheet.Columns.Insert(0);
+			Assert.Equal("b", sheet.Cells[1, 1].Value);
+			sheet.Columns.Remove(0);
+			Assert.Equal("b", sheet.Cells[1, 0].Value);
+			sheet.Rows.MoveRow(1, 3);
+			Assert.Equal("b", sheet.Cells[3, 0].Value);
+
+			sheet.Rows[0].Height = 30;
+			sheet.Rows[2].Hidden = true;
+			sheet.Columns[2].Hidden = true;
+			Assert.Equal(30, sheet.Rows[0].Height);
+			Assert.True(sheet.Rows[2].Hidden);
+			Assert.True(sheet.Columns[2].Hidden);
+
+			sheet.Cells[5, 1].Value = "x";
+			sheet.Columns[1].Autofit();
+			int narrow = sheet.Columns[1].Width;
+			sheet.Cells[5, 1].Value = "a much longer piece of text";
+			sheet.Columns[1].Autofit();
+			Assert.True(sheet.Columns[1].Width > narrow);
+		}
+
+		[Fact]
+		public void DataSetTablesBecomeSheetsAndBack()
+		{
+			DataTable table = new DataTable("People");
+			table.Columns.Add("Name");
+			table.Columns.Add("Age", typeof(double));
+			table.Rows.Add("Ann", 31.0);
+			table.Rows.Add("Bob", 42.0);
+			DataSet input = new DataSet();
+			input.Tables.Add(table);
+
+			ExcelWorkbook workbook = new ExcelWorkbook();
+			workbook.ReadFromDataSet(input);
+			Assert.Equal("Name", workbook.Worksheets["People"].Cells[0, 0].Value);
+			Assert.Equal("Bob", workbook.Worksheets["People"].Cells[2, 0].Value);
+
+			DataTable output = workbook.WriteToDataSet().Tables["People"];
+			Assert.Equal(new[] { "Name", "Age" }, new[] { output.Columns[0].ColumnName, output.Columns[1].ColumnName });
+			Assert.Equal(2, output.Rows.Count);
+			Assert.Equal(42.0, output.Rows[1]["Age"]);
+		}
+
+		[Fact]
+		public void CsvIsWrittenAndReadWithAnotherDelimiterAndEncoding()
+		{
+			ExcelWorkbook workbook = new ExcelWorkbook();
+			ExcelWorksheet sheet = workbook.Worksheets.Add("Csv");
+			sheet.Cells[0, 0].Value = "a,b";
+			sheet.Cells[0, 1].Value = 3.5;
+			sheet.Cells[1, 0].Value = "Grüße";
+			workbook.Options.CsvDelimiter = ',';
+			workbook.Options.CsvCharacterEncoding = Encoding.UTF8;
+
+			MemoryStream csv = workbook.WriteCSV();
+			Assert.Equal(1, workbook.Worksheets.Count);
+			ExcelWorksheet read = ExcelWorkbook.ReadCSV(csv, ',', Encoding.UTF8).Worksheets[0];
+			Assert.Equal("a,b", read.Cells[0, 0].Value);
+			Assert.Equal(3.5, read.Cells[0, 1].Value);
+			Assert.Equal("Grüße", read.Cells[1, 0].Value);
+		}
+
+		[Fact]
+		public void ReadingCsvStopsAtTheTrialRowLimit()
+		{
+			StringBuilder text = new StringBuilder();
+			for (int i = 0; i < 70; i++)
+				text.Append("row" + i + ";1\n");
+			MemoryStream csv = new MemoryStream(Encoding.UTF8.GetBytes(text.ToString()));
+			ExcelWorksheet read = ExcelWorkbook.ReadCSV(csv, ';', Encoding.UTF8).Worksheets[0];
+			Assert.Equal(64, read.Rows.Count);
 		}
 	}
 }
