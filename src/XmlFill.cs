@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Xml;
 using System.Drawing;
+using PatternFill = Docs.Excel.TypeOfFillPattern;
 
 namespace Docs.Excel
 {

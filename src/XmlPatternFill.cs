@@ -1,5 +1,6 @@
 using System.Xml;
 using System.Drawing;
+using PatternFill = Docs.Excel.TypeOfFillPattern;
 
 namespace Docs.Excel
 {
