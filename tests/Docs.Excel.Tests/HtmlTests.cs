@@ -1,0 +1,46 @@
+using System;
+using System.Drawing;
+using Docs.Excel;
+using Docs.Excel.Converting;
+using Xunit;
+
+namespace Docs.Excel.Tests
+{
+	public class HtmlTests
+	{
+		[Fact]
+		public void WorksheetBecomesStyledTableWithLink()
+		{
+			ExcelWorkbook workbook = new ExcelWorkbook();
+			ExcelWorksheet sheet = workbook.Worksheets.Add("Report");
+			sheet.Cells[0, 0].Value = "Bold red";
+			sheet.Cells[0, 0].Style.Font.Bold = true;
+			sheet.Cells[0, 0].Style.Font.Color = Color.Red;
+			sheet.Cells[0, 2].Value = "after gap";
+			sheet.Cells[1, 0].Hyperlink.Link = "http://example.com/";
+			sheet.Cells[1, 0].Hyperlink.Tooltip = "tip";
+
+			Worksheet html = new ExcelToHtml(workbook).Worksheets[0];
+
+			Assert.Equal("Report", html.Name);
+			Assert.Contains(".ws0-s1{", html.Html);
+			Assert.Contains("font-weight:700;", html.Html);
+			Assert.Contains("color:#FF0000;", html.Html);
+			Assert.Contains("<table style=\"border-collapse:collapse\"><tr><td class=\"ws0-s1\">Bold red</td><td></td><td class=\"ws0-s2\">after gap</td></tr>", html.Html);
+			Assert.Contains("<a href=\"http://example.com/\" title=\"tip\">http://example.com/</a>", html.Html);
+			Assert.EndsWith("</table>", html.Html);
+		}
+
+		[Fact]
+		public void CellTextIsEncoded()
+		{
+			ExcelWorkbook workbook = new ExcelWorkbook();
+			ExcelWorksheet sheet = workbook.Worksheets.Add("Text");
+			sheet.Cells[0, 0].Value = "a < b & \"c\" > 'd'";
+
+			string html = new ExcelToHtml(workbook).Worksheets[0].Html;
+
+			Assert.Contains(">a &lt; b &amp; &quot;c&quot; &gt; 'd'</td>", html);
+		}
+	}
+}
