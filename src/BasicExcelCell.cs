@@ -1411,10 +1411,10 @@ namespace Docs.Excel
                     break;
                 case TypeOfCells.BoolErr:
                 case TypeOfCells.Boolean:
-                    writer.Write((Int16)BIFF8Types.BOOLERR);
+                    writer.NotCryptedWrite((Int16)BIFF8Types.BOOLERR);
                     // 8 bytes: row, column, XF, then the value byte and a byte that is 0 for a
                     // boolean and 1 for an error.
-                    writer.Write((Int16)8);
+                    writer.NotCryptedWrite((Int16)8);
                     writer.Write((Int16)CellIndex.RowIndex);
                     writer.Write((Int16)CellIndex.ColumnIndex);
                     writer.Write(this._CellStyle.IndXF);

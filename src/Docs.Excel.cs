@@ -201,10 +201,10 @@ namespace Docs.Excel
 
                 MemoryStream _stream = new MemoryStream(Biff.Data);
                 BinaryReader _reader = new BinaryReader(_stream);
-                // Only the first-page string is read. Empty record data leaves all three strings
+                // Only the odd-page (default) string is read. Empty record data leaves all three strings
                 // empty.
                 if (_stream.Length > 0)
-                    FirstPage = StringFactory.ReadComplexString(_reader);
+                    OddPage = StringFactory.ReadComplexString(_reader);
             }
             catch (Exception ex)
             {
@@ -302,10 +302,10 @@ namespace Docs.Excel
             else
                 writer.NotCryptedWrite((short)21);
             // The record length counts two bytes per character plus three, so "Page" gives 11. It
-            // has to match what GetUnicodeBytes writes. Only the first-page string goes into the
+            // has to match what GetUnicodeBytes writes. Only the odd-page string goes into the
             // binary record.
-            writer.NotCryptedWrite((short)(FirstPage.Length * 2 + 3));
-            writer.Write(StringFactory.GetUnicodeBytes(FirstPage, TypeOfInputString.FormulaOrSST));
+            writer.NotCryptedWrite((short)(OddPage.Length * 2 + 3));
+            writer.Write(StringFactory.GetUnicodeBytes(OddPage, TypeOfInputString.FormulaOrSST));
         }
 
         internal string CreateHeaderFooterTag(string type)

@@ -167,7 +167,7 @@ namespace Docs.Excel
 			string[] URL;
 			string[] coutOfPoint;
 			URL = fileName.Split('/');
-			if (URL.Length > 1)
+			if (URL.Length > 2)
 			{
 				string protokol = URL[0].ToLower();
 				coutOfPoint = URL[2].Split('.');
@@ -665,7 +665,7 @@ namespace Docs.Excel
 									int bool_xfIndex = booleanErr.BasicPropers.XfIndex;
 									int bool_rowIndex = booleanErr.BasicPropers.RowIndex;
 									int bool_colIndex = booleanErr.BasicPropers.ColumnIndex;
-									object bool_value = booleanErr.BoolError;
+									object bool_value = booleanErr.FlagError == 0 ? (object)(booleanErr.BoolError == "true") : booleanErr.BoolError;
 
 									if (bool_rowIndex >= 64)
 										break;
@@ -750,7 +750,7 @@ namespace Docs.Excel
 											rangesOfMergered[i].FirstColumn, wsheet.WorksheetNumber);
 										ExcelCellAddress lc = new ExcelCellAddress(rangesOfMergered[i].LastRow,
 											rangesOfMergered[i].LastColumn, wsheet.WorksheetNumber);
-										wsheet.Rows[rangesOfMergered[i].FirstRow][rangesOfMergered[i].FirstColumn].MergedCells = rangesOfMergered[i];
+										wsheet.Cells[fc.RowIndex, fc.ColumnIndex, lc.RowIndex, lc.ColumnIndex].IsMerged = true;
 									}
 									break;
 								#endregion Read Records
@@ -2451,6 +2451,8 @@ namespace Docs.Excel
 			{
 				if (!IsXls)
 					Worksheets[sheetIt].XmlHyperlinkList = new List<XmlHyperlink>();
+				if (Worksheets[sheetIt]._ViewOptions.printArea.HasPrintArea)
+					defineCellNameList.Add(Worksheets[sheetIt]._ViewOptions.printArea.GetPrintArea());
 				for (int i = 0; i < Worksheets[sheetIt].ColumnWidths.Count; i++)
 					CreatedStyleCollections(Worksheets[sheetIt].ColumnWidths.GetColumnDescriptor(i).ColumnStyle, NewFontTable, NewFormats, NewXFTable);
 

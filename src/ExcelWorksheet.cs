@@ -37,7 +37,6 @@ namespace Docs.Excel
 		internal List<GenericBiff> note;
 		internal List<HyperlinkRecord> HyperlinkList;
 		internal List<XmlHyperlink> XmlHyperlinkList;
-		internal short DefaultColumnWidth;
 
 		//Parts of a read XLSX sheet that are written back as they were
 		internal byte[] commentsBuffer;
@@ -163,6 +162,15 @@ namespace Docs.Excel
 		public VerticalPageBreakCollection VerticalPageBreaks
 		{
 			get { return _VerticalPageBreaks; }
+		}
+
+		/// <summary>
+		/// Width in pixels of the columns without a width of their own (the DEFCOLWIDTH record).
+		/// </summary>
+		internal short DefaultColumnWidth
+		{
+			get { return ColumnWidths.DefColumnWidth; }
+			set { ColumnWidths.DefColumnWidth = value; }
 		}
 
 		/// <summary>
