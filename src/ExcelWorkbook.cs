@@ -1890,7 +1890,7 @@ namespace Docs.Excel
 								else
 								{
 									//Formula part correct string.
-									cells[k]._FormulaString = result;
+									cells[k]._FormulaString = "=" + result;
 									cells[k].ReCountFormula();									
 								}
 							}

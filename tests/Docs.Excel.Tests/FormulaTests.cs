@@ -1,0 +1,94 @@
+using System;
+using Docs.Excel;
+using Xunit;
+
+namespace Docs.Excel.Tests
+{
+	public class FormulaTests
+	{
+		private static ExcelWorksheet NumbersSheet(ExcelWorkbook workbook)
+		{
+			ExcelWorksheet sheet = workbook.Worksheets.Add("Data");
+			sheet.Cells[0, 0].Value = 1.0;
+			sheet.Cells[1, 0].Value = 2.0;
+			sheet.Cells[2, 0].Value = 3.0;
+			return sheet;
+		}
+
+		[Fact]
+		public void FormulasAreComputedAndReadBack()
+		{
+			ExcelWorkbook workbook = new ExcelWorkbook();
+			ExcelWorksheet sheet = NumbersSheet(workbook);
+			ExcelWorksheet other = workbook.Worksheets.Add("Other sheet");
+			other.Cells["B2"].Value = 10.0;
+			sheet.Cells[0, 0].DefinedName = "First";
+
+			sheet.Cells["B1"].Value = "=SUM(A1:A3)*2";
+			sheet.Cells["B2"].Value = "=IF(A3>=3,\"big\"&\" \"&A3,\"small\")";
+			sheet.Cells["B3"].Value = "=MAX(A1,A2;5,A3)-'Other sheet'!B2+First";
+			Assert.Equal(12.0, sheet.Cells["B1"].Value);
+			Assert.Equal("big 3", sheet.Cells["B2"].Value);
+			Assert.Equal(-4.0, sheet.Cells["B3"].Value);
+			Assert.Equal("=SUM(A1:A3)*2", sheet.Cells["B1"].FormulaString);
+
+			byte[] rpn = sheet.Cells["B3"].RPN;
+			Assert.Equal("MAX(A1;A2;5;A3)-'Other sheet'!B2+First", FormulaParser.RPNToString(rpn, workbook));
+
+			sheet.Cells[2, 0].Value = "1";
+			Assert.Equal(8.0, sheet.Cells["B1"].Value);
+			sheet.Cells[2, 0].Value = 2.5;
+			sheet.Cells["B2"].Value = sheet.Cells["B2"].FormulaString;
+			Assert.Equal("small", sheet.Cells["B2"].Value);
+		}
+
+		[Fact]
+		public void TracePrecedentsListTheUsedCells()
+		{
+			ExcelWorkbook workbook = new ExcelWorkbook();
+			ExcelWorksheet sheet = NumbersSheet(workbook);
+			sheet.Cells["C1"].Value = "=A1+SUM(A2:A3)";
+			ExcelCell[] used = sheet.Cells["C1"].GetTracePrecedents();
+			Assert.Equal(new object[] { 1.0, 2.0, 3.0 }, Array.ConvertAll(used, c => c.Value));
+		}
+
+		[Fact]
+		public void InsertedAndRemovedRowsAndColumnsShiftReferences()
+		{
+			ExcelWorkbook workbook = new ExcelWorkbook();
+			ExcelWorksheet sheet = NumbersSheet(workbook);
+			sheet.Cells["B3"].Value = "=A1+SUM($A$2:A3)";
+			sheet.Rows.Insert(1);
+			sheet.Columns.Insert(0);
+			Assert.Equal("B1+SUM($B$3:B4)", FormulaParser.RPNToString(sheet.Cells["C4"].RPN, workbook));
+			sheet.Rows.Remove(0);
+			sheet.Columns.Remove(0);
+			Assert.Equal("#REF!+SUM($A$2:A3)", FormulaParser.RPNToString(sheet.Cells["B3"].RPN, workbook));
+		}
+
+		[Fact]
+		public void RemovingTheReferencedSheetKeepsTheLastValue()
+		{
+			ExcelWorkbook workbook = new ExcelWorkbook();
+			ExcelWorksheet sheet = NumbersSheet(workbook);
+			workbook.Worksheets.Add("Gone").Cells["A1"].Value = 5.0;
+			sheet.Cells["B1"].Value = "=Gone!A1*2";
+			workbook.Worksheets.Remove("Gone");
+			Assert.Equal(10.0, sheet.Cells["B1"].Value);
+			Assert.Null(sheet.Cells["B1"].RPN);
+		}
+
+		[Fact]
+		public void ParserErrorsAndFunctionErrors()
+		{
+			ExcelWorksheet sheet = NumbersSheet(new ExcelWorkbook());
+			Assert.Throws<FormulaException>(() => sheet.Cells["B1"].Value = "=NOSUCH(A1)");
+			Assert.Throws<NotFoundOperandException>(() => sheet.Cells["B1"].Value = "=A1+");
+			Assert.Throws<NotFoundOperandException>(() => sheet.Cells["B1"].Value = "=ROUND(A1)");
+			Assert.Throws<AddressOfCellException>(() => sheet.Cells["B1"].Value = "=A0*2");
+			Assert.Throws<AddressOfCellException>(() => sheet.Cells["B1"].Value = "=Missing!A1");
+			sheet.Cells["A4"].Value = "text";
+			Assert.Throws<OperandOfFunctionException>(() => sheet.Cells["B1"].Value = "=SUM(A1:A4)");
+		}
+	}
+}
