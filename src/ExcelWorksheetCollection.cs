@@ -191,6 +191,9 @@ namespace Docs.Excel
             // Valid indexes run from 0 to Count - 1.
             if (Index < 0 || Index > Worksheets.Count - 1) throw new ExcelWorksheetIndexException("Incorrect index of worksheet.");
             Worksheets.RemoveAt(Index);
+            // Three-dimensional references are updated first, so those to the removed sheet are
+            // found missing below.
+            ParentWbook._3DRefs.ReplaseIndOfSheet(Index, false);
             for (int i = 0; i < Worksheets.Count; i++)
             {
                 Worksheets[i].WorksheetNumber = i;
@@ -219,9 +222,6 @@ namespace Docs.Excel
                     }//foreach(BasicExcelCell Cell in Cells)
                 }//foreach (ExcelRow Row in Rows)
             }//for(int i=0;i<Worksheets.Count;i++)
-            // Three-dimensional references in the workbook are updated for the removed sheet
-            // position.
-            ParentWbook._3DRefs.ReplaseIndOfSheet(Index, false);
         }
         /// <summary>
         /// Removes worksheet with the specified name in the worksheet collection. 

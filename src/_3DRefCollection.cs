@@ -73,8 +73,8 @@ namespace Docs.Excel
 		/// <param name="IsAdd">true, если новый лист был добавлен.</param>
 		public void ReplaseIndOfSheet(Int32 Index, bool IsAdd)
 		{
-			// Shifts by one up or down; only entries whose first sheet lies strictly after Index
-			// move.
+			// Shifts by one up or down the entries whose first sheet lies after Index, on insertion
+			// also the one at Index; on removal the entries of the removed sheet get -1 (deleted).
 			sbyte Operation = 0;
 			if (IsAdd)
 				Operation++;
@@ -84,7 +84,7 @@ namespace Docs.Excel
 			for (int i = 0; i < ExternSheetList.Count; i++)
 			{
 				RefStructures RefStruct = ExternSheetList[i];
-				if (RefStruct.IndFirstSheet > Index)
+				if (RefStruct.IndFirstSheet > Index || (IsAdd && RefStruct.IndFirstSheet == Index))
 				{
 					RefStruct.IndFirstSheet += Operation;
 					RefStruct.IndLastSheet += Operation;
@@ -96,6 +96,11 @@ namespace Docs.Excel
 					ExternSheetList[i] = RefStruct;
 
 				
+				}
+				else if (RefStruct.IndFirstSheet == Index)
+				{
+					RefStruct.IndFirstSheet = RefStruct.IndLastSheet = -1;
+					ExternSheetList[i] = RefStruct;
 				}
 			}
 		}

@@ -72,10 +72,13 @@ namespace Docs.Excel.Tests
 			ExcelWorkbook workbook = new ExcelWorkbook();
 			ExcelWorksheet sheet = NumbersSheet(workbook);
 			workbook.Worksheets.Add("Gone").Cells["A1"].Value = 5.0;
+			workbook.Worksheets.Add("Kept").Cells["A1"].Value = 7.0;
 			sheet.Cells["B1"].Value = "=Gone!A1*2";
+			sheet.Cells["B2"].Value = "=Kept!A1+1";
 			workbook.Worksheets.Remove("Gone");
 			Assert.Equal(10.0, sheet.Cells["B1"].Value);
 			Assert.Null(sheet.Cells["B1"].RPN);
+			Assert.Equal("Kept!A1+1", FormulaParser.RPNToString(sheet.Cells["B2"].RPN, workbook));
 		}
 
 		[Fact]
