@@ -147,6 +147,7 @@ namespace Docs.Excel
             // "../drawings/drawing1.xml" becomes "/xl/drawings/drawing1.xml".
             UriDrawing = new Uri(UriDrawing.OriginalString.Replace("..", "/xl"), UriKind.Relative);
             PackagePart Drawing = _package.CreatePart(UriDrawing, "application/vnd.openxmlformats-officedocument.drawing+xml");
+            Drawing.compression = ComprOpt;
             MemoryStream memstream = new MemoryStream();
             StreamWriter sw = new StreamWriter(memstream, System.Text.Encoding.UTF8);
             sw.Write(@"<?xml version=""1.0"" encoding=""UTF-8"" standalone=""yes"" ?>");
@@ -180,9 +181,9 @@ namespace Docs.Excel
                     sw.Write("descr=\"" + Picture.Descriptor + "\" />");
                     sw.Write(@"<xdr:cNvPicPr><a:picLocks noChangeAspect=""1"" /></xdr:cNvPicPr></xdr:nvPicPr>");
                     // The file number is _ImageIndex + 1, matching the parts written below. A
-                    // picture with _ImageIndex 0 points to image1.jpeg, so pictures sharing an
+                    // picture with _ImageIndex 0 on sheet 1 points to image1_1.jpeg, so pictures sharing an
                     // image share one part.
-                    Uri BlipUri = new Uri("../media/image" + (Picture._ImageIndex + 1).ToString() + ".jpeg", UriKind.Relative);
+                    Uri BlipUri = new Uri("../media/image" + (ParentWorksheet.WorksheetNumber + 1) + "_" + (Picture._ImageIndex + 1).ToString() + ".jpeg", UriKind.Relative);
                     Relationship ImageRelation = Drawing.CreateRelationship(BlipUri, TargetMode.Internal, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image");
                     sw.Write(@"<xdr:blipFill><a:blip xmlns:r=""http://schemas.openxmlformats.org/officeDocument/2006/relationships"" r:embed=""" + ImageRelation.Id + @""" />");
                     sw.Write(@"<a:stretch><a:fillRect /></a:stretch></xdr:blipFill>");
@@ -215,12 +216,13 @@ namespace Docs.Excel
             sw.Write("</xdr:wsDr>");
             // The writer buffers output, so it must be flushed before memstream.ToArray below.
             sw.Flush();
-            // Every distinct image is written once, always re-encoded as JPEG, as image1.jpeg,
-            // image2.jpeg and so on.
+            // Every distinct image is written once, always re-encoded as JPEG, as image1_1.jpeg,
+            // image1_2.jpeg and so on, the first number being the sheet's.
             for (int i = 0; i < this.OriginalImageList.Count; ++i)
             {
-                Uri ListPictureUri = new Uri("/xl/media/image" + (i + 1).ToString() + ".jpeg", UriKind.Relative);
+                Uri ListPictureUri = new Uri("/xl/media/image" + (ParentWorksheet.WorksheetNumber + 1) + "_" + (i + 1).ToString() + ".jpeg", UriKind.Relative);
                 PackagePart ListPicturePart = _package.CreatePart(ListPictureUri, "image/jpeg");
+                ListPicturePart.compression = ComprOpt;
                 MemoryStream bitmapmemstream = new MemoryStream();
                 OriginalImageList[i].Save(bitmapmemstream, System.Drawing.Imaging.ImageFormat.Jpeg);
                 ListPicturePart.PartData = bitmapmemstream.ToArray();
@@ -245,6 +247,7 @@ namespace Docs.Excel
             // "/xl/charts/chart1.xml".
             UriChart = new Uri(UriChart.OriginalString.Replace("..", "/xl"), UriKind.Relative);
             PackagePart Chart = _package.CreatePart(UriChart, "application/vnd.openxmlformats-officedocument.drawingml.chart+xml");
+            Chart.compression = ComprOpt;
             XmlDocument ChartDocument = Picture.Chart.ChartXmlDoc;
             MemoryStream ChartMemoryStream = new MemoryStream();
             System.Xml.XmlTextWriter xtw = new XmlTextWriter(ChartMemoryStream, System.Text.Encoding.UTF8);

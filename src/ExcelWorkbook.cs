@@ -1462,7 +1462,7 @@ namespace Docs.Excel
 						case "selectLockedCells":
 							if (attr.Value == "1") Worksheet._ProtectedSheet.SelectLockedCells = false;
 							break;
-						case "selectUnlockedCell":
+						case "selectUnlockedCells":
 							if (attr.Value == "1") Worksheet._ProtectedSheet.SelectUnlockedCells = false;
 							break;
 						case "sort":
@@ -2175,6 +2175,7 @@ namespace Docs.Excel
 
 			if(password != string.Empty)
 				Stream = EncryptPackageStream(Stream);
+			Stream.Position = 0;
 			OnProgress(100 - progressing);
 			return Stream;
 		}
@@ -2451,6 +2452,8 @@ namespace Docs.Excel
 			{
 				if (!IsXls)
 					Worksheets[sheetIt].XmlHyperlinkList = new List<XmlHyperlink>();
+				if (Worksheets[sheetIt]._ViewOptions.printArea.HasPrintArea)
+					defineCellNameList.Add(Worksheets[sheetIt]._ViewOptions.printArea.GetPrintArea());
 				for (int i = 0; i < Worksheets[sheetIt].ColumnWidths.Count; i++)
 					CreatedStyleCollections(Worksheets[sheetIt].ColumnWidths.GetColumnDescriptor(i).ColumnStyle, NewFontTable, NewFormats, NewXFTable);
 

@@ -219,7 +219,156 @@ namespace Docs.Excel
 		/// </summary>
 		internal Relationship CreateWorksheetPart(Package package, Uri workbookUri, CompressionOption compression, float percent)
 		{
-			throw new NotImplementedException();
+			const string relationships = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
+			int number = WorksheetNumber + 1;
+			PackagePart part = package.CreatePart(new Uri("/xl/worksheets/sheet" + number + ".xml", UriKind.Relative),
+				"application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml");
+			part.compression = compression;
+			System.Text.StringBuilder xml = new System.Text.StringBuilder();
+			xml.Append("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\" ?><worksheet " +
+				"xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\" xmlns:r=\"" + relationships + "\">");
+
+			// View: grid lines, headings, direction, zoom, frozen pane and active cell.
+			WorksheetOptions view = _ViewOptions;
+			xml.Append("<sheetViews><sheetView showGridLines=\"" + view.showGridLines + "\" showRowColHeaders=\"" +
+				view.showHeadings + "\" rightToLeft=\"" + view.rightToLeft + "\" zoomScale=\"" + view.zoom +
+				"\"" + (WorksheetNumber == 0 ? " tabSelected=\"1\"" : "") + " workbookViewId=\"0\">");
+			string selectionPane = "";
+			if (view.panes.isFrozen)
+			{
+				xml.Append("<pane xSplit=\"" + view.panes._xSPlit + "\" ySplit=\"" + view.panes._ySplit + "\" topLeftCell=\"" +
+					view.panes._TopLeftCell + "\" activePane=\"" + view.panes.GetActivePane() + "\" state=\"frozen\" />");
+				selectionPane = " pane=\"" + view.panes.GetActivePane() + "\"";
+			}
+			xml.Append("<selection" + selectionPane + " activeCell=\"" + view.activeCell + "\" sqref=\"" + view.activeCell +
+				"\" /></sheetView></sheetViews>");
+
+			if (ColumnWidths.Count > 0)
+			{
+				xml.Append("<cols>");
+				foreach (ColumnDescriptor column in ColumnWidths.Values)
+					xml.Append(column.CreateColTag(column.ColumnIndex, column.ColumnIndex));
+				xml.Append("</cols>");
+			}
+
+			xml.Append("<sheetData>");
+			foreach (ExcelRow row in _Rows.GetRows())
+				xml.Append(row.CreateTagRow());
+			xml.Append("</sheetData>");
+
+			if (_ProtectedSheet.IsProtected)
+			{
+				ProtectedSheet p = _ProtectedSheet;
+				xml.Append("<sheetProtection");
+				if (p.HashPassword != 0)
+					xml.Append(" password=\"" + ((ushort)p.HashPassword).ToString("X4") + "\"");
+				// Each attribute tells whether the action is locked: 1 locked, 0 allowed.
+				string[] names = { "objects", "scenarios", "formatCells", "formatColumns", "formatRows", "insertColumns",
+					"insertRows", "insertHyperlinks", "deleteColumns", "deleteRows", "selectLockedCells", "sort",
+					"autoFilter", "pivotTables", "selectUnlockedCells" };
+				bool[] allowed = { p.Objects, p.Scenarios, p.FormatCells, p.FormatColumns, p.FormatRows, p.InsertColumns,
+					p.InsertRows, p.InsertHyperlinks, p.DeleteColumns, p.DeleteRows, p.SelectLockedCells, p.Sort,
+					p.AutoFilter, p.PivotTables, p.SelectUnlockedCells };
+				xml.Append(" sheet=\"1\"");
+				for (int i = 0; i < names.Length; i++)
+					xml.Append(" " + names[i] + "=\"" + (allowed[i] ? "0" : "1") + "\"");
+				xml.Append(" />");
+			}
+
+			if (MergeredCells.Count > 0)
+			{
+				xml.Append("<mergeCells count=\"" + MergeredCells.Count + "\">");
+				for (int i = 0; i < MergeredCells.Count; i++)
+					xml.Append(MergeredCells[i].CreateTagMergeCell());
+				xml.Append("</mergeCells>");
+			}
+
+			if (XmlHyperlinkList.Count > 0)
+			{
+				xml.Append("<hyperlinks>");
+				foreach (XmlHyperlink link in XmlHyperlinkList)
+				{
+					xml.Append("<hyperlink ref=\"" + link.CellAddress.ToString() + "\"");
+					if (link.IsExternal)
+						xml.Append(" r:id=\"" + part.CreateRelationship(new Uri(link.Link, UriKind.RelativeOrAbsolute),
+							TargetMode.External, relationships + "/hyperlink").Id + "\"");
+					else
+						xml.Append(" location=\"" + package.XmlValidateString(link.Location) + "\"");
+					if (link.Display != null)
+						xml.Append(" display=\"" + package.XmlValidateString(link.Display) + "\"");
+					if (link.HasTooltip)
+						xml.Append(" tooltip=\"" + package.XmlValidateString(link.Tooltip) + "\"");
+					xml.Append(" />");
+				}
+				xml.Append("</hyperlinks>");
+			}
+
+			xml.Append("<pageSetup orientation=\"" + (view.orientation == WorksheetOrientation.Landscape ? "landscape" : "portrait") + "\" />");
+
+			if (_Header.HasHeaderFooter || _Footer.HasHeaderFooter)
+			{
+				xml.Append("<headerFooter differentOddEven=\"" + (_Header.IsDifferentOddEven ? "1" : "0") +
+					"\" differentFirst=\"" + (_Header.IsDifferentFirst ? "1" : "0") + "\">");
+				// Schema order: odd, even and first page, the header before the footer.
+				if (_Header.DefaultString != "") xml.Append(_Header.CreateHeaderFooterTag("odd"));
+				if (_Footer.DefaultString != "") xml.Append(_Footer.CreateHeaderFooterTag("odd"));
+				if (_Header.EvenPageString != "") xml.Append(_Header.CreateHeaderFooterTag("even"));
+				if (_Footer.EvenPageString != "") xml.Append(_Footer.CreateHeaderFooterTag("even"));
+				if (_Header.FirstPageString != "") xml.Append(_Header.CreateHeaderFooterTag("first"));
+				if (_Footer.FirstPageString != "") xml.Append(_Footer.CreateHeaderFooterTag("first"));
+				xml.Append("</headerFooter>");
+			}
+
+			if (_HorizontalPageBreaks.Count > 0)
+			{
+				_HorizontalPageBreaks.Sort();
+				xml.Append("<rowBreaks count=\"" + _HorizontalPageBreaks.Count + "\" manualBreakCount=\"" + _HorizontalPageBreaks.Count + "\">");
+				for (int i = 0; i < _HorizontalPageBreaks.Count; i++)
+					xml.Append("<brk id=\"" + _HorizontalPageBreaks[i].Row + "\" max=\"16383\" man=\"1\" />");
+				xml.Append("</rowBreaks>");
+			}
+			if (_VerticalPageBreaks.Count > 0)
+			{
+				_VerticalPageBreaks.Sort();
+				xml.Append("<colBreaks count=\"" + _VerticalPageBreaks.Count + "\" manualBreakCount=\"" + _VerticalPageBreaks.Count + "\">");
+				for (int i = 0; i < _VerticalPageBreaks.Count; i++)
+					xml.Append("<brk id=\"" + _VerticalPageBreaks[i].Column + "\" max=\"1048575\" man=\"1\" />");
+				xml.Append("</colBreaks>");
+			}
+
+			// Pictures go to a drawing part, which CreateXmlDrawing writes from the relative target.
+			if (_ExcelPictureList.Count > 0)
+			{
+				Uri drawingUri = new Uri("../drawings/drawing" + number + ".xml", UriKind.Relative);
+				xml.Append("<drawing r:id=\"" + part.CreateRelationship(drawingUri, TargetMode.Internal, relationships + "/drawing").Id + "\" />");
+				_ExcelPictureList.CreateXmlDrawing(package, drawingUri, compression);
+			}
+
+			// Comments and their VML shapes of a read file are written back as they were.
+			if (commentsBuffer != null)
+			{
+				PackagePart comments = package.CreatePart(new Uri("/xl/comments" + number + ".xml", UriKind.Relative),
+					"application/vnd.openxmlformats-officedocument.spreadsheetml.comments+xml");
+				comments.compression = compression;
+				comments.PartData = commentsBuffer;
+				part.CreateRelationship(new Uri("../comments" + number + ".xml", UriKind.Relative), TargetMode.Internal, relationships + "/comments");
+			}
+			if (vmlBuffer != null)
+			{
+				PackagePart vml = package.CreatePart(new Uri("/xl/drawings/vmlDrawing" + number + ".vml", UriKind.Relative),
+					"application/vnd.openxmlformats-officedocument.vmlDrawing");
+				vml.compression = compression;
+				vml.PartData = vmlBuffer;
+				xml.Append("<legacyDrawing r:id=\"" + part.CreateRelationship(new Uri("../drawings/vmlDrawing" + number + ".vml", UriKind.Relative),
+					TargetMode.Internal, relationships + "/vmlDrawing").Id + "\" />");
+			}
+
+			xml.Append("</worksheet>");
+			part.PartData = System.Text.Encoding.UTF8.GetBytes(xml.ToString());
+			ParentWbook.OnProgress(percent);
+
+			return package.GetPart(workbookUri).CreateRelationship(new Uri("worksheets/sheet" + number + ".xml", UriKind.Relative),
+				TargetMode.Internal, relationships + "/worksheet");
 		}
 	}
 }

@@ -134,12 +134,15 @@ namespace Docs.Excel
 		public void Save()
 			{
 			ZipOutputStream zipStream = new ZipOutputStream(this.basePackageStream);
+			// Without Zip64 extra fields, which other spreadsheet programs refuse in a package.
+			zipStream.UseZip64 = ICSharpCode.SharpZipLib.Zip.UseZip64.Off;
 
 			// 添加Part.
 			foreach (PackagePart part in packagePartList)
 				{
 				// Drops the leading "/" because zip entry names are stored without it.
 				ZipEntry partStreamEntry = new ZipEntry(part.Uri.OriginalString.Substring(1));
+				if (part.compression == CompressionOption.NotCompressed) partStreamEntry.CompressionMethod = ICSharpCode.SharpZipLib.Zip.CompressionMethod.Stored;
 				zipStream.PutNextEntry(partStreamEntry);
 				zipStream.Write(part.PartData, 0, part.PartData.Length);
 				zipStream.CloseEntry();
@@ -148,6 +151,7 @@ namespace Docs.Excel
 					{
 					byte[] partRelationshipData = CreateRelationshipXmlDocument(part.GetRelationshipList());
 					ZipEntry relationshipEntry = new ZipEntry(CreateRelationshipEntryName(part.Uri.OriginalString));
+					relationshipEntry.CompressionMethod = partStreamEntry.CompressionMethod;
 					zipStream.PutNextEntry(relationshipEntry);
 					zipStream.Write(partRelationshipData, 0, partRelationshipData.Length);
 					zipStream.CloseEntry();

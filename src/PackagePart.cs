@@ -13,6 +13,9 @@ namespace Docs.Excel
 		List<Relationship> relationshipList;
 		byte[] partData;
 		string contentType;
+		// Set by the writers that are given a compression option; Package.Save stores the entry
+		// without compression when it is NotCompressed.
+		internal CompressionOption compression;
 
 
 		internal PackagePart(Package package, Uri partUri, string contentType)

@@ -64,6 +64,8 @@ namespace Docs.Excel
                         else
                             showHeadings = 0;
                     }
+                    else if (attr.Name == "zoomScale")
+                        zoom = Int32.Parse(attr.InnerText);
                     else if (attr.Name == "rightToLeft")
                         if (attr.InnerText == "1")
                             rightToLeft = 1;

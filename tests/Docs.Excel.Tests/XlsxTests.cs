@@ -1,0 +1,160 @@
+using System;
+using System.IO;
+using System.Xml;
+using System.Drawing;
+using System.Drawing.Imaging;
+using ICSharpCode.SharpZipLib.Zip;
+using Docs.Excel;
+using Xunit;
+
+namespace Docs.Excel.Tests
+{
+	public class XlsxTests
+	{
+		[Fact]
+		public void XlsxWrittenToFileAndStreamIsReadBack()
+		{
+			ExcelWorkbook workbook = new ExcelWorkbook();
+			workbook.Options.IsCompressed = false;
+			ExcelWorksheet sheet = workbook.Worksheets.Add("Data");
+			workbook.Worksheets.Add("Other");
+			sheet.Cells[0, 0].Value = "a & <b>";
+			sheet.Cells[0, 1].Value = 12.5;
+			sheet.Cells[0, 2].Value = true;
+			sheet.Cells[0, 3].Value = new DateTime(2020, 5, 17);
+			sheet.Cells[1, 0].Value = "bold";
+			sheet.Cells[1, 0].Style.Font.Bold = true;
+			sheet.Cells[1, 0].Style.Font.Size = 14;
+			sheet.Cells[1, 1].Value = 1234.567;
+			sheet.Cells[1, 1].Style.StringFormat = "#,##0.00";
+			sheet.Cells[1, 2].SetBordersStyles(TypeOfMultipleBorders.Outside, TypeOfBorderLine.Thin, Color.Red);
+			sheet.Cells[1, 3].SetFillColorOfCell(Color.Yellow, Color.Black, TypeOfFillPattern.Solid);
+			sheet.Cells[1, 4].SetFillColorOfCell(Color.Blue, Color.White, TypeOfFillPattern.GradientHorizontal);
+			sheet.Cells[2, 0, 3, 1].IsMerged = true;
+			sheet.Rows[4].Height = 30;
+			sheet.Rows[5].Hidden = true;
+			sheet.Cells[5, 0].Value = "hidden";
+			sheet.Columns[1].Width = 120;
+			sheet.Columns[6].Hidden = true;
+			sheet.Cells[6, 0].Hyperlink.Link = "http://example.com/";
+			sheet.Cells[6, 0].Hyperlink.Tooltip = "tip";
+			sheet.Cells[7, 0].Hyperlink.Link = "Other!B2";
+			sheet.Cells[8, 0].Value = 5.0;
+			sheet.Cells[8, 0].DefinedName = "five";
+			sheet.ViewOptions.PrintArea.SetPrintArea(0, 0, 8, 4);
+			sheet.HorizontalPageBreaks.Add(10);
+			sheet.VerticalPageBreaks.Add(3);
+			sheet.Header.DefaultString = "Head & more";
+			sheet.Footer.FirstPageString = "first";
+			sheet.ViewOptions.Panes.FrozenRow = 1;
+			sheet.ViewOptions.Panes.FrozenColumn = 1;
+			sheet.ViewOptions.Zoom = 150;
+			sheet.ViewOptions.ShowGridLines = false;
+			sheet.ViewOptions.RightToLeft = true;
+			sheet.ViewOptions.Orientation = WorksheetOrientation.Landscape;
+			sheet._ProtectedSheet.IsProtected = true;
+			sheet._ProtectedSheet.FormatCells = true;
+
+			string path = Path.GetTempFileName();
+			workbook.WriteXLSX(path);
+			MemoryStream stream = workbook.WriteXLSX();
+			using (ZipFile zip = new ZipFile(path))
+			{
+				foreach (ZipEntry entry in zip)
+					if (entry.Name.EndsWith(".xml") || entry.Name.EndsWith(".rels"))
+						new XmlDocument().Load(zip.GetInputStream(entry));
+				Assert.Equal(ICSharpCode.SharpZipLib.Zip.CompressionMethod.Stored, zip.GetEntry("xl/worksheets/sheet1.xml").CompressionMethod);
+			}
+
+			foreach (ExcelWorkbook read in new[] { ExcelWorkbook.ReadXLSX(path), ExcelWorkbook.ReadXLSX(stream) })
+			{
+				Assert.Equal(new[] { "Data", "Other", "Trial Version" }, read.Worksheets.Names);
+				ExcelWorksheet s = read.Worksheets[0];
+				Assert.Equal("a & <b>", s.Cells[0, 0].Value);
+				Assert.Equal(12.5, s.Cells[0, 1].Value);
+				Assert.Equal(true, s.Cells[0, 2].Value);
+				Assert.Equal(new DateTime(2020, 5, 17), s.Cells[0, 3].Value);
+				Assert.True(s.Cells[1, 0].Style.Font.Bold);
+				Assert.Equal(14, s.Cells[1, 0].Style.Font.Size);
+				Assert.Equal(1234.567.ToString("#,##0.00"), s.Cells[1, 1].ValueWithFormat());
+				Assert.Equal(TypeOfBorderLine.Thin, s.Cells[1, 2].Style.Borders.LeftLineStyle);
+				Assert.Equal(Color.Red.ToArgb(), s.Cells[1, 2].Style.Borders.BottomLineColor.ToArgb());
+				Assert.Equal(TypeOfFillPattern.Solid, s.Cells[1, 3].Style.PatternFillStyle);
+				Assert.Equal(TypeOfFillPattern.GradientHorizontal, s.Cells[1, 4].Style.PatternFillStyle);
+				Assert.Equal(Color.Blue.ToArgb(), s.Cells[1, 4].Style.BackgroundColor.ToArgb());
+				Assert.True(s.Cells[3, 1].IsMerged);
+				Assert.Equal(30, s.Rows[4].Height);
+				Assert.True(s.Rows[5].Hidden);
+				Assert.Equal(120, s.Columns[1].Width);
+				Assert.True(s.Columns[6].Hidden);
+				Assert.Equal("http://example.com/", s.Cells[6, 0].Hyperlink.Link);
+				Assert.Equal("tip", s.Cells[6, 0].Hyperlink.Tooltip);
+				Assert.Equal("Other!B2", s.Cells[7, 0].Hyperlink.Link);
+				Assert.Equal(5.0, read.GetCellByName("five").Value);
+				int top, left, bottom, right;
+				s.ViewOptions.PrintArea.GetPrintArea(out top, out left, out bottom, out right);
+				Assert.Equal(new[] { 0, 0, 8, 4 }, new[] { top, left, bottom, right });
+				Assert.Equal(10, s.HorizontalPageBreaks[0].Row);
+				Assert.Equal(3, s.VerticalPageBreaks[0].Column);
+				Assert.Equal("Head & more", s.Header.DefaultString);
+				Assert.Equal("first", s.Footer.FirstPageString);
+				Assert.True(s.ViewOptions.Panes.IsFrozenPane);
+				Assert.Equal("B2", s.ViewOptions.Panes.TopLeftCell);
+				Assert.Equal(150, s.ViewOptions.Zoom);
+				Assert.False(s.ViewOptions.ShowGridLines);
+				Assert.True(s.ViewOptions.RightToLeft);
+				Assert.Equal(WorksheetOrientation.Landscape, s.ViewOptions.Orientation);
+				Assert.True(s._ProtectedSheet.IsProtected);
+				Assert.True(s._ProtectedSheet.FormatCells);
+				Assert.False(s._ProtectedSheet.FormatRows);
+			}
+			File.Delete(path);
+		}
+
+		[Fact]
+		public void PicturesAreWrittenAndReadBackWithImageAndAnchor()
+		{
+			string png = Path.GetTempFileName();
+			using (Bitmap bitmap = new Bitmap(200, 100))
+			{
+				using (Graphics graphics = Graphics.FromImage(bitmap))
+					graphics.Clear(Color.Orange);
+				bitmap.Save(png, ImageFormat.Png);
+			}
+			ExcelWorkbook workbook = new ExcelWorkbook();
+			ExcelWorksheet sheet = workbook.Worksheets.Add("Pictures");
+			sheet.Cells[0, 0].Value = "x";
+			sheet.Pictures.Add(png);
+			sheet.Pictures.Add(png);
+			Assert.True(sheet.Pictures.RemoveAt(1));
+			sheet.Pictures.Add(png);
+			Assert.True(sheet.Pictures.Remove(sheet.Pictures[1].Id));
+			Assert.Equal(1, sheet.Pictures.Count);
+			sheet.Pictures[0].SetPosition(1, 2, 6, 5);
+
+			ExcelPictureCollection read = ExcelWorkbook.ReadXLSX(workbook.WriteXLSX()).Worksheets[0].Pictures;
+			Assert.Equal(1, read.Count);
+			Assert.Equal(new Size(200, 100), read[0].Image.Size);
+			Assert.Equal(new[] { 1, 2, 6, 5 }, new[] { read[0].Anchor.From.Row, read[0].Anchor.From.Column, read[0].Anchor.To.Row, read[0].Anchor.To.Column });
+			File.Delete(png);
+		}
+
+		[Fact]
+		public void ReadXlsxOfZipWithoutContentTypesOrOfNoZipFails()
+		{
+			MemoryStream zip = new MemoryStream();
+			ZipOutputStream output = new ZipOutputStream(zip);
+			output.PutNextEntry(new ZipEntry("xl/workbook.xml"));
+			output.Write(new byte[] { 60, 97, 47, 62 }, 0, 4);
+			output.Finish();
+			zip.Position = 0;
+			Assert.Equal("Not found [Content_Types].xml", Assert.Throws<Exception>(() => ExcelWorkbook.ReadXLSX(zip)).Message);
+
+			string path = Path.GetTempFileName();
+			Assert.Equal("The file is empty.", Assert.Throws<ArgumentException>(() => ExcelWorkbook.ReadXLSX(path)).Message);
+			File.WriteAllText(path, "no zip at all");
+			Assert.ThrowsAny<ZipException>(() => ExcelWorkbook.ReadXLSX(path));
+			File.Delete(path);
+		}
+	}
+}
