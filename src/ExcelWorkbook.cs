@@ -97,10 +97,14 @@ namespace Docs.Excel
 			_Worksheets = new ExcelWorksheetCollection(this);
 			_3DRefs = new _3DRefCollection();
 			defineCellNameList = new DefineCellNameCollection(this);
-			if (!Functions.IsInitialized)
-				Functions.InitFunctions();
-			if (!ColorPalette.IsInitialized)
-				ColorPalette.InitPalette();
+			// Workbooks made at once on two threads must not build the shared tables twice.
+			lock (typeof(Functions))
+			{
+				if (!Functions.IsInitialized)
+					Functions.InitFunctions();
+				if (!ColorPalette.IsInitialized)
+					ColorPalette.InitPalette();
+			}
 		}
 
 		///<summary>

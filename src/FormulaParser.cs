@@ -134,7 +134,7 @@ namespace Docs.Excel
 				Expect('!');
 				return Reference(SheetIndex(sheet), cls);
 			}
-			if ((char.IsDigit(c) || c == '.') && !Regex.IsMatch(formula.Substring(pos), @"^\d+\s*:"))
+			if ((char.IsDigit(c) || c == '.') && !Regex.IsMatch(formula.Substring(pos), @"^\d+:"))
 				return Number();
 			string word = ReadWord();
 			if (word == "")

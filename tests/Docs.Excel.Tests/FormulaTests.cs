@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Docs.Excel;
 using Xunit;
 
@@ -79,6 +80,47 @@ namespace Docs.Excel.Tests
 			Assert.Equal(10.0, sheet.Cells["B1"].Value);
 			Assert.Null(sheet.Cells["B1"].RPN);
 			Assert.Equal("Kept!A1+1", FormulaParser.RPNToString(sheet.Cells["B2"].RPN, workbook));
+		}
+
+		[Fact]
+		public void FormulasSurviveXlsAndXlsxRoundTrips()
+		{
+			foreach (bool xls in new[] { true, false })
+			{
+				ExcelWorkbook workbook = new ExcelWorkbook();
+				ExcelWorksheet sheet = NumbersSheet(workbook);
+				workbook.Worksheets.Add("Other sheet").Cells["A1"].Value = 100.0;
+				sheet.Cells[0, 0].DefinedName = "First";
+				sheet.Cells["B1"].Value = "=SUM(A1:A3)*2+'Other sheet'!A1";
+				sheet.Cells["B2"].Value = "=IF(A2>1,\"big\",\"small\")";
+				sheet.Cells["B3"].Value = "=First+MAX(A1:A3)";
+				MemoryStream stream = xls ? workbook.WriteXLS() : workbook.WriteXLSX();
+				stream = new MemoryStream(stream.ToArray());
+				ExcelWorksheet read = (xls ? ExcelWorkbook.ReadXLS(stream, "") : ExcelWorkbook.ReadXLSX(stream)).Worksheets[0];
+				Assert.Equal("=SUM(A1:A3)*2+'Other sheet'!A1", read.Cells["B1"].FormulaString);
+				Assert.Equal(112.0, read.Cells["B1"].Value);
+				Assert.Equal("=IF(A2>1;\"big\";\"small\")", read.Cells["B2"].FormulaString);
+				Assert.Equal("big", read.Cells["B2"].Value);
+				Assert.Equal("=First+MAX(A1:A3)", read.Cells["B3"].FormulaString);
+				Assert.Equal(4.0, read.Cells["B3"].Value);
+			}
+		}
+
+		[Fact]
+		public void SharedFormulasOfReadFilesAreSpreadOverTheirCells()
+		{
+			// shared.xls was written by LibreOffice (SHRFMLA with ptgRefN); shared.xlsx holds
+			// <f t="shared"> with cached values 0 in B2:B4.
+			foreach (string name in new[] { "shared.xls", "shared.xlsx" })
+			{
+				string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Files", name);
+				ExcelWorksheet sheet = (name.EndsWith("x") ? ExcelWorkbook.ReadXLSX(path) : ExcelWorkbook.ReadXLS(path)).Worksheets[0];
+				Assert.Equal("=A4*2", sheet.Cells["B4"].FormulaString);
+				Assert.Equal(8.0, sheet.Cells["B4"].Value);
+				Assert.Equal(4.0, sheet.Cells["B2"].Value);
+				Assert.Equal("=SUM(A1:A3)+Other!A1", sheet.Cells["C1"].FormulaString);
+				Assert.Equal(106.0, sheet.Cells["C1"].Value);
+			}
 		}
 
 		[Fact]
