@@ -1395,9 +1395,9 @@ namespace Docs.Excel
 
                         // A text result needs a STRING record right after the FORMULA record,
                         // carrying the text itself.
-                        writer.Write((Int16)BIFF8Types.STRING);
+                        writer.NotCryptedWrite((Int16)BIFF8Types.STRING);
                         byte[] StringBytes = StringFactory.GetUnicodeBytes(Value.ToString(), TypeOfInputString.FormulaOrSST);
-                        writer.Write((Int16)StringBytes.Length);
+                        writer.NotCryptedWrite((Int16)StringBytes.Length);
                         writer.Write(StringBytes);
                     }
                     break;

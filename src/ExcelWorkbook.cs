@@ -625,7 +625,7 @@ namespace Docs.Excel
 									break;
 								case 0x0006:
 									//Formula
-									FORMULA formula = new FORMULA(gbrec, workbookStream);
+									FORMULA formula = new FORMULA(gbrec, workbookStream, encrypt ? decrypter : null);
 									int formula_xfIndex = formula.BasicProperts.XfIndex;
 									int formula_rowIndex = formula.BasicProperts.RowIndex;
 									int formula_colIndex = formula.BasicProperts.ColumnIndex;

@@ -12,7 +12,7 @@ namespace Docs.Excel
 		private short			FormulaLen;
 		public byte[]			FormulaData;
 
-		public FORMULA(GenericBiff Biff, Stream DataStream)
+		public FORMULA(GenericBiff Biff, Stream DataStream, BiffDecrypter Decrypter)
 		{
 			try
 			{
@@ -31,7 +31,7 @@ namespace Docs.Excel
 
 				// The cached result may not be a number, so it is decoded only after the whole
 				// record is read.
-				Num = ValidValue((double)Num, DataStream);
+				Num = ValidValue((double)Num, DataStream, Decrypter);
 			}
 			catch (Exception e)
 			{
@@ -39,7 +39,7 @@ namespace Docs.Excel
 			}
 		}
 		
-		public object ValidValue(double Value, Stream DataStream)
+		public object ValidValue(double Value, Stream DataStream, BiffDecrypter Decrypter)
 		{
 			object ResultValue = null;
 			byte[] Bytes = BitConverter.GetBytes(Value);
@@ -54,9 +54,14 @@ namespace Docs.Excel
 					case 0 :
 					{
 						// A string result sits in a later record with id 0x0207. Records up to it
-						// are consumed from DataStream.
+						// are consumed from DataStream, decrypted in step when the file has a password.
 						GenericBiff gBiff = new GenericBiff(DataStream);
-						while (gBiff.Id != 0x0207) gBiff = new GenericBiff(DataStream);
+						if (Decrypter != null) gBiff = Decrypter.Decrypt(gBiff);
+						while (gBiff.Id != 0x0207)
+						{
+							gBiff = new GenericBiff(DataStream);
+							if (Decrypter != null) gBiff = Decrypter.Decrypt(gBiff);
+						}
 						StringRecord StringRecord = new StringRecord(gBiff);
 						ResultValue = StringRecord.UserString;
 					}

@@ -85,9 +85,11 @@ namespace Docs.Excel.Tests
 		[Fact]
 		public void FormulasSurviveXlsAndXlsxRoundTrips()
 		{
-			foreach (bool xls in new[] { true, false })
+			foreach (string kind in new[] { "xls", "xlsx", "xls with password" })
 			{
+				bool xls = kind != "xlsx";
 				ExcelWorkbook workbook = new ExcelWorkbook();
+				workbook.password = kind == "xls with password" ? "secret" : "";
 				ExcelWorksheet sheet = NumbersSheet(workbook);
 				workbook.Worksheets.Add("Other sheet").Cells["A1"].Value = 100.0;
 				sheet.Cells[0, 0].DefinedName = "First";
@@ -96,7 +98,7 @@ namespace Docs.Excel.Tests
 				sheet.Cells["B3"].Value = "=First+MAX(A1:A3)";
 				MemoryStream stream = xls ? workbook.WriteXLS() : workbook.WriteXLSX();
 				stream = new MemoryStream(stream.ToArray());
-				ExcelWorksheet read = (xls ? ExcelWorkbook.ReadXLS(stream, "") : ExcelWorkbook.ReadXLSX(stream)).Worksheets[0];
+				ExcelWorksheet read = (xls ? ExcelWorkbook.ReadXLS(stream, workbook.password) : ExcelWorkbook.ReadXLSX(stream)).Worksheets[0];
 				Assert.Equal("=SUM(A1:A3)*2+'Other sheet'!A1", read.Cells["B1"].FormulaString);
 				Assert.Equal(112.0, read.Cells["B1"].Value);
 				Assert.Equal("=IF(A2>1;\"big\";\"small\")", read.Cells["B2"].FormulaString);
@@ -134,6 +136,8 @@ namespace Docs.Excel.Tests
 			Assert.Throws<AddressOfCellException>(() => sheet.Cells["B1"].Value = "=Missing!A1");
 			sheet.Cells["A4"].Value = "text";
 			Assert.Throws<OperandOfFunctionException>(() => sheet.Cells["B1"].Value = "=SUM(A1:A4)");
+			// VLOOKUP (id 102) read from a file: known to BIFF8, not to the function classes.
+			Assert.Throws<IdOfFunctionException>(() => FormulaParser.Calculate(new byte[] { 0x42, 0x00, 0x66, 0x00 }, sheet));
 		}
 	}
 }
