@@ -97,10 +97,14 @@ namespace Docs.Excel
 			_Worksheets = new ExcelWorksheetCollection(this);
 			_3DRefs = new _3DRefCollection();
 			defineCellNameList = new DefineCellNameCollection(this);
-			if (!Functions.IsInitialized)
-				Functions.InitFunctions();
-			if (!ColorPalette.IsInitialized)
-				ColorPalette.InitPalette();
+			// Workbooks made at once on two threads must not build the shared tables twice.
+			lock (typeof(Functions))
+			{
+				if (!Functions.IsInitialized)
+					Functions.InitFunctions();
+				if (!ColorPalette.IsInitialized)
+					ColorPalette.InitPalette();
+			}
 		}
 
 		///<summary>
@@ -621,7 +625,7 @@ namespace Docs.Excel
 									break;
 								case 0x0006:
 									//Formula
-									FORMULA formula = new FORMULA(gbrec, workbookStream);
+									FORMULA formula = new FORMULA(gbrec, workbookStream, encrypt ? decrypter : null);
 									int formula_xfIndex = formula.BasicProperts.XfIndex;
 									int formula_rowIndex = formula.BasicProperts.RowIndex;
 									int formula_colIndex = formula.BasicProperts.ColumnIndex;
@@ -1462,7 +1466,7 @@ namespace Docs.Excel
 						case "selectLockedCells":
 							if (attr.Value == "1") Worksheet._ProtectedSheet.SelectLockedCells = false;
 							break;
-						case "selectUnlockedCell":
+						case "selectUnlockedCells":
 							if (attr.Value == "1") Worksheet._ProtectedSheet.SelectUnlockedCells = false;
 							break;
 						case "sort":
@@ -1890,7 +1894,7 @@ namespace Docs.Excel
 								else
 								{
 									//Formula part correct string.
-									cells[k]._FormulaString = result;
+									cells[k]._FormulaString = "=" + result;
 									cells[k].ReCountFormula();									
 								}
 							}
@@ -2175,6 +2179,7 @@ namespace Docs.Excel
 
 			if(password != string.Empty)
 				Stream = EncryptPackageStream(Stream);
+			Stream.Position = 0;
 			OnProgress(100 - progressing);
 			return Stream;
 		}
