@@ -2350,6 +2350,7 @@ namespace Docs.Excel
 
 		private void WriteCSV(Stream csvStream)
 		{
+			progressing = 0;
 			object tempObject;
 			BinaryWriter bs = new BinaryWriter(csvStream, Options.CsvCharacterEncoding);
 			string temp = "";
