@@ -1315,6 +1315,11 @@ namespace Docs.Excel
                     this._Value = value.ToString();
                     this._CellType = TypeOfCells.LabelSST;
                 }
+                // Formulas that use this cell are recounted for a value of any type, as the text
+                // branch above does for text.
+                if (!(value is String))
+                    foreach (BasicExcelCell cell in UsedInCells.ToArray())
+                        ParentWsheet.ParentWbook._Worksheets[cell.CellIndex.WsheetIndex].Rows[cell.CellIndex.RowIndex][cell.CellIndex.ColumnIndex].ReCountFormula();
             }
         }
         /// <summary>

@@ -25,9 +25,9 @@ namespace Docs.Excel {
         /// <param name="Values">array of function parameters</param>
         /// <returns>function value</returns>
         public override object Calculate(object[] Values) {
-            // The argument is turned into text before Functions.IsBool sees it, and that result is
-            // returned as is. A null argument throws on ToString.
-            return Functions.IsBool(Values[0].ToString());
+            // The argument is turned into text; only "true" or "TRUE" gives false. A null argument
+            // throws on ToString.
+            return !(Values[0].ToString() == "true" || Values[0].ToString() == "TRUE");
         }
     }
 }

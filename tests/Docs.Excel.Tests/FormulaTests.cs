@@ -32,6 +32,8 @@ namespace Docs.Excel.Tests
 			Assert.Equal("big 3", sheet.Cells["B2"].Value);
 			Assert.Equal(-4.0, sheet.Cells["B3"].Value);
 			Assert.Equal("=SUM(A1:A3)*2", sheet.Cells["B1"].FormulaString);
+			sheet.Cells["C1"].Value = "=NOT(A1<2)";
+			Assert.Equal(false, sheet.Cells["C1"].Value);
 
 			byte[] rpn = sheet.Cells["B3"].RPN;
 			Assert.Equal("MAX(A1;A2;5;A3)-'Other sheet'!B2+First", FormulaParser.RPNToString(rpn, workbook));
@@ -39,8 +41,8 @@ namespace Docs.Excel.Tests
 			sheet.Cells[2, 0].Value = "1";
 			Assert.Equal(8.0, sheet.Cells["B1"].Value);
 			sheet.Cells[2, 0].Value = 2.5;
-			sheet.Cells["B2"].Value = sheet.Cells["B2"].FormulaString;
 			Assert.Equal("small", sheet.Cells["B2"].Value);
+			Assert.Equal(11.0, sheet.Cells["B1"].Value);
 		}
 
 		[Fact]
