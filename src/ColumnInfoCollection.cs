@@ -294,12 +294,14 @@ namespace Docs.Excel
 
         internal void InsertColumnDescriptor(int index, ColumnDescriptor descriptor)
         {
-            // Assumes keys run from 0 to Count - 1 without gaps, because a missing key throws. The
-            // loop walks downward so each entry is copied up before its slot is overwritten.
-            for (int i = columnDescriptorList.Keys.Count - 1; i >= index; i--)
+            // The loop walks the keys downward so each entry is moved up before its slot is
+            // overwritten; keys may have gaps.
+            IList<int> keys = columnDescriptorList.Keys;
+            for (int i = keys.Count - 1; i >= 0 && keys[i] >= index; i--)
             {
-                columnDescriptorList[i].ColumnIndex++;
-                columnDescriptorList[i + 1] = columnDescriptorList[i];
+                ColumnDescriptor moved = columnDescriptorList[keys[i]];
+                columnDescriptorList.Remove(moved.ColumnIndex++);
+                columnDescriptorList[moved.ColumnIndex] = moved;
             }
             columnDescriptorList[index] = descriptor;
         }

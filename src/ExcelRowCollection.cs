@@ -189,13 +189,14 @@ namespace Docs.Excel
             //***************Rebuild row index*************************
             ExcelRow[] Rows = this.GetRows();
             ExcelRow Row;
-            for (int i = 0; i < Rows.Length; i++)
+            for (int i = Rows.Length - 1; i >= 0; i--)
             {
                 Row = Rows[i];
-                // Rows come in ascending order, so each shifted row overwrites the key of the next
-                // row before that row has moved; only the last shifted row's key stays free.
+                // Rows go in descending order, so each shifted row leaves its key before the row
+                // below it moves there; rows may have gaps.
                 if (Row.RowIndex >= RowIndex)
                 {
+                    this.Rows.Remove(Row.RowIndex);
                     Row.RowIndex++;
                     this.Rows[Row.RowIndex] = Row;
                     BasicExcelCell[] Cells = Row.GetCells();

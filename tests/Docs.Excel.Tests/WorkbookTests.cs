@@ -64,8 +64,14 @@ namespace Docs.Excel.Tests
 			ExcelWorksheet sheet = new ExcelWorkbook().Worksheets.Add("Data");
 			sheet.Cells[0, 0].Value = "a";
 			sheet.Cells[1, 0].Value = "b";
+			sheet.Cells[3, 2].Value = "c";
 			sheet.Rows.Insert(0);
 			Assert.Equal("a", sheet.Cells[1, 0].Value);
+			Assert.Equal("c", sheet.Cells[4, 2].Value);
+			Assert.Null(sheet.Cells[3, 2].Value);
+			sheet.Columns.Insert(1);
+			Assert.Equal("c", sheet.Cells[4, 3].Value);
+			sheet.Columns.Remove(1);
 			sheet.Rows.Remove(1);
 			Assert.Equal("b", sheet.Cells[1, 0].Value);
 			sheet.Columns.Insert(0);
