@@ -869,7 +869,7 @@ namespace Docs.Excel
         {
             ExcelCell[] Result = new ExcelCell[this.UsingCells.Count];
             for (int i = 0; i < Result.Length; i++)
-                Result[i] = ParentWsheet._Rows[UsingCells[i]._CellIndex.RowIndex].Cells[UsingCells[i]._CellIndex.ColumnIndex];
+                Result[i] = ParentWsheet.ParentWbook._Worksheets[UsingCells[i]._CellIndex.WsheetIndex]._Rows[UsingCells[i]._CellIndex.RowIndex].Cells[UsingCells[i]._CellIndex.ColumnIndex];
 
             return Result;
         }

@@ -66,6 +66,7 @@ namespace Docs.Excel
                         FormulaParser.ReplaceRef(ref cell._RPN, Index, false, false);
 
             }
+            ParentWsheet.ParentWbook.RecountFormulas();
         }
         /// <summary>
         /// Перемещение указанной колонки в указанную позицию.
@@ -118,6 +119,7 @@ namespace Docs.Excel
                         FormulaParser.ReplaceRef(ref cell._RPN, Index, false, true);
 
             }
+            ParentWsheet.ParentWbook.RecountFormulas();
         }
 
 

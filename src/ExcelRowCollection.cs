@@ -118,6 +118,7 @@ namespace Docs.Excel
                 // array, including the cells of the removed row.
                 foreach (BasicExcelCell cell in Cells) if (cell.IsFormula) FormulaParser.ReplaceRef(ref cell._RPN, RowIndex, true, false);
             }
+            ParentWsheet.ParentWbook.RecountFormulas();
             //************************************************************************
         }
         /// <summary>
@@ -215,6 +216,7 @@ namespace Docs.Excel
                 // row.
                 foreach (BasicExcelCell cell in Cells) if (cell.IsFormula) FormulaParser.ReplaceRef(ref cell._RPN, RowIndex, true, true);
             }
+            ParentWsheet.ParentWbook.RecountFormulas();
             //************************************************************************
         }
         /// <summary>

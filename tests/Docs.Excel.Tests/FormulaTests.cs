@@ -50,9 +50,10 @@ namespace Docs.Excel.Tests
 		{
 			ExcelWorkbook workbook = new ExcelWorkbook();
 			ExcelWorksheet sheet = NumbersSheet(workbook);
-			sheet.Cells["C1"].Value = "=A1+SUM(A2:A3)";
+			workbook.Worksheets.Add("Other").Cells["A1"].Value = 4.0;
+			sheet.Cells["C1"].Value = "=A1+SUM(A2:A3)+Other!A1";
 			ExcelCell[] used = sheet.Cells["C1"].GetTracePrecedents();
-			Assert.Equal(new object[] { 1.0, 2.0, 3.0 }, Array.ConvertAll(used, c => c.Value));
+			Assert.Equal(new object[] { 1.0, 2.0, 3.0, 4.0 }, Array.ConvertAll(used, c => c.Value));
 		}
 
 		[Fact]
@@ -63,10 +64,13 @@ namespace Docs.Excel.Tests
 			sheet.Cells["B3"].Value = "=A1+SUM($A$2:A3)";
 			sheet.Rows.Insert(1);
 			sheet.Columns.Insert(0);
-			Assert.Equal("B1+SUM($B$3:B4)", FormulaParser.RPNToString(sheet.Cells["C4"].RPN, workbook));
-			sheet.Rows.Remove(0);
+			Assert.Equal("=B1+SUM($B$3:B4)", sheet.Cells["C4"].FormulaString);
+			sheet.Rows.Remove(1);
 			sheet.Columns.Remove(0);
-			Assert.Equal("#REF!+SUM($A$2:A3)", FormulaParser.RPNToString(sheet.Cells["B3"].RPN, workbook));
+			Assert.Equal("=A1+SUM($A$2:A3)", sheet.Cells["B3"].FormulaString);
+			sheet.Rows.Remove(0);
+			Assert.Null(sheet.Cells["B2"].RPN);
+			Assert.Equal(6.0, sheet.Cells["B2"].Value);
 		}
 
 		[Fact]
