@@ -27,7 +27,7 @@ namespace Example
 			sheet.Cells[2, 0].Value = "Cake";
 			sheet.Cells[2, 1].Value = 4.25;
 			sheet.Cells[3, 0].Value = "Total";
-			sheet.Cells[3, 1].FormulaString = "=SUM(B2:B3)";
+			sheet.Cells[3, 1].Value = "=SUM(B2:B3)";
 			sheet.Cells[3, 1].Style.StringFormat = "0.00";
 			sheet.Cells[4, 0].Value = new DateTime(2026, 12, 13);
 			sheet.Cells[5, 0, 5, 1].IsMerged = true;
