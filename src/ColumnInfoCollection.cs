@@ -66,13 +66,13 @@ namespace Docs.Excel
                             if (!int.TryParse(attribute.Value, out style)) throw new ExcelDataFormatException("Incorrect value of width - attribute. Value of width - attribute = " + attribute.Value + ".");
                             break;
                         case "customWidth":
-                            if (!byte.TryParse(attribute.Value, out customWidth)) throw new ExcelDataFormatException("Incorrect value of width - attribute. Value of width - attribute = " + attribute.Value + ".");
+                            if (!byte.TryParse(XmlBoolean.ToBit(attribute.Value), out customWidth)) throw new ExcelDataFormatException("Incorrect value of width - attribute. Value of width - attribute = " + attribute.Value + ".");
                             break;
                         case "hidden":
-                            if (!byte.TryParse(attribute.Value, out hidden)) throw new ExcelDataFormatException("Incorrect value of hidden - attribute. Value of hidden - attribute = " + attribute.Value + ".");
+                            if (!byte.TryParse(XmlBoolean.ToBit(attribute.Value), out hidden)) throw new ExcelDataFormatException("Incorrect value of hidden - attribute. Value of hidden - attribute = " + attribute.Value + ".");
                             break;
                         case "bestFit":
-                            if (!byte.TryParse(attribute.Value, out bestFit)) throw new ExcelDataFormatException("Incorrect value of hidden - attribute. Value of hidden - attribute = " + attribute.Value + ".");
+                            if (!byte.TryParse(XmlBoolean.ToBit(attribute.Value), out bestFit)) throw new ExcelDataFormatException("Incorrect value of hidden - attribute. Value of hidden - attribute = " + attribute.Value + ".");
                             break;
                         // These attributes are accepted and ignored. Any other attribute name
                         // throws.

@@ -662,10 +662,10 @@ namespace Docs.Excel
                         break;
                     case "hidden":
                         int hidden;
-                        if (!int.TryParse(_attr.Value, out hidden))
+                        if (!int.TryParse(XmlBoolean.ToBit(_attr.Value), out hidden))
                             throw new ExcelDataFormatException("Incorrect value of s - attribute. Value of s - attribute = " + _attr.Value + ".");
-                        // Only 1 hides the row. Any other integer shows it, and a non-integer
-                        // throws.
+                        // Only 1 or "true" hides the row. Any other integer or "false" shows it, and
+                        // anything else throws.
                         Options.ZeroHeight = hidden == 1 ? true : false;
                         break;
                     default: break;

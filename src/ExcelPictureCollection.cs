@@ -191,8 +191,8 @@ namespace Docs.Excel
                 }
                 else if (Picture.ImageType == ImageTypeEnum.Chart)
                 {
-                    // Charts are numbered from 1 in list order, and the number names both the
-                    // relationship target and the chart part.
+                    // Charts are numbered from 1 in list order, and the sheet's number and this one
+                    // name both the relationship target and the chart part, as chart1_1.xml.
                     ++NumberOfChart;
                     sw.Write(@"<xdr:graphicFrame macro=""""><xdr:nvGraphicFramePr><xdr:cNvPr ");
                     sw.Write("id=\"" + Picture.Id.ToString() + "\" ");
@@ -203,7 +203,7 @@ namespace Docs.Excel
                     // to cells of the anchor.
                     sw.Write(@"<xdr:xfrm><a:off x=""0"" y=""0"" /><a:ext cx=""0"" cy=""0"" /></xdr:xfrm>");
                     sw.Write(@"<a:graphic><a:graphicData uri=""http://schemas.openxmlformats.org/drawingml/2006/chart"">");
-                    Uri ChartUri = new Uri("../charts/chart" + NumberOfChart.ToString() + ".xml", UriKind.Relative);
+                    Uri ChartUri = new Uri("../charts/chart" + (ParentWorksheet.WorksheetNumber + 1) + "_" + NumberOfChart.ToString() + ".xml", UriKind.Relative);
                     Relationship ChartRelation = Drawing.CreateRelationship(ChartUri, TargetMode.Internal, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chart");
                     sw.Write(@"<c:chart xmlns:c=""http://schemas.openxmlformats.org/drawingml/2006/chart"" xmlns:r=""http://schemas.openxmlformats.org/officeDocument/2006/relationships"" r:id=""" + ChartRelation.Id + @""" />");
 

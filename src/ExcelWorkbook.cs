@@ -1355,7 +1355,7 @@ namespace Docs.Excel
 					switch (xmlattr.Name)
 					{
 						case "differentFirst":
-							if (xmlattr.Value == "1")
+							if (XmlBoolean.ToBit(xmlattr.Value) == "1")
 							{
 								Worksheet._Header.IsDifferentFirst = true;
 								Worksheet._Footer.IsDifferentFirst = true;
@@ -1367,7 +1367,7 @@ namespace Docs.Excel
 							}
 							break;
 						case "differentOddEven":
-							if (xmlattr.Value == "1")
+							if (XmlBoolean.ToBit(xmlattr.Value) == "1")
 							{
 								Worksheet._Header.IsDifferentOddEven = true;
 								Worksheet._Footer.IsDifferentOddEven = true;
@@ -1421,6 +1421,9 @@ namespace Docs.Excel
 				Worksheet._ProtectedSheet.Objects = true;
 				Worksheet._ProtectedSheet.Scenarios = true;
 
+				// The cases below compare with "1"/"0"; ST_Boolean may also be "true"/"false".
+				foreach (XmlAttribute attr in xmlnodecole[0].Attributes)
+					attr.Value = XmlBoolean.ToBit(attr.Value);
 				foreach (XmlAttribute attr in xmlnodecole[0].Attributes)
 					switch (attr.Name)
 					{
@@ -2155,6 +2158,7 @@ namespace Docs.Excel
 
 			MemoryStream Stream = new MemoryStream();
 			Package excelDocument = new Package(Stream);
+			excelDocument.compression = Options.GetCompressionXLSX();
 			Uri WBookUri = new Uri("/xl/workbook.xml", UriKind.Relative);
 
 			//create sstPart and fill
@@ -2203,6 +2207,7 @@ namespace Docs.Excel
 			Uri WbookUri = new Uri("/xl/workbook.xml", UriKind.Relative);
 			PackagePart WorkbookPart = package.CreatePart(WbookUri,
 								 "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml");
+			WorkbookPart.compression = Options.GetCompressionXLSX();
 			MemoryStream Stream = new MemoryStream();
 			StreamWriter wb = new StreamWriter(Stream, Encoding.UTF8);
 
@@ -2265,6 +2270,7 @@ namespace Docs.Excel
 		{
 			Uri tmpUri = new Uri("/xl/styles.xml", UriKind.Relative);
 			PackagePart StylesPart = package.CreatePart(tmpUri, "application/vnd.openxmlformats-officedocument.spreadsheetml.styles+xml");
+			StylesPart.compression = Options.GetCompressionXLSX();
 			MemoryStream Stream = new MemoryStream();
 			StreamWriter sw = new StreamWriter(Stream, Encoding.UTF8);
 			sw.Write("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\" ?>");

@@ -20,6 +20,9 @@ namespace Docs.Excel
 		SortedList<string, string> defaultContentTypes;
 		SortedList<string, string> overrideContentTypes;
 		Stream basePackageStream;
+		// Set by the writer like PackagePart.compression; Save stores [Content_Types].xml and
+		// _rels/.rels without compression when it is NotCompressed.
+		internal CompressionOption compression;
 
 
 		internal Package(Stream basePackageStream)
@@ -162,12 +165,14 @@ namespace Docs.Excel
 
 			byte[] data_ContentType = CreateContentTypeXml();
 			ZipEntry data_ContentTypeEntry = new ZipEntry("[Content_Types].xml");
+			if (this.compression == CompressionOption.NotCompressed) data_ContentTypeEntry.CompressionMethod = ICSharpCode.SharpZipLib.Zip.CompressionMethod.Stored;
 			zipStream.PutNextEntry(data_ContentTypeEntry);
 			zipStream.Write(data_ContentType, 0, data_ContentType.Length);
 			zipStream.CloseEntry();
 
 			byte[] data_Relationship = CreateRelationshipXmlDocument(this.relationshipList);
 			ZipEntry data_RelationshipEntry = new ZipEntry("_rels/.rels");
+			data_RelationshipEntry.CompressionMethod = data_ContentTypeEntry.CompressionMethod;
 			zipStream.PutNextEntry(data_RelationshipEntry);
 			zipStream.Write(data_Relationship, 0, data_Relationship.Length);
 			zipStream.CloseEntry();
@@ -201,7 +206,8 @@ namespace Docs.Excel
 					entryStream.Write(buffer, 0, count);
 					}
 				data = entryStream.ToArray();
-				partList.Add(entry.Name, data);
+				// Folder entries, which some zip tools add, are no parts.
+				if (!entry.IsDirectory) partList.Add(entry.Name, data);
 
 				entry = zip.GetNextEntry();
 				} while (entry != null);

@@ -241,6 +241,7 @@ namespace Docs.Excel
 		{
 			PackagePart part = package.CreatePart(new Uri("/xl/sharedStrings.xml", UriKind.Relative),
 				"application/vnd.openxmlformats-officedocument.spreadsheetml.sharedStrings+xml");
+			part.compression = compression;
 			MemoryStream stream = new MemoryStream();
 			StreamWriter sw = new StreamWriter(stream, Encoding.UTF8);
 			sw.Write("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\" ?>");

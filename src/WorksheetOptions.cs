@@ -40,7 +40,7 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// Attributes are read before child nodes. Only the exact text "1" turns grid lines or
+        /// Attributes are read before child nodes. Only "1" or "true" turns grid lines or
         /// headings on; any other value turns them off. rightToLeft is only ever switched on here,
         /// never back to 0.
         /// </summary>
@@ -52,14 +52,14 @@ namespace Docs.Excel
                 {
                     if (attr.Name == "showGridLines")
                     {
-                        if (attr.InnerText == "1")
+                        if (XmlBoolean.ToBit(attr.InnerText) == "1")
                             showGridLines = 1;
                         else
                             showGridLines = 0;
                     }
                     else if (attr.Name == "showRowColHeaders")
                     {
-                        if (attr.InnerText == "1")
+                        if (XmlBoolean.ToBit(attr.InnerText) == "1")
                             showHeadings = 1;
                         else
                             showHeadings = 0;
@@ -67,7 +67,7 @@ namespace Docs.Excel
                     else if (attr.Name == "zoomScale")
                         zoom = Int32.Parse(attr.InnerText);
                     else if (attr.Name == "rightToLeft")
-                        if (attr.InnerText == "1")
+                        if (XmlBoolean.ToBit(attr.InnerText) == "1")
                             rightToLeft = 1;
                 }
                 catch (Exception)

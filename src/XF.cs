@@ -215,9 +215,9 @@ namespace Docs.Excel
                 switch (xmlAttribute.Name)
                 {
                     case "applyAlignment":
-                        // The alignment child is read only when applyAlignment is "1"; otherwise
+                        // The alignment child is read only when applyAlignment is "1" or "true"; otherwise
                         // the defaults above stay.
-                        if (xmlAttribute.Value == "1")
+                        if (XmlBoolean.ToBit(xmlAttribute.Value) == "1")
                             foreach (XmlNode childNode in xmlnodelist)
                                 if (childNode.Name == "alignment")
                                     SetAlignment(childNode);
@@ -230,7 +230,7 @@ namespace Docs.Excel
                     case "applyProtection":
                         // This only enables reading the protection child after the loop. Without
                         // it Locked stays 1.
-                        if (xmlAttribute.Value == "1")
+                        if (XmlBoolean.ToBit(xmlAttribute.Value) == "1")
                             locked = true;
                         break;
 
@@ -291,9 +291,9 @@ namespace Docs.Excel
 						{
 							if(xmlAttribute.Name == "locked")
 							{
-								// Only "0" unlocks; any other value, or no locked attribute,
+								// Only "0" or "false" unlocks; any other value, or no locked attribute,
 								// leaves Locked at 1.
-								if(xmlAttribute.Value == "0")
+								if(XmlBoolean.ToBit(xmlAttribute.Value) == "0")
 									Locked = 0;
 								else
 									Locked = 1;
@@ -306,7 +306,7 @@ namespace Docs.Excel
 
 		/// <summary>
 		/// Copies alignment attributes onto the fields. An unknown name throws, and the boolean
-		/// attributes treat only "1" as true.
+		/// attributes treat only "1" or "true" as true.
 		/// </summary>
 		private void SetAlignment(XmlNode AlignmentNode)
 		{
@@ -327,7 +327,7 @@ namespace Docs.Excel
 						break;
 
 					case "justifyLastLine":
-						if(xmlAlignmentAttribute.Value == "1")
+						if(XmlBoolean.ToBit(xmlAlignmentAttribute.Value) == "1")
 							JustLast = 1;
 						else
 							JustLast = 0;
@@ -343,7 +343,7 @@ namespace Docs.Excel
 					case "relativeIndent": break;
 
 					case "shrinkToFit":
-						if(xmlAlignmentAttribute.Value == "1")
+						if(XmlBoolean.ToBit(xmlAlignmentAttribute.Value) == "1")
 							ShrinkToFit = 1;
 						else
 							ShrinkToFit = 0;
@@ -359,7 +359,7 @@ namespace Docs.Excel
 						break;
 					
 					case "wrapText":
-						if(xmlAlignmentAttribute.Value == "1")
+						if(XmlBoolean.ToBit(xmlAlignmentAttribute.Value) == "1")
 							Wrapped = 1;
 						else
 							Wrapped = 0;

@@ -37,9 +37,9 @@ namespace Docs.Excel
 				ColorPalette.GetColor(ExcelColor.Automatic);
 			foreach (XmlAttribute attr in BorderNode.Attributes)
 			{
-				if (attr.Name == "diagonalDown" && attr.Value == "1")
+				if (attr.Name == "diagonalDown" && XmlBoolean.ToBit(attr.Value) == "1")
 					Diagonal |= (byte)TypeOfDiagonal.Down;
-				else if (attr.Name == "diagonalUp" && attr.Value == "1")
+				else if (attr.Name == "diagonalUp" && XmlBoolean.ToBit(attr.Value) == "1")
 					Diagonal |= (byte)TypeOfDiagonal.Up;
 			}
 			foreach (XmlNode side in BorderNode.ChildNodes)

@@ -61,9 +61,11 @@ namespace Docs.Excel.Tests
 			using (ZipFile zip = new ZipFile(path))
 			{
 				foreach (ZipEntry entry in zip)
+				{
 					if (entry.Name.EndsWith(".xml") || entry.Name.EndsWith(".rels"))
 						new XmlDocument().Load(zip.GetInputStream(entry));
-				Assert.Equal(ICSharpCode.SharpZipLib.Zip.CompressionMethod.Stored, zip.GetEntry("xl/worksheets/sheet1.xml").CompressionMethod);
+					Assert.Equal(ICSharpCode.SharpZipLib.Zip.CompressionMethod.Stored, entry.CompressionMethod);
+				}
 			}
 
 			foreach (ExcelWorkbook read in new[] { ExcelWorkbook.ReadXLSX(path), ExcelWorkbook.ReadXLSX(stream) })
@@ -109,6 +111,54 @@ namespace Docs.Excel.Tests
 				Assert.False(s._ProtectedSheet.FormatRows);
 			}
 			File.Delete(path);
+		}
+
+		[Fact]
+		public void XlsxWrittenByLibreOfficeIsRead()
+		{
+			// Files/libreoffice.xlsx was written by LibreOffice Calc, whose boolean attributes are
+			// "true"/"false"; the copy adds a folder entry as some zip tools do.
+			string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Files", "libreoffice.xlsx");
+			MemoryStream withFolder = new MemoryStream();
+			ZipOutputStream output = new ZipOutputStream(withFolder);
+			output.PutNextEntry(new ZipEntry("xl/"));
+			using (ZipFile zip = new ZipFile(path))
+				foreach (ZipEntry entry in zip)
+				{
+					output.PutNextEntry(new ZipEntry(entry.Name));
+					zip.GetInputStream(entry).CopyTo(output);
+				}
+			output.Finish();
+			withFolder.Position = 0;
+
+			foreach (ExcelWorkbook read in new[] { ExcelWorkbook.ReadXLSX(path), ExcelWorkbook.ReadXLSX(withFolder) })
+			{
+				Assert.Equal(new[] { "Data", "Two" }, read.Worksheets.Names);
+				ExcelWorksheet s = read.Worksheets[0];
+				Assert.Equal("Name", s.Cells[0, 0].Value);
+				Assert.Equal(12.5, s.Cells[0, 1].Value);
+				Assert.Equal(new DateTime(2020, 5, 17), s.Cells[0, 2].Value);
+				Assert.Equal("=B1*2", s.Cells[0, 3].FormulaString);
+				Assert.Equal(25.0, s.Cells[0, 3].Value);
+				Assert.True(s.Cells[1, 0].Style.Font.Bold);
+				Assert.Equal(TypeOfBorderLine.Thin, s.Cells[1, 1].Style.Borders.LeftLineStyle);
+				Assert.Equal(Color.Red.ToArgb(), s.Cells[1, 1].Style.Borders.LeftLineColor.ToArgb());
+				Assert.Equal(TypeOfFillPattern.Solid, s.Cells[1, 2].Style.PatternFillStyle);
+				Assert.Equal(Color.Yellow.ToArgb(), s.Cells[1, 2].Style.BackgroundColor.ToArgb());
+				Assert.True(s.Cells[2, 1].IsMerged);
+				Assert.Equal("http://example.com/", s.Cells[2, 2].Hyperlink.Link);
+				Assert.Equal(38, s.Rows[1].Height);
+				Assert.True(s.Rows[3].Hidden);
+				Assert.False(s.Rows[4].Hidden);
+				Assert.Equal(120, s.Columns[0].Width);
+				Assert.True(s.Columns[3].Hidden);
+				Assert.Equal(true, s.Cells[4, 1].Value);
+				Assert.True(s.Cells[4, 2].Style.WrapText);
+				Assert.True(s.ViewOptions.ShowGridLines);
+				Assert.True(s._ProtectedSheet.IsProtected);
+				Assert.False(s._ProtectedSheet.Objects);
+				Assert.Equal(7.0, read.Worksheets[1].Cells[0, 0].Value);
+			}
 		}
 
 		[Fact]
