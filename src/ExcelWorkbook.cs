@@ -482,7 +482,7 @@ namespace Docs.Excel
 									break;
 								case 0x00fc:
 									//SST
-									Sst = new SST(gbrec, workbookStream, Fonts, this);
+									Sst = new SST(gbrec, workbookStream, Fonts, this, encrypt ? decrypter : null);
 									break;
 								case 0x01AE:
 									//Supbook

@@ -69,10 +69,11 @@ namespace Docs.Excel
 
 		/// <summary>
 		/// Reads the SST record and the CONTINUE records after it, which leave the stream at the
-		/// first record that is not a CONTINUE. Characters split between records go on after a new
-		/// option byte. Text before the first run of a rich string gets font 0.
+		/// first record that is not a CONTINUE; with a password each CONTINUE is decrypted in step.
+		/// Characters split between records go on after a new option byte. Text before the first
+		/// run of a rich string gets font 0.
 		/// </summary>
-		public SST(GenericBiff Biff, Stream WorkbookStream, ExcelCellFontCollection Fonts, ExcelWorkbook Workbook) : this(Workbook)
+		public SST(GenericBiff Biff, Stream WorkbookStream, ExcelCellFontCollection Fonts, ExcelWorkbook Workbook, BiffDecrypter Decrypter) : this(Workbook)
 		{
 			try
 			{
@@ -88,6 +89,7 @@ namespace Docs.Excel
 						WorkbookStream.Position = position;
 						break;
 					}
+					if (Decrypter != null) next = Decrypter.Decrypt(next);
 					bounds.Add(data.Length);
 					data.Write(next.Data, 0, next.Data.Length);
 				}
