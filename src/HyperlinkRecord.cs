@@ -43,8 +43,6 @@ namespace Docs.Excel
 			}
 		}
 
-		private static readonly byte[] FileMonikerGuid = { 3, 3, 0, 0, 0, 0, 0, 0, 192, 0, 0, 0, 0, 0, 0, 70 };
-
 		public int FirstRow;
 		public int FirstCol;
 		public HyperlinkOptions Options;
@@ -73,7 +71,8 @@ namespace Docs.Excel
 				else if (!Options.HasNoLink)
 				{
 					byte[] guid = reader.ReadBytes(16);
-					if (guid[0] == FileMonikerGuid[0] && guid[1] == FileMonikerGuid[1])
+					// The file moniker's class id starts 03 03; the URL moniker's does not.
+					if (guid[0] == 3 && guid[1] == 3)
 					{
 						int upLevels = reader.ReadUInt16();
 						string path = StringFactory.ReadSimpleAsciiString(reader, reader.ReadInt32()).TrimEnd('\0');

@@ -11,12 +11,10 @@ namespace Docs.Excel
 	public class RichTextString
 	{
 		internal List<RichTextRun> RichString;
-		internal BasicExcelCell ParentCell;
 
 		internal RichTextString(BasicExcelCell ParentCell)
 		{
 			this.RichString = new List<RichTextRun>();
-			this.ParentCell = ParentCell;
 		}
 
 		internal RichTextString(string text, BasicExcelCell ParentCell) : this(ParentCell)
