@@ -265,10 +265,10 @@ namespace Docs.Excel
                     if (!int.TryParse(CellChild_v.InnerText, out n))
                         throw (new ExcelDataFormatException("Incorrect InnerText of \"v\" tag. InnerText = " + CellChild_v.InnerText + "."));
 
-                    // A rich string goes into _RichString and leaves _Value null. A plain string
-                    // is stored as text in _Value.
+                    // A rich string goes through RichString, which also stores its text in _Value. A
+                    // plain string is stored as text in _Value.
                     if (Sst.RichStringList[n].IsRichString)
-                        this._RichString = new RichTextString(Sst.RichStringList[n].RichString, this);
+                        this.RichString = new RichTextString(Sst.RichStringList[n].RichString, this);
                     else
                         this._Value = Sst.RichStringList[n].ToString();
 
@@ -794,10 +794,14 @@ namespace Docs.Excel
                     format = format.Replace("am/pm", "A\\M");
             }
 
+            // Excel day and year codes ignore case, while .NET reads only d and y.
+            format = format.Replace('D', 'd').Replace('Y', 'y');
+
             // Excel uses m for both month and minute. A run of m becomes M (month) in two cases.
-            // One is when the run starts the format and the character after the one that follows
-            // the run is y or d. The other is when the character two places before the run is y or
-            // d. For example, "dd.mm.yyyy" becomes "dd.MM.yyyy". Other runs stay minutes.
+            // One is when the run starts the format and the character after the separator that
+            // follows the run is y or d. The other is when the character before the separator
+            // that precedes the run is y or d. A separator is one character, or two when escaped
+            // as in "\.". For example, "dd.mm.yyyy" becomes "dd.MM.yyyy". Other runs stay minutes.
             MatchCollection TimeFormat = Regex.Matches(format, "m+");
             for (int i = 0; i < TimeFormat.Count; i++)
             {
@@ -806,9 +810,10 @@ namespace Docs.Excel
 
                 if (indStart == 0)
                 {
-                    // This assumes one separator between the run and the next part, and at least
-                    // TimeFormat[i].Length + 2 characters in the format.
-                    if (format[TimeFormat[i].Length + 1] == 'y')
+                    // This assumes a separator between the run and the next part, and at least
+                    // one character after it.
+                    int next = TimeFormat[i].Length + (format[TimeFormat[i].Length] == '\\' ? 2 : 1);
+                    if (format[next] == 'y')
                     {
                         // The run is removed and the same number of M is inserted. The string
                         // length does not change, so the indexes of later matches stay valid.
@@ -817,7 +822,7 @@ namespace Docs.Excel
                             format = format.Insert(indStart, "M");
                     }
 
-                    if (format[TimeFormat[i].Length + 1] == 'd')
+                    if (format[next] == 'd')
                     {
                         format = format.Remove(indStart, TimeFormat[i].Length);
                         for (int j = 0; j < TimeFormat[i].Length; j++)
@@ -828,14 +833,15 @@ namespace Docs.Excel
                 {
                     if (indStart > 1)
                     {
-                        if (format[indStart - 2] == 'y')
+                        int previous = indStart > 2 && format[indStart - 2] == '\\' ? indStart - 3 : indStart - 2;
+                        if (format[previous] == 'y')
                         {
                             format = format.Remove(indStart, TimeFormat[i].Length);
                             for (int j = 0; j < TimeFormat[i].Length; j++)
                                 format = format.Insert(indStart, "M");
                         }
 
-                        if (format[indStart - 2] == 'd')
+                        if (format[previous] == 'd')
                         {
                             format = format.Remove(indStart, TimeFormat[i].Length);
                             for (int j = 0; j < TimeFormat[i].Length; j++)

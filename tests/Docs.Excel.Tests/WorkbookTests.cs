@@ -36,6 +36,9 @@ namespace Docs.Excel.Tests
 			sheet.Cells[0, 1].Value = 1234.567;
 			sheet.Cells[0, 2].Value = new DateTime(2024, 3, 5);
 			sheet.Cells[0, 3].Value = true;
+			sheet.Cells[0, 4].Value = new DateTime(2024, 2, 29, 13, 45, 0);
+			sheet.Cells[0, 5].Value = new DateTime(2024, 2, 29);
+			sheet.Cells[0, 5].Style.StringFormat = "dd\\.mm\\.yyyy";
 			sheet.Cells[0, 1].Style.StringFormat = "#,##0.00";
 			sheet.Cells[1, 0].Style.Font.Bold = true;
 			sheet.Cells[1, 0].Style.Font.Size = 16;
@@ -48,6 +51,9 @@ namespace Docs.Excel.Tests
 			Assert.Equal(new DateTime(2024, 3, 5), sheet.Cells[0, 2].Value);
 			Assert.Equal(true, sheet.Cells[0, 3].Value);
 			Assert.Equal(1234.567.ToString("#,##0.00"), sheet.Cells[0, 1].ValueWithFormat());
+			// The default date format "MM.DD.YY h:mm", and an escaped d.m.y format as other programs write it.
+			Assert.Equal("02.29.24 13:45", sheet.Cells[0, 4].ValueWithFormat());
+			Assert.Equal("29.02.2024", sheet.Cells[0, 5].ValueWithFormat());
 			Assert.True(sheet.Cells[1, 0].Style.Font.Bold);
 			Assert.Equal(16, sheet.Cells[1, 0].Style.Font.Size);
 			Assert.Equal(TypeOfBorderLine.Thin, sheet.Cells[1, 1].Style.Borders.LeftLineStyle);

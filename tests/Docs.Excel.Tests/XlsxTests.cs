@@ -162,6 +162,18 @@ namespace Docs.Excel.Tests
 		}
 
 		[Fact]
+		public void RichTextSharedStringIsReadWithItsTextAndRuns()
+		{
+			// Files/rich-text.xlsx was written by LibreOffice Calc; A1 is a shared string of four runs.
+			ExcelCell cell = ExcelWorkbook.ReadXLSX(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Files", "rich-text.xlsx")).Worksheets[0].Cells[0, 0];
+			Assert.Equal("plain bold red and big italic", cell.Value);
+			Assert.Equal(4, cell.RichString.Count);
+			Assert.Equal("bold red", cell.RichString[1].Text);
+			Assert.Equal(Color.Red.ToArgb(), cell.RichString[1].Font.Color.ToArgb());
+			Assert.Equal(16, cell.RichString[3].Font.Size);
+		}
+
+		[Fact]
 		public void PicturesAreWrittenAndReadBackWithImageAndAnchor()
 		{
 			string png = Path.GetTempFileName();
