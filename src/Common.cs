@@ -15,8 +15,8 @@ namespace Docs.Excel
         /// <summary>
         /// Both tables stay null until InitFunctions runs.
         /// </summary>
-        static SortedList<byte, string> IDOfOperators = null;
-        static List<string> ErrorList = null;
+        internal static SortedList<byte, string> IDOfOperators = null;
+        internal static List<string> ErrorList = null;
         internal static int LocId = 0;
 
         /// <summary>

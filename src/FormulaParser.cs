@@ -20,7 +20,7 @@ namespace Docs.Excel
 		private static readonly CultureInfo Invariant = new CultureInfo("en-US", false);
 		/// <summary>
 		/// Binary operators from the loosest to the tightest; their ptg ids come from
-		/// Functions.GetOperatorID, and BinaryText is indexed by ptg id less 3.
+		/// Functions.GetOperatorID, and their text from Functions.IDOfOperators.
 		/// </summary>
 		private static readonly string[][] Levels = {
 			new string[] { "<>", "<=", ">=", "<", ">", "=" },
@@ -28,8 +28,6 @@ namespace Docs.Excel
 			new string[] { "+", "-" },
 			new string[] { "*", "/" },
 			new string[] { "^" } };
-		private static readonly string[] BinaryText = { "+", "-", "*", "/", "^", "&", "<", "<=", "=", ">=", ">", "<>" };
-		private static readonly string[] Errors = { "#NULL!", "#DIV/0!", "#VALUE!", "#REF!", "#NAME?", "#NUM!", "#N/A" };
 		/// <summary>
 		/// A whole column is rows 0 to MaxRow, a whole row is columns 0 to LastColumn, as in BIFF8.
 		/// </summary>
@@ -118,7 +116,7 @@ namespace Docs.Excel
 			}
 			if (c == '#')
 			{
-				foreach (string error in Errors)
+				foreach (string error in Functions.ErrorList)
 					if (string.Compare(formula, pos, error, 0, error.Length, true, Invariant) == 0)
 					{
 						pos += error.Length;
@@ -443,7 +441,7 @@ namespace Docs.Excel
 				if (ptg >= 0x03 && ptg <= 0x0E)
 				{
 					string right = stack.Pop();
-					stack.Push(stack.Pop() + BinaryText[ptg - 3] + right);
+					stack.Push(stack.Pop() + Functions.IDOfOperators[ptg] + right);
 					continue;
 				}
 				switch (ptg)

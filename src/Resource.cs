@@ -4,7 +4,7 @@ using System.Resources;
 namespace Docs.Excel
 {
 	/// <summary>
-	/// The resources of the library, looked up by name; none is embedded yet.
+	/// Gives the classes that read embedded data, such as Pls, the library's resources by name.
 	/// </summary>
 	internal class Resource
 	{
