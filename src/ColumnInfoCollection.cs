@@ -228,7 +228,7 @@ namespace Docs.Excel
 			}
 			double num1 = ColWidth / (double) 7;
 			// Same conversion as the DefColumnWidth setter. For example, 70 gives 2560.
-			short width = Convert.ToInt16( num1 * 256 );
+			int width = Convert.ToInt32( num1 * 256 );
             ColumnDescriptor colDesc;
             if (columnDescriptorList.ContainsKey(ColIndex))
             {
@@ -273,11 +273,13 @@ namespace Docs.Excel
 		}
 
         /// <summary>
-        /// Moves each descriptor keyed above Index down one key and keeps its ColumnIndex equal to
-        /// the new key.
+        /// Drops the descriptor keyed Index, then moves each descriptor keyed above Index down one
+        /// key and keeps its ColumnIndex equal to the new key.
         /// </summary>
         internal void RemoveColumnInfo(int Index)
         {
+            // With Index gone each new key is free, so the live key list keeps its count.
+            columnDescriptorList.Remove(Index);
             IList<int> keys = columnDescriptorList.Keys;
             ColumnDescriptor descriptor;
             for (int i = 0; i < keys.Count; i++)

@@ -75,9 +75,11 @@ namespace Docs.Excel
         /// <param name="ColumnPosition">Позиция на которую перемещается колонка.</param>
         public void MoveColumn(int ColumnIndex, int ColumnPosition)
         {
-            // ColumnPosition is incremented before use. The empty column is inserted at
-            // ColumnPosition + 1, and that same value is the target of the cell moves.
-            this.Insert(++ColumnPosition);
+            // For a move to the right the empty column is inserted at ColumnPosition + 1, which is
+            // then the target of the cell moves. For a move to the left it is inserted at
+            // ColumnPosition, which shifts the moved column to ColumnIndex + 1.
+            if (ColumnPosition > ColumnIndex) ColumnPosition++; else ColumnIndex++;
+            this.Insert(ColumnPosition);
             ExcelRow[] RowsArray = Rows.GetRows();
             for (int i = 0; i < RowsArray.Length; ++i)
                 ParentWsheet.Cells.MoveCell(RowsArray[i].RowIndex, ColumnIndex, RowsArray[i].RowIndex, ColumnPosition);

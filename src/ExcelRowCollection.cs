@@ -133,19 +133,20 @@ namespace Docs.Excel
         public void MoveRow(int RowIndex, int positionIndex)
         {
             ExcelRow Row = this.Rows[RowIndex];
-            // Only rows between the old and the new position move up by one, so this handles a
-            // move toward a higher index only.
-            for (int i = RowIndex+1; i <= positionIndex; i++)
+            // Rows between the old and the new position move one step toward the old position: up
+            // for a move toward a higher index, down for a move toward a lower one.
+            int step = positionIndex > RowIndex ? 1 : -1;
+            for (int i = RowIndex + step; i != positionIndex + step; i += step)
             {
                 BasicExcelCell[] cells = this[i].GetCells();
                 for (int j = 0; j < cells.Length ; j++)
                 {
-                    cells[j]._CellIndex.RowIndex--;
+                    cells[j]._CellIndex.RowIndex -= step;
                     // Each shifted cell has its reference rebuilt from its new row index.
                     cells[j].ResetReference();
                 }
-                this[i].RowIndex--;
-                // The moved row is stored under its lower index; the moved row's own slot is
+                this[i].RowIndex -= step;
+                // The shifted row is stored under its new index; the moved row's own slot is
                 // overwritten by the first shifted row.
                 this.Rows[this[i].RowIndex] = this[i];
             }
@@ -157,7 +158,7 @@ namespace Docs.Excel
             }
             Row.RowIndex = positionIndex;
             // The moved row takes the slot freed by the last shifted row, for example moving row 2
-            // to 5 puts rows 3 to 5 at 2 to 4.
+            // to 5 puts rows 3 to 5 at 2 to 4, and moving row 5 to 2 puts rows 2 to 4 at 3 to 5.
             this.Rows[Row.RowIndex] = Row;
             // Formulas are recounted for the whole workbook because references on other sheets may
             // point at the moved rows.
@@ -251,8 +252,8 @@ namespace Docs.Excel
                         // however many of its cells are met.
                         if (!MCollection.ContainsKey(TopLeftCellAddress.ToString()))
                         {
-                            MCollection.Add(TopLeftCellAddress.ToString(), Rows[TopLeftCellAddress.RowIndex][TopLeftCellAddress.ColumnIndex].MergedCells);
-                            MaxColumnIndex = Rows[TopLeftCellAddress.RowIndex][TopLeftCellAddress.ColumnIndex].MergedCells.LastColumn;
+                            MCollection.Add(TopLeftCellAddress.ToString(), this[TopLeftCellAddress.RowIndex][TopLeftCellAddress.ColumnIndex].MergedCells);
+                            MaxColumnIndex = this[TopLeftCellAddress.RowIndex][TopLeftCellAddress.ColumnIndex].MergedCells.LastColumn;
                         }
                     }
                 }

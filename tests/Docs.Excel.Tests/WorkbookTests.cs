@@ -103,6 +103,34 @@ namespace Docs.Excel.Tests
 		}
 
 		[Fact]
+		public void RowsAndColumnsMoveTowardLowerIndexesAndKeepWidthsAndMergedAreas()
+		{
+			ExcelWorksheet sheet = new ExcelWorkbook().Worksheets.Add("Data");
+			sheet.Cells[0, 0].Value = "a";
+			sheet.Cells[1, 0].Value = "b";
+			sheet.Cells[2, 0].Value = "c";
+			sheet.Rows.MoveRow(2, 0);
+			Assert.Equal(new object[] { "c", "a", "b" }, new[] { sheet.Cells[0, 0].Value, sheet.Cells[1, 0].Value, sheet.Cells[2, 0].Value });
+			sheet.Cells[5, 0].Value = "d";
+			sheet.Cells[5, 1].Value = "e";
+			sheet.Cells[5, 2].Value = "f";
+			sheet.Columns.MoveColumn(2, 0);
+			Assert.Equal(new object[] { "f", "d", "e" }, new[] { sheet.Cells[5, 0].Value, sheet.Cells[5, 1].Value, sheet.Cells[5, 2].Value });
+
+			sheet.Columns[4].Width = 100;
+			sheet.Columns[5].Width = 200;
+			sheet.Columns[6].Width = 300;
+			sheet.Columns.Remove(4);
+			Assert.Equal(new[] { 200, 300 }, new[] { sheet.Columns[4].Width, sheet.Columns[5].Width });
+
+			// Rows 0, 1, 2 and 5 are stored, so the area's rows are not at positions 8 and 9.
+			sheet.Cells[8, 0, 9, 1].IsMerged = true;
+			sheet.Rows.Insert(7);
+			Assert.True(sheet.Cells[10, 1].IsMerged);
+			Assert.False(sheet.Cells[8, 0].IsMerged);
+		}
+
+		[Fact]
 		public void DataSetTablesBecomeSheetsAndBack()
 		{
 			DataTable table = new DataTable("People");
