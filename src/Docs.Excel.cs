@@ -44,9 +44,12 @@ namespace Docs.Excel
                 
                 _FontForMeasure = new Font(ParentWsheet.Cells[i, ColumnIndex].Style.Font.Name, (float)ParentWsheet.Cells[i, ColumnIndex].Style.Font.Size);
                 _MeasuredText = _g.MeasureString(ParentWsheet.Cells[i, ColumnIndex].ValueWithFormat(), _FontForMeasure);
+                _FontForMeasure.Dispose();
                 if (_MeasuredText.Width > MaxWidth)
                     MaxWidth = (int)_MeasuredText.Width;
             }
+            _g.Dispose();
+            _img.Dispose();
             Width = MaxWidth;
         }
         public int Index
@@ -758,6 +761,7 @@ namespace Docs.Excel
             {
                 _FontForMeasure = new Font(_Cells[i].Style.Font.Name, (float)_Cells[i].Style.Font.Size);
                  _MeasuredText = _g.MeasureString(_Cells[i].ValueWithFormat(), _FontForMeasure);
+                _FontForMeasure.Dispose();
                 if (_Cells[i]._CellStyle.WrapText)
                 {
                     if (_Cells[i].IsMerged)
@@ -813,6 +817,8 @@ namespace Docs.Excel
                             MaxHeight++;
                     }
             }
+            _g.Dispose();
+            _img.Dispose();
             this.Height = MaxHeight;
         }
 

@@ -23,10 +23,10 @@ namespace Docs.Excel
 		{
 			try
 			{
-				// Each field is read as 16 bits and widened to int. Read failures become
-				// ExcelDataFormatException.
-				_FirstRow = reader.ReadInt16();
-				_LastRow = reader.ReadInt16();
+				// Each field is read as 16 bits and widened to int; rows are unsigned. Read failures
+				// become ExcelDataFormatException.
+				_FirstRow = reader.ReadUInt16();
+				_LastRow = reader.ReadUInt16();
 				_FirstColumn = reader.ReadInt16();
 				_LastColumn = reader.ReadInt16();
 				this.Mergered = true;
