@@ -227,7 +227,7 @@ namespace Docs.Excel
 			set
 			{
 				_StringFormat = value;
-				_CellDataFormat = BasicExcelCell.GetFormatType(_StringFormat);
+				_CellDataFormat = BasicExcelCell.GetFormatType(_StringFormat.Split(';')[0]);
 			}
 		}
 		/// <summary>

@@ -34,7 +34,7 @@ namespace Docs.Excel
             Palette[0] = Color.Black;
             Palette[1] = Color.White;
             Palette[2] = Color.Red;
-            Palette[3] = Color.Green;
+            Palette[3] = Color.Lime;
             Palette[4] = Color.Blue;
             Palette[5] = Color.Yellow;
             Palette[6] = Color.Magenta;

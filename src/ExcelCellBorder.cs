@@ -327,14 +327,17 @@ namespace Docs.Excel
         {
             ExcelCellBorder X;
             // A non-null object of another type throws InvalidCastException here, which is caught
-            // and returns false.
+            // and returns false. Null casts through, so it is answered first.
+            if (obj == null) return false;
             try { X = (ExcelCellBorder)obj; }
             catch (Exception) { return false; }
             return this == X;
         }
          override public int GetHashCode()
         {
-            return base.GetHashCode();
+            // Built only from what == compares (line styles, and R, G, B of colours), so equal
+            // borders hash alike.
+            return (int)_LeftLineStyle ^ ((int)_RightLineStyle << 4) ^ ((int)_TopLineStyle << 8) ^ ((int)_BottomLineStyle << 12) ^ ((int)_DiagonalLineStyle << 16) ^ ((int)_Diagonal << 20) ^ (_LeftLineColor.ToArgb() & 0xFFFFFF);
         }
         #endregion
 

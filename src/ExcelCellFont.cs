@@ -667,7 +667,8 @@ namespace Docs.Excel
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Built only from fields that == compares, so equal fonts hash alike.
+            return _Height ^ (_BoldStyle << 16) ^ _Color.ToArgb() ^ (_Name == null ? 0 : _Name.GetHashCode());
         }
     }
 }

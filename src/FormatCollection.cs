@@ -58,8 +58,8 @@ namespace Docs.Excel
 		///<exception cref = "Docs.Excel.ExcelDataFormatException"></exception>
 		internal void AddXmlFormats(XmlNode XmlFormatCollection)
 		{
-			// Reading Attributes[0] throws if numFmts has no attributes at all.
-			XmlAttribute XmlAttr = XmlFormatCollection.Attributes[0];
+			// The count attribute is optional, so it is looked up by name and is null when absent.
+			XmlAttribute XmlAttr = XmlFormatCollection.Attributes["count"];
 			XmlNodeList XmlNoteList = XmlFormatCollection.ChildNodes;
 			foreach(XmlNode Node in XmlNoteList)
 			{

@@ -453,11 +453,12 @@ namespace Docs.Excel
 
             xfTag.Append("<xf numFmtId=\"" + IndFormat.ToString());
 
-			// Indices above 4 drop by one: 5 becomes 4 and 7 becomes 6, while 0..4 stay. The field
-			// itself changes, so each further call applies the shift again.
-			if (IndFont > 4) IndFont--;
+			// Indices above 4 drop by one: 5 becomes 4 and 7 becomes 6, while 0..4 stay. Only the
+			// written value shifts; the field keeps its index, so calls agree.
+			Int16 XmlFont = IndFont;
+			if (XmlFont > 4) XmlFont--;
 
-            xfTag.Append("\" fontId=\"" + IndFont.ToString());
+            xfTag.Append("\" fontId=\"" + XmlFont.ToString());
             xfTag.Append("\" fillId=\"" + IndPatternFill.ToString());
             xfTag.Append("\" borderId=\"" + IndBorder.ToString() + "\" xfId=\"0\"");
 

@@ -57,14 +57,14 @@ namespace Docs.Excel
             Prop3 |= Xf.VAlignment; Prop3 <<= 1;
             Prop3 |= Xf.Wrapped; Prop3 <<= 3;
             Prop3 |= Xf.HAlignment;
-            // The 0x0020 flag is shifted 8 more bits below, ending at 0x2000.
+            // The 0x0100 flag is shifted 5 more bits below, ending at 0x2000.
             if ((Xf.TopLineStyle != 0) || (Xf.RightLineStyle != 0) || (Xf.BottomLineStyle != 0) || (Xf.LeftLineStyle != 0) || (Xf.Diagonal != 0))
-                Prop4 = 0x0020;
+                Prop4 = 0x0100;
             else Prop4 = 0;
             Prop4 |= Xf.MergeCell; Prop4 <<= 1;
             Prop4 |= Xf.ShrinkToFit; Prop4 <<= 4;
-            // The last shift leaves the low three bits zero.
-            Prop4 |= Xf.Indent; Prop4 <<= 3;
+            // Final layout: Indent bits 0-3, ShrinkToFit bit 4, MergeCell bit 5.
+            Prop4 |= Xf.Indent;
 
             Prop5 = 0;
 

@@ -367,7 +367,8 @@ namespace Docs.Excel
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Built from the three values that == compares, so equal fills hash alike.
+            return _FillType ^ _BackgroundColor.ToArgb() ^ (_ForegroundColor.ToArgb() << 1);
         }
     }
 }

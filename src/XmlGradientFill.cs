@@ -25,7 +25,7 @@ namespace Docs.Excel
             int Degree=0;
             // Without a type attribute the gradient is treated as linear. A type value other than
             // this default string or "path" throws below.
-            string Type="liner";
+            string Type="linear";
             float Bottom=0, Left=0, Right=0, Top=0;
             bool Position05=false;
 
@@ -89,7 +89,7 @@ namespace Docs.Excel
                     if (Att.Value == "1")
                           ForegroundColor = XmlColor.GetColor(Child.FirstChild);
                 }
-                if (Type == "liner")
+                if (Type == "linear")
                 {
                     FillType = (byte)GetLinerGradientFill(Degree, Position05);
                 }

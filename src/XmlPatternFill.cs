@@ -24,8 +24,10 @@ namespace Docs.Excel
 
             if (Fills.HasChildNodes)
             {
-                // The first attribute is taken as patternType, whatever its name.
-                FillType = SetFillPattern(PatternFillNode.Attributes[0]);
+                // The first attribute is taken as patternType, whatever its name. patternType is
+                // optional, so with no attribute the fill stays None.
+                if (PatternFillNode.Attributes.Count > 0)
+                    FillType = SetFillPattern(PatternFillNode.Attributes[0]);
                 XmlNodeList FillPatternNodes = PatternFillNode.ChildNodes;
                 foreach (XmlNode NodeFillPattern in FillPatternNodes)
                 {

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using Docs.Excel;
 using Docs.Excel.Converting;
+using Docs.Html;
 using Xunit;
 
 namespace Docs.Excel.Tests
@@ -41,6 +42,12 @@ namespace Docs.Excel.Tests
 			string html = new ExcelToHtml(workbook).Worksheets[0].Html;
 
 			Assert.Contains(">a &lt; b &amp; &quot;c&quot; &gt; 'd'</td>", html);
+		}
+
+		[Fact]
+		public void XhtmlAttributeHasLowercaseNameAndKeepsValue()
+		{
+			Assert.Equal("id=\"Main\"", new HtmlAttribute("ID", "Main").XHTML);
 		}
 	}
 }

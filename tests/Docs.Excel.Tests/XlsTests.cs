@@ -99,6 +99,23 @@ namespace Docs.Excel.Tests
 		}
 
 		[Fact]
+		public void IndentAndShrinkToFitSurviveWriteXls()
+		{
+			// Both come only from a read file; here an XLSX whose alignment sets them.
+			ExcelWorkbook workbook = new ExcelWorkbook();
+			ExcelWorksheet sheet = workbook.Worksheets.Add("Align");
+			sheet.Cells[0, 0].Value = "indented";
+			sheet.Cells[0, 0].Style.HorizontalAlignment = TypeOfHAlignment.Left;
+			ExcelWorkbook xlsx = ExcelWorkbook.ReadXLSX(XlsxTests.WithStyles(workbook,
+				"<alignment horizontal=\"left\"/>", "<alignment horizontal=\"left\" indent=\"2\" shrinkToFit=\"1\"/>"));
+
+			ExcelCellStyle back = ExcelWorkbook.ReadXLS(xlsx.WriteXLS()).Worksheets[0].Cells[0, 0].Style;
+			Assert.Equal(2, back.Indent);
+			Assert.Equal(1, back.BasicStyle._ShrinkToFit);
+			Assert.Equal(TypeOfHAlignment.Left, back.HorizontalAlignment);
+		}
+
+		[Fact]
 		public void FileWithMoreThanThreeSheetsReadsAsTheFirstThree()
 		{
 			// The written file holds the three sheets and the trial sheet after them.

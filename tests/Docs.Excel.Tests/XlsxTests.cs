@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Xml;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -199,6 +200,62 @@ namespace Docs.Excel.Tests
 			Assert.Equal(new Size(200, 100), read[0].Image.Size);
 			Assert.Equal(new[] { 1, 2, 6, 5 }, new[] { read[0].Anchor.From.Row, read[0].Anchor.From.Column, read[0].Anchor.To.Row, read[0].Anchor.To.Column });
 			File.Delete(png);
+		}
+
+		/// <summary>
+		/// Writes the workbook as XLSX and replaces each pair of texts (from, to) in xl/styles.xml.
+		/// </summary>
+		internal static MemoryStream WithStyles(ExcelWorkbook workbook, params string[] fromTo)
+		{
+			MemoryStream result = new MemoryStream();
+			ZipOutputStream output = new ZipOutputStream(result);
+			using (ZipFile zip = new ZipFile(workbook.WriteXLSX()))
+				foreach (ZipEntry entry in zip)
+				{
+					string text = new StreamReader(zip.GetInputStream(entry)).ReadToEnd();
+					for (int i = 0; entry.Name == "xl/styles.xml" && i < fromTo.Length; i += 2)
+					{
+						Assert.Contains(fromTo[i], text);
+						text = text.Replace(fromTo[i], fromTo[i + 1]);
+					}
+					output.PutNextEntry(new ZipEntry(entry.Name));
+					byte[] bytes = new System.Text.UTF8Encoding(false).GetBytes(text);
+					output.Write(bytes, 0, bytes.Length);
+				}
+			output.Finish();
+			result.Position = 0;
+			return result;
+		}
+
+		[Fact]
+		public void StylesWithOptionalAttributesAndIndexedColourAreRead()
+		{
+			ExcelWorkbook workbook = new ExcelWorkbook();
+			ExcelWorksheet sheet = workbook.Worksheets.Add("Styles");
+			sheet.Cells[0, 0].Value = 1.5;
+			sheet.Cells[0, 0].Style.Font.Color = Color.Red;
+			sheet.Cells[0, 0].Style.StringFormat = "0.00;-0.00;0.00;@";
+			sheet.Cells[0, 1].SetFillColorOfCell(Color.Yellow, Color.Black, TypeOfFillPattern.Solid);
+			sheet.Cells[0, 2].SetFillColorOfCell(Color.Blue, Color.White, TypeOfFillPattern.GradientHorizontal);
+			Assert.Equal(TypeOfCellDataFormat.Numerical, sheet.Cells[0, 0].Style.CellDataFormat);
+
+			ExcelWorksheet read = ExcelWorkbook.ReadXLSX(WithStyles(workbook,
+				"<numFmts count=\"1\" >", "<numFmts>",
+				"<color rgb=\"FFFF0000\" />", "<color indexed=\"3\" />",
+				"<patternFill patternType=\"solid\" >", "<patternFill>",
+				"<gradientFill ", "<gradientFill type=\"linear\" ")).Worksheets[0];
+			Assert.Equal("0.00;-0.00;0.00;@", read.Cells[0, 0].Style.StringFormat);
+			Assert.Equal(Color.Lime.ToArgb(), read.Cells[0, 0].Style.Font.Color.ToArgb());
+			Assert.Equal(TypeOfFillPattern.None, read.Cells[0, 1].Style.PatternFillStyle);
+			Assert.Equal(TypeOfFillPattern.GradientHorizontal, read.Cells[0, 2].Style.PatternFillStyle);
+		}
+
+		[Fact]
+		public void EqualFontsHashAlikeAndBordersAreNotEqualToNull()
+		{
+			ExcelWorksheet sheet = new ExcelWorkbook().Worksheets.Add("Keys");
+			Assert.True(new HashSet<ExcelCellFont> { sheet.Cells[0, 0].Style.Font }.Contains(sheet.Cells[0, 1].Style.Font));
+			Assert.False(sheet.Cells[0, 0].Style.Borders.Equals(null));
 		}
 
 		[Fact]

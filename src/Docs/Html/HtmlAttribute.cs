@@ -88,13 +88,13 @@ namespace Docs.Html
 		{
 			get 
 			{
-				// With a null value the name is lowercased. Otherwise the name is kept as given
-				// and the value is lowercased before encoding. Example: name "ID", value "Main"
-				// gives ID="main".
+				// The name is lowercased, as XHTML requires; a null value gives the name alone.
+				// The value is kept as given and encoded. Example: name "ID", value "Main" gives
+				// id="Main".
 				if (mValue == null)
 					return mName.ToLower();
 				else
-					return mName + "=\"" + HtmlEncoder.EncodeValue(mValue.ToLower()) + "\"";
+					return mName.ToLower() + "=\"" + HtmlEncoder.EncodeValue(mValue) + "\"";
 			}
 		}
 
