@@ -42,7 +42,7 @@ namespace Docs.Excel
             double dValue2 = Convert.ToDouble(new FunctionFACT(locationId).Calculate(Values[0]));
             double dValue3 = Convert.ToDouble(new FunctionFACT(locationId).Calculate(value1 - value2));
             // n! / (k! * (n - k)!). For n = 5 and k = 2 this is 120 / (2 * 6) = 10. Factorials
-            // come back as long, so an n above 20 leaves its range.
+            // come back as double, so an n above 20 keeps its size.
             double result = dValue1 / (dValue2 * dValue3);
 
             return result;

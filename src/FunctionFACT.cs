@@ -3,7 +3,7 @@ using System;
 namespace Docs.Excel
 {
     /// <summary>
-    /// Spreadsheet FACT: n! as a long. 20! is the largest factorial that fits.
+    /// Spreadsheet FACT: n! as a double, so 21! and above keep their size, as in the spreadsheet.
     /// </summary>
     class FunctionFACT : Function
     {
@@ -33,7 +33,7 @@ namespace Docs.Excel
             // Convert.ToInt32 rounds halves to even, so 4.5 is treated as 4 and 5.5 as 6. Zero
             // gives 1.
             int n = Convert.ToInt32(Values[0]);
-            long result = 1;
+            double result = 1;
             for (int i = 1; i <= n; i++)
                 result *= i;
 
@@ -46,7 +46,7 @@ namespace Docs.Excel
         public object Calculate(object Value)
         {
             int n = Convert.ToInt32(Value);
-            long result = 1;
+            double result = 1;
             for (int i = 1; i <= n; i++)
                 result *= i;
 

@@ -60,10 +60,10 @@ namespace Docs.Excel
 
             val = Convert.ToDouble(Values[nrOfValues - 1], ciEng);
             val = Convert.ToDouble(new FunctionROUND(locationId).Calculate(Convert.ToDouble(val), Convert.ToDouble(decimals)), ciEng);
-            // The custom pattern shows at most three decimals and puts a space in the integer
-            // part. Its decimal separator follows the current culture.
+            // The number pattern shows the given count of decimals, at least one integer digit and
+            // the current culture's group and decimal separators.
             if (noCulture == false)
-                result = val.ToString("# ###.###");
+                result = val.ToString("N" + Math.Max(decimals, 0));
             else
                 result = val.ToString();
             return result;

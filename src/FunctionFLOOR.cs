@@ -33,10 +33,11 @@ namespace Docs.Excel
         override public object Calculate(object[] Values)
         {
             double[] values = Functions.ObjectToDouble(Values);
-            double value1 = values[1] / values[0];
-            // Truncation goes toward zero. For example, 7 and 3 give 7 / 3 = 2.33, truncated to 2,
-            // times 3 = 6.
-            double value2 = Math.Truncate(value1);
+            // A quotient within 15 digits of a whole number is that number, so 0.3 / 0.1 is 3.
+            double value1 = MathUtilities.snapToWhole(values[1] / values[0]);
+            // A positive multiple rounds down. For example, 7 and 3 give 7 / 3 = 2.33, floored to 2,
+            // times 3 = 6, and -7 and 3 give -9. A negative multiple truncates toward zero.
+            double value2 = values[0] > 0 ? Math.Floor(value1) : Math.Truncate(value1);
             double result = (double)value2 * values[0];
 
             return result;

@@ -29,13 +29,12 @@ namespace Docs.Excel {
         public override object Calculate(object[] Values) {
             // Index 1 holds the number and index 0 the divisor.
             double[] dblParam = Functions.ObjectToDouble(Values);
-            // The number's sign is dropped here. The result then takes only the divisor's sign, so
-            // MOD(7, 3) gives 1.
-            dblParam[1] = Math.Abs(dblParam[1]);
+            // The double remainder takes the number's sign. One of the other sign than the divisor
+            // moves by the divisor, so MOD(7, 3) gives 1, MOD(-7, 3) gives 2 and MOD(7, -3) -2.
             int divisorSign = Math.Sign(dblParam[0]);
             // A zero divisor yields NaN from the double remainder rather than an exception.
             double result = dblParam[1] % dblParam[0];
-            if (divisorSign < 0) return (0 - result);
+            if (result * divisorSign < 0) return result + dblParam[0];
             return result;
         }
     }

@@ -57,7 +57,7 @@ namespace Docs.Excel {
                 result = tmp / i;
             }
 
-            if (sign == 0) result = Math.Truncate(value1);
+            if (sign == 0) result = Math.Round(value1, MidpointRounding.AwayFromZero);
 
             // Midpoints go away from zero, so ROUND(1.25, 1) gives 1.3 rather than the banker's
             // 1.2. Math.Round throws if the digit count exceeds 15.

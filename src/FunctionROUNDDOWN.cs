@@ -50,7 +50,8 @@ namespace Docs.Excel {
                 dblParam[0] = Math.Abs(dblParam[0]);
                 for (byte I = 1; I < dblParam[0]; I++) i *= 10;
             }
-            double resMltp = dblParam[1] * i;
+            // A product within 15 digits of a whole number is that number, so 0.29 * 100 is 29.
+            double resMltp = MathUtilities.snapToWhole(dblParam[1] * i);
             // Truncation moves toward zero, so ROUNDDOWN(-2.57, 1) gives -2.5. ROUNDDOWN(1299, -2)
             // goes through 12.99 and 12 to 1200.
             double resTrn = Math.Truncate(resMltp);

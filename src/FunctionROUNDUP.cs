@@ -47,11 +47,14 @@ namespace Docs.Excel {
                 dblParam[0] = Math.Abs(dblParam[0]);
                 for (byte I = 1; I < dblParam[0]; I++) i *= 10;
             }
-            double resDiv = dblParam[1] / i;
+            // A quotient within 15 digits of a whole number is that number, so 0.1+0.2 to one
+            // digit stays 0.3.
+            double resDiv = MathUtilities.snapToWhole(dblParam[1] / i);
             double resTrn = Math.Truncate(resDiv);
-            // Any remainder after truncation bumps the quotient by one. ROUNDUP(3.21, 1) goes
-            // through 32.1 and 33 to 3.3. With zero digits the result is the next whole number.
-            if (resDiv - resTrn != 0) resTrn++;
+            // Any remainder after truncation moves the quotient one away from zero. ROUNDUP(3.21, 1)
+            // goes through 32.1 and 33 to 3.3, ROUNDUP(-3.21, 1) to -3.3. With zero digits the
+            // result is the next whole number away from zero.
+            if (resDiv - resTrn != 0) resTrn += Math.Sign(resDiv);
             result = resTrn * i;
 
             return result;

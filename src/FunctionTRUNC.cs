@@ -12,18 +12,20 @@ namespace Docs.Excel
 			_Name = "TRUNC";
 			LocalName = langId[locationId];
 			_MinPar = 1;
-			_MaxPar = 1;
+			_MaxPar = 2;
 			_RetClass = 'V';
 			_ParamClass = new char[_MaxPar];
 
 			_ParamClass[0] = 'V';
+			_ParamClass[1] = 'V';
 		}
 
 		public override object Calculate(object [] Values)
 		{
 			// Values arrive last argument first: args[0] is the digit count and args[1] the
-			// number.
+			// number. A lone number gets a digit count of 0.
 			double [] args = Functions.ObjectToDouble(Values);
+			if ( args.Length == 1 ) args = new double[2] { 0, args[0] };
 			int sign = Math.Sign(args[0]);
 
 			double t1 = 0.0;
@@ -45,7 +47,7 @@ namespace Docs.Excel
 
 			// d is ten to the minus digit count. With 2 digits, 3.14159 becomes 314, then 3.14.
 			// With -1, 1234 becomes 1230.
-			double temp = args[1]/d;
+			double temp = MathUtilities.snapToWhole(args[1]/d);
 			double t2 = Math.Truncate(temp);
 			
 			t1 = t2*d;

@@ -18,8 +18,17 @@ namespace Docs.Excel
 			int factor = powers[decimal_places];
 			// Adding 0.5 and then flooring rounds halves upward: 2.5 becomes 3 and -2.5 becomes
 			// -2.
-			int tmp = (int)Math.Floor( number * factor + 0.5 );
+			double tmp = Math.Floor( number * factor + 0.5 );
 			return (double)tmp / (double)factor;
+		}
+		/// <summary>
+		/// A scaled value within 15 significant digits of a whole number is taken as that number:
+		/// 0.29 * 100 gives 28.999999999999996 in binary, which stands for 29.
+		/// </summary>
+		public static double snapToWhole(double number)
+		{
+			double whole = Math.Round(number);
+			return Math.Abs(number - whole) <= Math.Abs(number) * 1e-15 ? whole : number;
 		}
 		public static double rad2deg(double radians)
 		{

@@ -46,6 +46,26 @@ namespace Docs.Excel.Tests
 		}
 
 		[Fact]
+		public void RoundingAndRemainderFunctionsGiveTheSpreadsheetResults()
+		{
+			ExcelWorksheet sheet = NumbersSheet(new ExcelWorkbook());
+			Func<string, object> value = formula => { sheet.Cells["B1"].Value = formula; return sheet.Cells["B1"].Value; };
+			Assert.Equal(2.0, value("=MOD(-7,3)"));
+			Assert.Equal(-2.0, value("=MOD(7,-3)"));
+			Assert.Equal(3.0, value("=ROUND(2.7,0)"));
+			Assert.Equal(-8.0, value("=TRUNC(-8.9)"));
+			Assert.Equal(1230.0, value("=TRUNC(1234,-1)"));
+			Assert.Equal(51090942171709440000.0, value("=FACT(21)"));
+			Assert.Equal(-3.0, value("=ROUNDUP(-2.5,0)"));
+			Assert.Equal(0.3, (double)value("=ROUNDUP(0.1+0.2,1)"), 15);
+			Assert.Equal(0.29, value("=ROUNDDOWN(0.29,2)"));
+			Assert.Equal(0.3, (double)value("=FLOOR(0.3,0.1)"), 15);
+			Assert.Equal(-9.0, value("=FLOOR(-7,3)"));
+			string point = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+			Assert.Equal("0" + point + "50", value("=FIXED(0.5,2)"));
+		}
+
+		[Fact]
 		public void TracePrecedentsListTheUsedCells()
 		{
 			ExcelWorkbook workbook = new ExcelWorkbook();
