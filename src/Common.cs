@@ -98,8 +98,7 @@ namespace Docs.Excel
             FunctionsList = new SortedList<short, Function>();
             Function f;
             #region Adding function to List
-            // This is the only function constructed without LocId.
-            f = new FunctionCOUNT();
+            f = new FunctionCOUNT(LocId);
             FunctionsList[f.ID] = f;
             f = new FunctionIF(LocId);
             FunctionsList[f.ID] = f;

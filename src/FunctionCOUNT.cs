@@ -6,7 +6,7 @@ namespace Docs.Excel
     /// </summary>
     class FunctionCOUNT : Function
     {
-        public FunctionCOUNT()
+        public FunctionCOUNT(int locationId)
         {
             string[] localName = { "COUNT", //EN
                                          "ANTALL", //NO
@@ -18,6 +18,7 @@ namespace Docs.Excel
             };
             _ID = 0;
             _Name = "COUNT";
+            LocalName = localName[locationId];
             _MinPar = 0;
             _MaxPar = 30;
             _RetClass = 'V';

@@ -9,7 +9,7 @@ namespace Docs.Excel {
         /// Create instance of the RIGHT function class
         /// </summary>
         public FunctionRIGHT(int locationId) {
-            string[] local = { "RIGHT", "HØYRE", "RECHTS-", "DERECHA", "DROITE", "DESTRA", "DIREITA" };
+            string[] local = { "RIGHT", "HØYRE", "RECHTS", "DERECHA", "DROITE", "DESTRA", "DIREITA" };
 
             _ID = 0x74;
             _Name = "RIGHT";

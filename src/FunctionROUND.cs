@@ -9,7 +9,7 @@ namespace Docs.Excel {
         /// Create instance of the ROUND function class
         /// </summary>
         public FunctionROUND(int locationId) {
-            string[] local = { "ROUND", "AVRUND", "RUNDEN", "REDONDEAR", "ARRONDI", "Funzione ARROTONDA", "ARRED" };
+            string[] local = { "ROUND", "AVRUND", "RUNDEN", "REDONDEAR", "ARRONDI", "ARROTONDA", "ARRED" };
 
             _ID = 0x1B;
             _Name = "ROUND";
