@@ -633,14 +633,14 @@ namespace Docs.Excel
             }
             else
                 TimeVal = Convert.ToDouble(new FunctionTIMEVALUE(LocId).Calculate(Values));
-            // Every result is an offset in seconds from midnight of this fixed base.
+            // Every result is an offset in milliseconds from midnight of this fixed base.
             DateTime val = new DateTime(1899,12,31,0,0,0);
             TimeVal*=1000000000;
             TimeVal/=10000000000/(double)86400;
             TimeVal*=10000;
 
             TimeVal = Math.Round(TimeVal);
-            val = val.AddSeconds(TimeVal);
+            val = val.AddMilliseconds(TimeVal);
             return val;
         }
         /// <summary>
@@ -906,11 +906,12 @@ namespace Docs.Excel
 
         public override object Calculate(object[] Values)
         {
-            // Returns false at the first value whose text is FALSE in any case. An empty argument
-            // list returns true.
+            // Returns false at the first value whose text is FALSE in any case or that is the number
+            // 0. Empty arguments are skipped, and an empty argument list returns true.
             foreach (object value in Values)
             {
-                if(value.ToString().ToUpper() == "FALSE")
+                if(value == null) continue;
+                if(value.ToString().ToUpper() == "FALSE" || (Functions.IsDouble(value) && Convert.ToDouble(value,new CultureInfo("en-US",false)) == 0))
                     return false;
             }
 

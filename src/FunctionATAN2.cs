@@ -35,7 +35,7 @@ namespace Docs.Excel
         override public object Calculate(object[] Values)
         {
             double[] values = Functions.ObjectToDouble(Values);
-            return Math.Atan2(values[1], values[0]);
+            return Math.Atan2(values[0], values[1]);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Docs.Excel
 {
@@ -37,17 +38,17 @@ namespace Docs.Excel
             // the else-value is at index 0.
             if (values.Length == 3)
             {
-                // Only a condition whose text is exactly "true" picks the then-value. Any other
-                // text picks the else-value.
-                if (Convert.ToString(values[2]) == "true")
+                // A condition whose text is exactly "true" or that is a nonzero number picks the
+                // then-value. Anything else picks the else-value.
+                if (Convert.ToString(values[2]) == "true" || (Functions.IsDouble(values[2]) && Convert.ToDouble(values[2], new CultureInfo("en-US", false)) != 0))
                     return values[1];
                 else
                     return values[0];
             }
             else
             {
-                // Without an else-argument, a condition other than "true" returns the bool false.
-                if (Convert.ToString(values[1]) == "true")
+                // Without an else-argument, any other condition returns the bool false.
+                if (Convert.ToString(values[1]) == "true" || (Functions.IsDouble(values[1]) && Convert.ToDouble(values[1], new CultureInfo("en-US", false)) != 0))
                     return values[0];
                 else
                     return false;

@@ -1,3 +1,6 @@
+using System;
+using System.Globalization;
+
 namespace Docs.Excel {
     /// <summary>
     /// Executes the  OR excel function
@@ -24,10 +27,11 @@ namespace Docs.Excel {
         /// <param name="Values">array of function parameters</param>
         /// <returns>function value</returns>
         public override object Calculate(object[] Values) {
-            // Stops at the first argument whose text is exactly "true" or "TRUE". Any other value,
-            // numbers included, does not count. No match returns false.
+            // Stops at the first argument whose text is "true" in any case or that is a nonzero
+            // number. Empty arguments do not count. No match returns false.
             foreach (object item in Values) {
-                if (item.ToString() == "true" || item.ToString() == "TRUE") return true;
+                if (item == null) continue;
+                if (item.ToString().ToUpper() == "TRUE" || (Functions.IsDouble(item) && Convert.ToDouble(item, new CultureInfo("en-US", false)) != 0)) return true;
             }
             return false;
         }

@@ -29,17 +29,16 @@ namespace Docs.Excel {
         public override object Calculate(object[] Values) {
             string param = Convert.ToString(Values[0]);
 
-            // Only the very first character is capitalized and everything after it lowered, so
-            // "hELLO wORLD" becomes "Hello world".
+            // The first letter of the text and each letter after a non-letter are capitalized and
+            // every other letter lowered, so "hELLO wORLD" becomes "Hello World". Empty text stays
+            // empty.
             param = param.ToLower();
-            // An empty argument makes Substring throw, since there is no first character.
-            string firstChar = param.Substring(0, 1);
-            firstChar = firstChar.ToUpper();
+            char[] result = param.ToCharArray();
+            for (int i = 0; i < result.Length; i++)
+                if (i == 0 || !char.IsLetter(result[i - 1]))
+                    result[i] = char.ToUpper(result[i]);
 
-            param = param.Remove(0, 1);
-            string result = firstChar + param;
-
-            return result;
+            return new string(result);
         }
     }
 }

@@ -34,12 +34,12 @@ namespace Docs.Excel {
             int param2 = Convert.ToInt32(Values[2]);
             int param3 = Convert.ToInt32(Values[1]);
             string param4 = Convert.ToString(Values[0]);
-            // Start must be 1 or more and count 0 or more. A start or count reaching past the end
-            // makes Remove throw.
+            // Start must be 1 or more and count 0 or more. A start past the end appends, and a count
+            // reaching past the end removes up to the end.
             if (param2 < 1 | param3 < 0) throw new Exception("Incorrect value.");
-            param2--;
+            param2 = Math.Min(param2 - 1, param1.Length);
             // Remove then insert at the same index. REPLACE("abcdef", 2, 3, "X") gives "aXef".
-            param1 = param1.Remove(param2, param3);
+            param1 = param1.Remove(param2, Math.Min(param3, param1.Length - param2));
             param1 = param1.Insert(param2, param4);
             return param1;
         }

@@ -28,10 +28,11 @@ namespace Docs.Excel {
         public override object Calculate(object[] Values) {
             double[] dblParam = Functions.ObjectToDouble(Values);
             double result = 0;
-            // Only a code of 9 at index 0 is evaluated, summing the elements after it; any other
-            // code gives 0. A 9 followed by 2 and 3 gives 5.
-            if (dblParam[0] == 9) {
-                for (int I = 1; I < dblParam.Length; I++)
+            // Values arrive last argument first, so the code is the last element. Only a code of 9
+            // is evaluated, summing the elements before it; any other code gives 0. A 9 followed by
+            // 2 and 3 gives 5.
+            if (dblParam[dblParam.Length - 1] == 9) {
+                for (int I = 0; I < dblParam.Length - 1; I++)
                     result += dblParam[I];
             }
             return result;

@@ -29,7 +29,7 @@ namespace Docs.Excel
 		public object Calculate(double Hour, double Min, double Sec)	
 		{
 			if (Hour >23)
-				Hour = Hour / 24;
+				Hour = Hour % 24;
 			if (Hour < 0)
 				throw new Exception("Incorrect hour value.");
 			

@@ -145,5 +145,38 @@ namespace Docs.Excel.Tests
 			// VLOOKUP (id 102) read from a file: known to BIFF8, not to the function classes.
 			Assert.Throws<IdOfFunctionException>(() => FormulaParser.Calculate(new byte[] { 0x42, 0x00, 0x66, 0x00 }, sheet));
 		}
+
+		private static object Computed(ExcelWorksheet sheet, string formula)
+		{
+			sheet.Cells["B1"].Value = formula;
+			return sheet.Cells["B1"].Value;
+		}
+
+		[Fact]
+		public void LogicalFunctionsTakeNumbersAndEmptyCells()
+		{
+			// A4 holds 0, A9 is empty.
+			ExcelWorksheet sheet = NumbersSheet(new ExcelWorkbook());
+			sheet.Cells["A4"].Value = 0.0;
+			Assert.Equal("yes", Computed(sheet, "=IF(A1,\"yes\",\"no\")"));
+			Assert.Equal(true, Computed(sheet, "=AND(A1,A9)"));
+			Assert.Equal(false, Computed(sheet, "=AND(A1,A4)"));
+			Assert.Equal(true, Computed(sheet, "=OR(A4,A1)"));
+			Assert.Equal(false, Computed(sheet, "=OR(A4,A9)"));
+		}
+
+		[Fact]
+		public void TimeTextAndMathFunctionsGiveSpreadsheetResults()
+		{
+			ExcelWorksheet sheet = NumbersSheet(new ExcelWorkbook());
+			Assert.Equal(12.0, Computed(sheet, "=HOUR(0.5)"));
+			Assert.Equal(1.0 / 24, (double)Computed(sheet, "=TIME(25,0,0)"), 6);
+			Assert.Equal(0.0, Computed(sheet, "=ATAN2(1,0)"));
+			Assert.Equal(5.0, Computed(sheet, "=SUBTOTAL(9,2,3)"));
+			Assert.Equal("Hello World", Computed(sheet, "=PROPER(\"hELLO wORLD\")"));
+			Assert.Equal("", Computed(sheet, "=PROPER(A9)"));
+			Assert.Equal("aX", Computed(sheet, "=REPLACE(\"abc\",2,5,\"X\")"));
+			Assert.Equal("abcX", Computed(sheet, "=REPLACE(\"abc\",5,2,\"X\")"));
+		}
 	}
 }
