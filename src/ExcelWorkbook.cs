@@ -1070,7 +1070,7 @@ namespace Docs.Excel
 			int j;
 			short t;
 			int o;
-			byte h;
+			int h;
 			SHRFMLA shForm;
 			for (j = 0; j < _Worksheets.Count; j++)
 				for (t = 0; t < Worksheets[j].ShrFmlaList.Count; t++)

@@ -27,8 +27,8 @@ namespace Docs.Excel
 
                 // Fields are read in fixed record order: two 16-bit rows, two 1-byte columns, a
                 // byte that is skipped, the count, then the 16-bit length.
-                FirstRow = br.ReadInt16();                  // Read the number of the first row.
-                LastRow = br.ReadInt16();                   // Read the number of the last row.
+                FirstRow = br.ReadUInt16();                 // Read the number of the first row.
+                LastRow = br.ReadUInt16();                  // Read the number of the last row.
                 FirstCol = (byte)br.ReadByte();             // Read the number of the first column.
                 LastCol = (byte)br.ReadByte();              // Read the number of the last column.
                 // This byte is discarded, but reading it keeps the count and length aligned.
