@@ -154,8 +154,9 @@ namespace Docs.Excel
                             SetCellValue(CellChild, Wsheet.ParentWbook.Sst);
                             break;
 
-                        // Inline strings are ignored, so such a cell keeps a null value.
+                        // An inline string (t="inlineStr") is stored as text, like a shared string.
                         case "is":
+                            this._Value = CellChild.InnerText;
                             break;
 
                         default: throw (new ExcelDataFormatException("Unknown name of child node of \"c\" - tag. Name of child - " + CellChild.Name + "."));
@@ -245,6 +246,7 @@ namespace Docs.Excel
             switch (CellAttr_t.InnerText)
             {
                 case "s": return TypeOfCells.LabelSST;
+                case "inlineStr": return TypeOfCells.LabelSST;
                 case "b": return TypeOfCells.Boolean;
                 case "e": return TypeOfCells.Error;
                 case "n": return TypeOfCells.Number;
@@ -296,9 +298,13 @@ namespace Docs.Excel
                 case TypeOfCells.Formula:
                     this._Value = CellChild_v.InnerText;
                     break;
+                // A "v" under t="str" comes here when no "f" set Formula first, as when the
+                // formula could not be parsed: the text result is kept as a text cell.
+                case TypeOfCells.Str:
+                    this._Value = CellChild_v.InnerText;
+                    this._CellType = TypeOfCells.LabelSST;
+                    break;
 
-                // A "v" under t="str" reaches this branch when no "f" set Formula first, and
-                // throws.
                 default: throw (new Exception("Incorrect type of cell."));
 
             }
@@ -1557,7 +1563,7 @@ namespace Docs.Excel
                             ans.Append("<v>0</v>");
                     }
                     else
-                        ans.Append("<v>" + _Value.ToString() + "</v>");
+                        ans.Append("<v>" + this.XmlValidateString(_Value.ToString()) + "</v>");
                 }
                 if (_CellType == TypeOfCells.LabelSST || _CellType == TypeOfCells.Hyperlink)
                 {
@@ -1577,6 +1583,8 @@ namespace Docs.Excel
                 {
                     if (this.Value.ToString().ToUpper() == "TRUE")
                         ans.Append("<v>1</v>");
+                    else if (Functions.IsErorr(_Value))
+                        ans.Append("<v>" + _Value.ToString() + "</v>");
                     else
                         ans.Append("<v>0</v>");
                 }
@@ -1598,7 +1606,10 @@ namespace Docs.Excel
                 case TypeOfCells.Hyperlink:
                     return "t=\"s\" ";
                 case TypeOfCells.BoolErr:
-                    return "t=\"b\" ";
+                    if (Functions.IsErorr(_Value))
+                        return "t=\"e\" ";
+                    else
+                        return "t=\"b\" ";
                 case TypeOfCells.Number:
                 case TypeOfCells.RK:
                     if (double.IsInfinity(Convert.ToDouble(_Value, new CultureInfo("en-US", false))) ||

@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using System.Xml;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -41,6 +44,7 @@ namespace Docs.Excel.Tests
 			sheet.Cells[7, 0].Hyperlink.Link = "Other!B2";
 			sheet.Cells[8, 0].Value = 5.0;
 			sheet.Cells[8, 0].DefinedName = "five";
+			sheet.Cells[8, 1].Value = "=\"a&\"&\"<b\"";
 			sheet.ViewOptions.PrintArea.SetPrintArea(0, 0, 8, 4);
 			sheet.HorizontalPageBreaks.Add(10);
 			sheet.VerticalPageBreaks.Add(3);
@@ -93,6 +97,7 @@ namespace Docs.Excel.Tests
 				Assert.Equal("tip", s.Cells[6, 0].Hyperlink.Tooltip);
 				Assert.Equal("Other!B2", s.Cells[7, 0].Hyperlink.Link);
 				Assert.Equal(5.0, read.GetCellByName("five").Value);
+				Assert.Equal("a&<b", s.Cells[8, 1].Value);
 				int top, left, bottom, right;
 				s.ViewOptions.PrintArea.GetPrintArea(out top, out left, out bottom, out right);
 				Assert.Equal(new[] { 0, 0, 8, 4 }, new[] { top, left, bottom, right });
@@ -111,6 +116,46 @@ namespace Docs.Excel.Tests
 				Assert.False(s._ProtectedSheet.FormatRows);
 			}
 			File.Delete(path);
+		}
+
+		[Fact]
+		public void XlsxCellsOfOtherWritersAreReadAndWrittenBack()
+		{
+			// An inline string, an error value, the text result of a formula the parser lacks and
+			// a shared formula over all 256 columns take the place of the written sheet's cells.
+			string rows = "<sheetData><row r=\"1\"><c r=\"A1\" t=\"inlineStr\"><is><t>in &amp; line</t></is></c>"
+				+ "<c r=\"B1\" t=\"e\"><v>#DIV/0!</v></c><c r=\"C1\" t=\"str\"><f>IFERROR(B1,\"none\")</f><v>none</v></c></row>"
+				+ "<row r=\"2\"><c r=\"A2\"><f t=\"shared\" ref=\"A2:IV2\" si=\"0\">$A$3*2</f><v>6</v></c>"
+				+ "<c r=\"IV2\"><f t=\"shared\" si=\"0\"/><v>6</v></c></row><row r=\"3\"><c r=\"A3\"><v>3</v></c></row></sheetData>";
+			ExcelWorkbook workbook = new ExcelWorkbook();
+			workbook.Worksheets.Add("Other").Cells[0, 0].Value = 1.0;
+			MemoryStream edited = new MemoryStream();
+			ZipOutputStream output = new ZipOutputStream(edited);
+			using (ZipFile zip = new ZipFile(workbook.WriteXLSX()))
+				foreach (ZipEntry entry in zip)
+				{
+					output.PutNextEntry(new ZipEntry(entry.Name));
+					string part = new StreamReader(zip.GetInputStream(entry)).ReadToEnd();
+					if (entry.Name == "xl/worksheets/sheet1.xml")
+						part = Regex.Replace(part, "<sheetData.*</sheetData>", rows, RegexOptions.Singleline);
+					byte[] bytes = Encoding.UTF8.GetBytes(part);
+					output.Write(bytes, 0, bytes.Length);
+				}
+			output.Finish();
+			edited.Position = 0;
+
+			// Run apart, so that a read that never ends fails the test.
+			Task<ExcelWorkbook> reading = Task.Run(() => ExcelWorkbook.ReadXLSX(edited));
+			Assert.True(reading.Wait(30000));
+			foreach (ExcelWorkbook read in new[] { reading.Result, ExcelWorkbook.ReadXLSX(reading.Result.WriteXLSX()) })
+			{
+				ExcelWorksheet s = read.Worksheets[0];
+				Assert.Equal("in & line", s.Cells[0, 0].Value);
+				Assert.Equal("#DIV/0!", s.Cells[0, 1].Value);
+				Assert.Equal("none", s.Cells[0, 2].Value);
+				Assert.Equal("=$A$3*2", s.Cells[1, 255].FormulaString);
+				Assert.Equal(6.0, s.Cells[1, 255].Value);
+			}
 		}
 
 		[Fact]
