@@ -1467,7 +1467,7 @@ namespace Docs.Excel
                     TotalLength = DescrLength + Hyperlink.Link.Length * 2 + 6;
                     if (Hyperlink.TypeOfLink == TypeOfHyperlink.BOOKMARK)
                     {
-                        writer.NotCryptedWrite((Int16)(34 + TotalLength));
+                        writer.NotCryptedWrite((Int16)(32 + TotalLength));
                         // Row and column are each written twice, as the first and last of a
                         // one-cell range.
                         writer.Write((Int16)CellIndex.RowIndex);

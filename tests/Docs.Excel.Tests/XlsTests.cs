@@ -38,6 +38,7 @@ namespace Docs.Excel.Tests
 			sheet.Rows[7].Hidden = true;
 			sheet.Cells[8, 0].Value = "link";
 			sheet.Cells[8, 0].Hyperlink.Link = "http://example.com/";
+			sheet.Cells[8, 1].Hyperlink.Link = "Second!A1";
 			sheet.Cells[9, 0].Value = 7.0;
 			sheet.Cells[9, 0].DefinedName = "seven";
 			sheet.ViewOptions.PrintArea.SetPrintArea(0, 0, 9, 3);
@@ -84,6 +85,7 @@ namespace Docs.Excel.Tests
 			Assert.Equal(600, back.Rows[6].Height);
 			Assert.True(back.Rows[7].Hidden);
 			Assert.Equal("http://example.com/", back.Cells[8, 0].Hyperlink.Link);
+			Assert.Equal("Second!A1", back.Cells[8, 1].Hyperlink.Link);
 			Assert.Equal(7.0, read.GetCellByName("seven").Value);
 			int top, left, bottom, right;
 			back.ViewOptions.PrintArea.GetPrintArea(out top, out left, out bottom, out right);
