@@ -17,6 +17,7 @@ namespace Docs.Excel.Tests
 			sheet.Cells[0, 0].Value = "classified";
 			sheet.Cells[0, 1].Value = 42.5;
 			sheet.Cells[0, 2].Value = "=B1*2";
+			sheet.Cells[0, 3].Value = true;
 			sheet.Cells[1, 0].Value = LongText;
 			workbook.Options.Password = "secret";
 			string path = Path.GetTempFileName();
@@ -32,6 +33,7 @@ namespace Docs.Excel.Tests
 			Assert.Equal(42.5, sheet.Cells[0, 1].Value);
 			Assert.Equal(85.0, sheet.Cells[0, 2].Value);
 			Assert.Equal("=B1*2", sheet.Cells[0, 2].FormulaString);
+			Assert.Equal(true, sheet.Cells[0, 3].Value);
 			Assert.Equal(LongText, sheet.Cells[1, 0].Value);
 		}
 
