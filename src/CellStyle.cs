@@ -764,7 +764,7 @@ namespace Docs.Excel
 				writer.Write((short) 32);
 				writer.Write((byte)0);
 				writer.Write((byte)1);
-				writer.Write((short)11);
+				writer.Write((short)(range ? 11 : 7));
 				writer.Write((short)0);
 				writer.Write((short)(topLeft.WsheetIndex+1));
 				writer.Write((int)0);

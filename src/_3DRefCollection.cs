@@ -80,6 +80,7 @@ namespace Docs.Excel
 				Operation++;
 			else
 				Operation--;
+			bool[] Shifted = new bool[SupBookList.Count];
 
 			for (int i = 0; i < ExternSheetList.Count; i++)
 			{
@@ -89,9 +90,11 @@ namespace Docs.Excel
 					RefStruct.IndFirstSheet += Operation;
 					RefStruct.IndLastSheet += Operation;
 					// Struct copies are modified, so they are stored back into both lists. A
-					// supbook shared by several entries is adjusted once per entry.
+					// supbook shared by several entries is adjusted once, for the first of them.
 					Supbook Book = GetSupBook(RefStruct.IndSupBookRec) ;
-					Book.NumberOfSheets += Operation;
+					if (!Shifted[RefStruct.IndSupBookRec])
+						Book.NumberOfSheets += Operation;
+					Shifted[RefStruct.IndSupBookRec] = true;
 					SupBookList[RefStruct.IndSupBookRec] = Book;
 					ExternSheetList[i] = RefStruct;
 

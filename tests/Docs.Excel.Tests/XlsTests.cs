@@ -121,5 +121,40 @@ namespace Docs.Excel.Tests
 			Assert.Equal("Invalid header identification number.", Assert.Throws<Exception>(() => ExcelWorkbook.ReadXLS(path)).Message);
 			File.Delete(path);
 		}
+
+		[Fact]
+		public void SingleCellPrintAreaOfTheSecondSheetIsReadBack()
+		{
+			ExcelWorkbook workbook = new ExcelWorkbook();
+			workbook.Worksheets.Add("First");
+			workbook.Worksheets.Add("Second").ViewOptions.PrintArea.SetPrintArea(2, 3, 2, 3);
+			ExcelWorkbook read = ExcelWorkbook.ReadXLS(workbook.WriteXLS());
+			Assert.False(read.Worksheets[0].ViewOptions.PrintArea.HasPrintArea);
+			int top, left, bottom, right;
+			read.Worksheets[1].ViewOptions.PrintArea.GetPrintArea(out top, out left, out bottom, out right);
+			Assert.Equal(new[] { 2, 3, 2, 3 }, new[] { top, left, bottom, right });
+		}
+
+		[Fact]
+		public void InsertedSheetAddsOneToTheOwnWorkbookSupbook()
+		{
+			// Two references of the formula lie after the inserted sheet.
+			ExcelWorkbook workbook = new ExcelWorkbook();
+			ExcelWorksheet first = workbook.Worksheets.Add("S1");
+			workbook.Worksheets.Add("S2");
+			first.Cells[0, 0].Value = "=S1!B1+S2!A1";
+			int before = SupbookSheetCount(workbook.WriteXLS().ToArray());
+			workbook.Worksheets.Insert(0, "New");
+			Assert.Equal(before + 1, SupbookSheetCount(workbook.WriteXLS().ToArray()));
+		}
+
+		// The sheet count of the own-workbook SUPBOOK record: type 0x01AE, length 4, count, 0x0401.
+		private static int SupbookSheetCount(byte[] xls)
+		{
+			int at = 0;
+			while (!(xls[at] == 0xAE && xls[at + 1] == 1 && xls[at + 2] == 4 && xls[at + 3] == 0 && xls[at + 6] == 1 && xls[at + 7] == 4))
+				at++;
+			return BitConverter.ToInt16(xls, at + 4);
+		}
 	}
 }
