@@ -111,10 +111,10 @@ namespace Docs.Excel
                     OriginalImageList.Add(UserImage);
                     return OriginalImageList.Count - 1;
                 }
-                byte[] bytes = memstraem1.GetBuffer();
-                memstraem1.Dispose();
-                byte[] goodbytes = memstream2.GetBuffer();
-                memstream2.Dispose();
+                byte[] bytes = memstraem1.ToArray();
+                byte[] goodbytes = memstream2.ToArray();
+                // Emptied for the next stored image, which is saved into it from the start.
+                memstream2.SetLength(0);
                 flag = true;
                 for (int j = 0; j < bytes.Length; ++j)
                     if (bytes[j] != goodbytes[j])
@@ -177,8 +177,8 @@ namespace Docs.Excel
                 {
                     sw.Write("<xdr:pic><xdr:nvPicPr><xdr:cNvPr ");
                     sw.Write("id=\"" + Picture.Id.ToString() + "\" ");
-                    sw.Write("name=\"" + Picture.Name + "\" ");
-                    sw.Write("descr=\"" + Picture.Descriptor + "\" />");
+                    sw.Write("name=\"" + _package.XmlValidateString(Picture.Name ?? "") + "\" ");
+                    sw.Write("descr=\"" + _package.XmlValidateString(Picture.Descriptor ?? "") + "\" />");
                     sw.Write(@"<xdr:cNvPicPr><a:picLocks noChangeAspect=""1"" /></xdr:cNvPicPr></xdr:nvPicPr>");
                     // The file number is _ImageIndex + 1, matching the parts written below. A
                     // picture with _ImageIndex 0 on sheet 1 points to image1_1.jpeg, so pictures sharing an
@@ -196,8 +196,8 @@ namespace Docs.Excel
                     ++NumberOfChart;
                     sw.Write(@"<xdr:graphicFrame macro=""""><xdr:nvGraphicFramePr><xdr:cNvPr ");
                     sw.Write("id=\"" + Picture.Id.ToString() + "\" ");
-                    sw.Write("name=\"" + Picture.Name + "\" ");
-                    sw.Write("descr=\"" + Picture.Descriptor + "\" />");
+                    sw.Write("name=\"" + _package.XmlValidateString(Picture.Name ?? "") + "\" ");
+                    sw.Write("descr=\"" + _package.XmlValidateString(Picture.Descriptor ?? "") + "\" />");
                     sw.Write(@"<xdr:cNvGraphicFramePr><a:graphicFrameLocks /></xdr:cNvGraphicFramePr></xdr:nvGraphicFramePr>");
                     // Offset and extent are written as zero, and placement is left to the from and
                     // to cells of the anchor.
@@ -318,11 +318,14 @@ namespace Docs.Excel
 
                 else
                 {
-                    // This was the image's only user, so the image is dropped. Later pictures
-                    // pointing past it shift their _ImageIndex down by one so the indices stay
-                    // aligned.
+                    // This was the image's only user, so the image is dropped. Earlier and later
+                    // pictures pointing past it shift their _ImageIndex down by one so the indices
+                    // stay aligned.
                     this.OriginalImageList.RemoveAt(Pickindex);
                     this.ExcelPictureList.RemoveAt(PictureIndex);
+                    for (int i = 0; i < PictureIndex; ++i)
+                        if (ExcelPictureList[i]._ImageIndex > Pickindex)
+                            ExcelPictureList[i]._ImageIndex -= 1;
                     for (int i = PictureIndex; i < this.ExcelPictureList.Count; ++i)
                     {
                         if (ExcelPictureList[i]._ImageIndex >= Pickindex)

@@ -193,12 +193,44 @@ namespace Docs.Excel.Tests
 			Assert.True(sheet.Pictures.Remove(sheet.Pictures[1].Id));
 			Assert.Equal(1, sheet.Pictures.Count);
 			sheet.Pictures[0].SetPosition(1, 2, 6, 5);
+			sheet.Pictures[0].Name = "Tom & \"Jerry\" <1>";
 
 			ExcelPictureCollection read = ExcelWorkbook.ReadXLSX(workbook.WriteXLSX()).Worksheets[0].Pictures;
 			Assert.Equal(1, read.Count);
+			Assert.Equal("Tom & \"Jerry\" <1>", read[0].Name);
 			Assert.Equal(new Size(200, 100), read[0].Image.Size);
 			Assert.Equal(new[] { 1, 2, 6, 5 }, new[] { read[0].Anchor.From.Row, read[0].Anchor.From.Column, read[0].Anchor.To.Row, read[0].Anchor.To.Column });
 			File.Delete(png);
+		}
+
+		[Fact]
+		public void PicturesOfSeveralImagesKeepTheirOwnImage()
+		{
+			// The images differ in one dot only, so their JPEG encodings are of the same length.
+			string[] png = new string[3];
+			ExcelWorksheet sheet = new ExcelWorkbook().Worksheets.Add("Pictures");
+			for (int i = 0; i < 3; i++)
+			{
+				png[i] = Path.GetTempFileName();
+				using (Bitmap bitmap = new Bitmap(200, 100))
+				{
+					using (Graphics graphics = Graphics.FromImage(bitmap))
+						graphics.Clear(Color.White);
+					bitmap.SetPixel(10 + 8 * i, 5, Color.Black);
+					bitmap.Save(png[i], ImageFormat.Png);
+				}
+				sheet.Pictures.Add(png[i]);
+			}
+			sheet.Pictures.Add(png[1]);
+			Assert.Same(sheet.Pictures[1].Image, sheet.Pictures[3].Image);
+			// Removing the last user of the second image moves the third image down for the
+			// picture before it.
+			Image third = sheet.Pictures[2].Image;
+			Assert.True(sheet.Pictures.RemoveAt(1));
+			Assert.True(sheet.Pictures.RemoveAt(2));
+			Assert.Same(third, sheet.Pictures[1].Image);
+			foreach (string file in png)
+				File.Delete(file);
 		}
 
 		[Fact]
