@@ -32,6 +32,7 @@ namespace Docs.Excel
                     hashBuffer = sha1.ComputeHash(CreateInputBuffer(i, hashBuffer));
 
             hashBuffer = sha1.ComputeHash(CreateInputBuffer(hashBuffer, 0));
+            sha1.Dispose();
 
             byte[] derHash = DeriveKey(hashBuffer);
             CryptoKey = new byte[encryptionInfo.KeySize / 8];

@@ -79,6 +79,7 @@ namespace Docs.Excel
             // Hash the verifier and compare it with the decrypted verifier hash
             SHA1 sha1 = SHA1.Create();
             byte[] outputHash = sha1.ComputeHash(output);
+            sha1.Dispose();
 
             return ArrayEquals(outputHash, verifierHash);
         }
@@ -101,7 +102,9 @@ namespace Docs.Excel
             );
             
             byte[] result = new byte[streamLength];
-            decoder.Read(result, 0, streamLength);
+            // Read may return fewer bytes than asked for, so it is called until the data ends.
+            for (int read = 0, count = 1; read < streamLength && count > 0; read += count)
+                count = decoder.Read(result, read, streamLength - read);
             return result;
         }
 

@@ -45,8 +45,11 @@ namespace Docs.Excel
 
 		public Relationship CreateRelationship(Uri targetUri, TargetMode targetMode, string relationshipType)
 			{
-			// Ids are numbered per part, so different parts may each have an "rId1".
+			// Ids are numbered per part, so different parts may each have an "rId1". An id
+			// already in use, as after reading or after a removal through the live list, is skipped.
 			string new_id = "rId" + (this.relationshipList.Count + 1).ToString();
+			for (int n = this.relationshipList.Count + 2; GetRelationship(new_id) != null; n++)
+				new_id = "rId" + n.ToString();
 
 			Relationship new_relationship = new Relationship(this.parentPackage, this.partUri,
 				targetUri, targetMode, relationshipType, new_id);
