@@ -831,7 +831,7 @@ namespace Docs.Excel
 	{
 		public short FirstColumn;
 		public short LastColumn;
-		public short Width;
+		public ushort Width;
 		public short XFIndex;
 		public short Option;
 
@@ -842,7 +842,7 @@ namespace Docs.Excel
 				System.IO.BinaryReader reader = new System.IO.BinaryReader(Biff.GetDataStream());
 				FirstColumn = reader.ReadInt16();
 				LastColumn = reader.ReadInt16();
-				Width = reader.ReadInt16();
+				Width = reader.ReadUInt16();
 				XFIndex = reader.ReadInt16();
 				Option = reader.ReadInt16();
 			}

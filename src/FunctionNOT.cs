@@ -1,3 +1,6 @@
+using System;
+using System.Globalization;
+
 namespace Docs.Excel {
     /// <summary>
     /// Executes the NOT excel function
@@ -25,9 +28,9 @@ namespace Docs.Excel {
         /// <param name="Values">array of function parameters</param>
         /// <returns>function value</returns>
         public override object Calculate(object[] Values) {
-            // The argument is turned into text; only "true" or "TRUE" gives false. A null argument
-            // throws on ToString.
-            return !(Values[0].ToString() == "true" || Values[0].ToString() == "TRUE");
+            // Text "true" or "TRUE" and a nonzero number give false. An empty argument gives true.
+            if (Values[0] == null) return true;
+            return !(Values[0].ToString() == "true" || Values[0].ToString() == "TRUE" || (Functions.IsDouble(Values[0]) && Convert.ToDouble(Values[0], new CultureInfo("en-US", false)) != 0));
         }
     }
 }

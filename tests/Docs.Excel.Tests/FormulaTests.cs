@@ -183,6 +183,8 @@ namespace Docs.Excel.Tests
 			Assert.Equal(false, Computed(sheet, "=AND(A1,A4)"));
 			Assert.Equal(true, Computed(sheet, "=OR(A4,A1)"));
 			Assert.Equal(false, Computed(sheet, "=OR(A4,A9)"));
+			Assert.Equal(false, Computed(sheet, "=NOT(A1)"));
+			Assert.Equal(true, Computed(sheet, "=NOT(A9)"));
 		}
 
 		[Fact]

@@ -34,6 +34,7 @@ namespace Docs.Excel.Tests
 			sheet.Cells[3, 0, 4, 1].IsMerged = true;
 			sheet.Columns[5].Width = 120;
 			sheet.Columns[6].Hidden = true;
+			sheet.Columns[7].Width = 1000;
 			sheet.Rows[6].Height = 600;
 			sheet.Rows[7].Hidden = true;
 			sheet.Cells[8, 0].Value = "link";
@@ -81,6 +82,7 @@ namespace Docs.Excel.Tests
 			Assert.True(back.Cells[4, 1].IsMerged);
 			Assert.False(back.Cells[4, 2].IsMerged);
 			Assert.Equal(width, back.Columns[5].Width);
+			Assert.Equal(1000, back.Columns[7].Width);
 			Assert.True(back.Columns[6].Hidden);
 			Assert.Equal(600, back.Rows[6].Height);
 			Assert.True(back.Rows[7].Hidden);
