@@ -454,7 +454,7 @@ namespace Docs.Excel
                     }
                 }
 
-                Match comp = Regex.Match(condition, @"\[=|<>|<=|>=|<|>\]");
+                Match comp = Regex.Match(condition, @"<>|<=|>=|=|<|>");
                 // curr matches a currency tag such as [$€-xx], from the '$' through the '-'.
                 Match curr = Regex.Match(condition, @"\$.+-");
                 
@@ -474,7 +474,7 @@ namespace Docs.Excel
                     double.TryParse(r2_parse, out r2);
 
                     // A section whose condition fails moves on to the next section with continue.
-                    // The first section whose condition holds is taken whole.
+                    // The first section whose condition holds is taken without its condition.
                     switch (comp.Value)
                     {
                         case "=":
@@ -532,6 +532,8 @@ namespace Docs.Excel
                                 continue;
                             break;
                     }
+                    if (Find)
+                        Result = Result.Replace(condition, "");
                 }
                 // A currency tag is replaced by its symbol where the bracket stood, so
                 // "[$€-xx]0.00" becomes "€0.00".
@@ -563,9 +565,11 @@ namespace Docs.Excel
             return Result;
         }
         /// <summary>
-        /// Classifies a format by its characters after bracketed parts are removed. Every character
-        /// is checked against all groups, so the last matching character decides. "0.00%" is
-        /// Percentage, and "m/d/yyyy" is DataTime even though '/' sets Fractional on the way.
+        /// Classifies a format by its characters after bracketed parts are removed; quoted text and
+        /// escaped characters are skipped. Every character is checked against all groups, so the
+        /// last matching character decides, except that '#', '0' or '?' after '/' keeps Fractional.
+        /// "0.00%" is Percentage, "# ?/?" is Fractional, and "m/d/yyyy" is DataTime even though
+        /// '/' sets Fractional on the way.
         /// </summary>
         internal static TypeOfCellDataFormat GetFormatType(string format)
         {
@@ -581,7 +585,19 @@ namespace Docs.Excel
 
             for (int i = 0; i < format.Length; i++)
             {
-                if (format[i] == '#' | format[i] == '0' | format[i] == '?')
+                if (format[i] == '\\')
+                {
+                    i++;
+                    continue;
+                }
+                if (format[i] == '"')
+                {
+                    i = format.IndexOf('"', i + 1);
+                    if (i < 0)
+                        break;
+                    continue;
+                }
+                if ((format[i] == '#' | format[i] == '0' | format[i] == '?') && Type != TypeOfCellDataFormat.Fractional)
                 {
                     Type = TypeOfCellDataFormat.Numerical;
                 }
@@ -627,12 +643,11 @@ namespace Docs.Excel
             double Znam = 1;
             FractPosition = 0;
             
-            // This relies on num having a fractional part. With no '.' or ',' in its
-            // current-culture text, Temp has one element and Temp[1] fails. Chisel is the
-            // fractional digits as a number and Znam is 10 to the power of their count, so 2.75
-            // gives 75 over 100.
+            // Chisel is the fractional digits as a number and Znam is 10 to the power of their
+            // count, so 2.75 gives 75 over 100. A whole number, with no '.' or ',' in its
+            // current-culture text, gets the digits "0" and no fraction text below.
             string StrNum = Convert.ToString(num);
-            string[] Temp = StrNum.Split(new char[] { '.', ',' });
+            string[] Temp = (StrNum + ".0").Split(new char[] { '.', ',' });
             double Chisel = Convert.ToDouble(Temp[1]);
             for (int i = 0; i < Temp[1].Length; i++)
                 Znam *= 10;
@@ -645,6 +660,8 @@ namespace Docs.Excel
                     break;
                 }
             }
+            if (Chisel == 0)
+                return "";
             // Reads the denominator after '/'. A fixed 2, 4, 8, 16 or power of ten sets
             // IndFraction, and '?' is skipped. Any other character, including '3', leaves Find
             // false, and the fraction is reduced instead.

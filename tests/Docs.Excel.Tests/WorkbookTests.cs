@@ -54,6 +54,16 @@ namespace Docs.Excel.Tests
 			// The default date format "MM.DD.YY h:mm", and an escaped d.m.y format as other programs write it.
 			Assert.Equal("02.29.24 13:45", sheet.Cells[0, 4].ValueWithFormat());
 			Assert.Equal("29.02.2024", sheet.Cells[0, 5].ValueWithFormat());
+			// Conditional sections, shown without their condition; quoted text; fractions.
+			double[] numbers = { 4, 4, 4, 4.5, 4 };
+			string[] formats = { "[>100]\"big\";\"small\"", "[<100]0.0;0", "0 \"items\"", "# ?/?", "# ?/2" };
+			string[] shown = { "small", "4.0", "4 items", "4 1/2", "4 " };
+			for (int i = 0; i < formats.Length; i++)
+			{
+				sheet.Cells[6, i].Value = numbers[i];
+				sheet.Cells[6, i].Style.StringFormat = formats[i];
+				Assert.Equal(shown[i], sheet.Cells[6, i].ValueWithFormat());
+			}
 			Assert.True(sheet.Cells[1, 0].Style.Font.Bold);
 			Assert.Equal(16, sheet.Cells[1, 0].Style.Font.Size);
 			Assert.Equal(TypeOfBorderLine.Thin, sheet.Cells[1, 1].Style.Borders.LeftLineStyle);
