@@ -104,13 +104,14 @@ namespace Docs.Excel
         internal void MoveCell(int RowIndex, int ColumnIndex, int RowPosition, int ColumnPosition, bool IsRecounFormulas)
         {
             BasicExcelCell Source = Rows[RowIndex][ColumnIndex];
-            // The moved cell's address is updated first so it matches its new slot. The
-            // destination cell is replaced, and the source slot gets a new empty cell.
+            // The moved cell's address is updated first so it matches its new slot. The source
+            // slot gets a new empty cell, and then the destination cell is replaced, so a cell
+            // moved onto its own slot is kept.
             Source.CellIndex = new ExcelCellAddress(RowPosition, ColumnPosition, Source.CellIndex.WsheetIndex);
-            Rows[RowPosition][ColumnPosition] = Source;
-
             Rows[RowIndex][ColumnIndex] = new BasicExcelCell(new BasicExcelCellStyle(ParentWsheet.XFEmptyCell, null), ParentWsheet, RowIndex,
                                                               ColumnIndex);
+
+            Rows[RowPosition][ColumnPosition] = Source;
             if (IsRecounFormulas) ParentWsheet.ParentWbook.RecountFormulas();
         }
 

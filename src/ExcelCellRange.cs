@@ -126,14 +126,14 @@ namespace Docs.Excel
             {
                 if (IsRow)
                 {
-                    // Bounds are 0 to 1048575 in a row range and 0 to 16383 in a column range;
-                    // anything else throws.
-                    if (Index < 0 || Index > 1048575)
+                    // Index is a column in a row range, 0 to 16383, and a row in a column range,
+                    // 0 to 1048575; anything else throws.
+                    if (Index < 0 || Index > 16383)
                         throw (new ExcelRowIndexException("Incorrect index of ExcelRow."));
                 }
                 else
                 {
-                    if (Index < 0 || Index > 16383)
+                    if (Index < 0 || Index > 1048575)
                         throw (new ExcelColumnIndexException("Incorrect index of ExcelColumn."));
                 }
                 List<BasicExcelCell> ecs = new List<BasicExcelCell>();
@@ -183,9 +183,11 @@ namespace Docs.Excel
                 }
                 return Cell;
             }
+            // The cell at Index, found or created as by the getter, takes the value of the given
+            // cell.
             set
             {
-                ParentWsheet.Rows[RowIndex].Cells[Index] = value;
+                this[Index].Value = value.Value;
             }
         }
 

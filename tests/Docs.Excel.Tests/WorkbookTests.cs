@@ -75,6 +75,21 @@ namespace Docs.Excel.Tests
 		}
 
 		[Fact]
+		public void RangeIndexersAndMoveCellReachTheRightCells()
+		{
+			ExcelWorksheet sheet = new ExcelWorkbook().Worksheets.Add("Data");
+			sheet.Cells[20000, 1].Value = "deep";
+			Assert.Equal("deep", sheet.Columns[1].Cells[20000].Value);
+			Assert.ThrowsAny<Exception>(() => sheet.Rows[0].Cells[20000]);
+			sheet.Cells[0, 0].Value = "a";
+			sheet.Columns[1].Cells[3] = sheet.Cells[0, 0];
+			Assert.Equal("a", sheet.Cells[3, 1].Value);
+			Assert.Null(sheet.Cells[1, 3].Value);
+			sheet.Cells.MoveCell(0, 0, 0, 0);
+			Assert.Equal("a", sheet.Cells[0, 0].Value);
+		}
+
+		[Fact]
 		public void RowsAndColumnsAreInsertedRemovedMovedAndSized()
 		{
 			ExcelWorksheet sheet = new ExcelWorkbook().Worksheets.Add("Data");
