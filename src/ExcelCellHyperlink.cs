@@ -132,6 +132,9 @@ namespace Docs.Excel
                         if (Link.Substring(0, 7) == "mailto:")
                             return TypeOfHyperlink.URL;
                     }
+                    if (Link.Length >= 8)
+                        if (Link.Substring(0, 8) == "https://")
+                            return TypeOfHyperlink.URL;
                     if (Link.Length >= 4)
                         if (Link.Substring(0, 4) == "www.")
                         {
