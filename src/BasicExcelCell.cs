@@ -886,7 +886,7 @@ namespace Docs.Excel
             }
         }
         /// <summary>
-        /// Precedents are looked up by row and column in this cell's own worksheet.
+        /// Each precedent is looked up by row and column on its own worksheet.
         /// </summary>
         public ExcelCell[] GetTracePrecedents()
         {
@@ -1122,7 +1122,7 @@ namespace Docs.Excel
                     for (int i = startRow; i <= endRow; i++)
                         for (int j = startCol; j <= endCol; j++)
                         {
-                            this.ParentWsheet.Rows[startRow][startCol].MergedCells.IsMergered = false;
+                            this.ParentWsheet.Rows[i][j].MergedCells.IsMergered = false;
                         }
                 }
             }
