@@ -158,13 +158,13 @@ namespace Docs.Excel
                     {
                         if (Link.Length >= 4)
                         {
-                            // A link starting with a logical drive root such as "C:\" is kept as
-                            // it is.
+                            // A link starting with a logical drive root such as "C:\", or "/" under
+                            // Mono, is kept as it is.
                             String[] _DriveLogNames = Directory.GetLogicalDrives();
                             String _Drive = Link.Substring(0, 3);
                             _Drive = _Drive.ToUpper();
                             for (int i = 0; i < _DriveLogNames.Length; i++)
-                                if (_Drive == _DriveLogNames[i])
+                                if (_Drive.StartsWith(_DriveLogNames[i]))
                                     return TypeOfHyperlink.URL;
                         }
                         // Otherwise the link is taken as relative to the current directory, with

@@ -20,6 +20,7 @@ namespace Docs.Excel.Tests
 			sheet.Cells[1, 0].Hyperlink.Link = "http://example.com/";
 			sheet.Cells[1, 0].Hyperlink.Tooltip = "tip";
 			sheet.Cells[2, 0].Hyperlink.Link = "https://example.com/a.html";
+			sheet.Cells[3, 0].Hyperlink.Link = "/docs/report.xls";
 
 			Worksheet html = new ExcelToHtml(workbook).Worksheets[0];
 
@@ -30,6 +31,7 @@ namespace Docs.Excel.Tests
 			Assert.Contains("<table style=\"border-collapse:collapse\"><tr><td class=\"ws0-s1\">Bold red</td><td></td><td class=\"ws0-s2\">after gap</td></tr>", html.Html);
 			Assert.Contains("<a href=\"http://example.com/\" title=\"tip\">http://example.com/</a>", html.Html);
 			Assert.Contains("<a href=\"https://example.com/a.html\">", html.Html);
+			Assert.Contains("<a href=\"/docs/report.xls\">", html.Html);
 			Assert.EndsWith("</table>", html.Html);
 		}
 
