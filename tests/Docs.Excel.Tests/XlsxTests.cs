@@ -120,7 +120,7 @@ namespace Docs.Excel.Tests
 		}
 
 		[Fact]
-		public void XlsxCellsOfOtherWritersAreReadAndWrittenBack()
+		public async Task XlsxCellsOfOtherWritersAreReadAndWrittenBack()
 		{
 			// An inline string, an error value, the text result of a formula the parser lacks and
 			// a shared formula over all 256 columns take the place of the written sheet's cells.
@@ -147,8 +147,9 @@ namespace Docs.Excel.Tests
 
 			// Run apart, so that a read that never ends fails the test.
 			Task<ExcelWorkbook> reading = Task.Run(() => ExcelWorkbook.ReadXLSX(edited));
-			Assert.True(reading.Wait(30000));
-			foreach (ExcelWorkbook read in new[] { reading.Result, ExcelWorkbook.ReadXLSX(reading.Result.WriteXLSX()) })
+			Assert.Same(reading, await Task.WhenAny(reading, Task.Delay(30000)));
+			ExcelWorkbook first = await reading;
+			foreach (ExcelWorkbook read in new[] { first, ExcelWorkbook.ReadXLSX(first.WriteXLSX()) })
 			{
 				ExcelWorksheet s = read.Worksheets[0];
 				Assert.Equal("in & line", s.Cells[0, 0].Value);
@@ -301,7 +302,7 @@ namespace Docs.Excel.Tests
 		public void EqualFontsHashAlikeAndBordersAreNotEqualToNull()
 		{
 			ExcelWorksheet sheet = new ExcelWorkbook().Worksheets.Add("Keys");
-			Assert.True(new HashSet<ExcelCellFont> { sheet.Cells[0, 0].Style.Font }.Contains(sheet.Cells[0, 1].Style.Font));
+			Assert.Contains(sheet.Cells[0, 1].Style.Font, new HashSet<ExcelCellFont> { sheet.Cells[0, 0].Style.Font });
 			Assert.False(sheet.Cells[0, 0].Style.Borders.Equals(null));
 		}
 
