@@ -280,13 +280,13 @@ namespace Docs.Excel
                     if (!double.TryParse(CellChild_v.InnerText, NumberStyles.Any, Culture, out vf8))
                         throw (new ExcelDataFormatException("Incorrect InnerText of \"v\" tag. InnerText = " + CellChild_v.InnerText + "."));
 
-                    this._Value = (double)vf8;
+                    this._Value = vf8;
                     break;
                 case TypeOfCells.Boolean:
                     if (CellChild_v.InnerText == "1")
-                        this._Value = (bool)true;
+                        this._Value = true;
                     else if (CellChild_v.InnerText == "0")
-                        this._Value = (bool)false;
+                        this._Value = false;
                     else
                         throw (new ExcelDataFormatException("Incorrect InnerText of \"v\" tag. InnerText = " + CellChild_v.InnerText + "."));
                     

@@ -38,9 +38,9 @@ namespace Docs.Excel
             CultureInfo currentInfo = new CultureInfo("en-US", false);
 
             StringBuilder SB = new StringBuilder();
-            SB.Append("<col " + "min=\"" + ((int)(MinInd + 1)).ToString() + "\" ");
-            SB.Append("max=\"" + ((int)(MaxInd + 1)).ToString() + "\" " + "width=\"" +
-                ((float)ColumnWidth / (float)256).ToString(currentInfo) + "\" ");
+            SB.Append("<col " + "min=\"" + (MinInd + 1).ToString() + "\" ");
+            SB.Append("max=\"" + (MaxInd + 1).ToString() + "\" " + "width=\"" +
+                ((float)ColumnWidth / 256).ToString(currentInfo) + "\" ");
 
             // Style index 0 is left out of the markup.
             if (ColumnStyle.IndXF != 0)

@@ -178,7 +178,7 @@ namespace Docs.Excel
 				// Pixels / 7 * 256, rounded by Convert.ToInt16. For example, 64 gives 2340.57,
 				// which becomes 2341.
 				double temp = value / (double) 7;
-				short result = Convert.ToInt16( temp * (double) 256 );
+				short result = Convert.ToInt16( temp * 256 );
 				DefColWidth = result;
 			}
 		}
@@ -198,8 +198,8 @@ namespace Docs.Excel
             {
                 // Rounds up. For example, 2341 / 256 * 7 = 64.01, which returns 65, so a
                 // set-then-get round trip need not be exact.
-                double d = (double)columnDescriptorList[ColIndex].ColumnWidth / (double)256;
-                double ret = d * (double)7;
+                double d = (double)columnDescriptorList[ColIndex].ColumnWidth / 256;
+                double ret = d * 7;
 
                 double val1 = Math.Truncate(ret);
                 if (ret - val1 != 0) val1++;

@@ -29,7 +29,7 @@ namespace Docs.Excel
 				Count = (int)(StreamData.Length-6L)/2;
 				XfIndex = new short[Count];
 				for (int i = 0; i < Count; i ++)
-					XfIndex[i] = (short)BinReader.ReadInt16();
+					XfIndex[i] = BinReader.ReadInt16();
 				
 				LastCol = BinReader.ReadInt16();
 			}

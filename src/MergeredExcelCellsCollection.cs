@@ -19,7 +19,7 @@ namespace Docs.Excel
 				BinaryReader BinRead = new BinaryReader(Strem);
 				// A short body throws and is wrapped as a format error; a negative count reads
 				// nothing.
-				Num = (Int16)BinRead.ReadInt16();
+				Num = BinRead.ReadInt16();
 				for(int i=0; i< Num; i++)
 				MegeredCells.Add(new MergedExcelCells(BinRead));
 			}
@@ -68,7 +68,7 @@ namespace Docs.Excel
 			// 18 bytes.
 			writer.NotCryptedWrite((Int16)0xE5);
 			writer.NotCryptedWrite((Int16)(2+Num*8));
-			writer.Write((Int16)Num);
+			writer.Write(Num);
 			foreach (MergedExcelCells Cell in MegeredCells)
 			{
 				writer.Write((Int16)Cell.FirstRow);

@@ -29,11 +29,11 @@ namespace Docs.Excel
                 // byte that is skipped, the count, then the 16-bit length.
                 FirstRow = br.ReadUInt16();                 // Read the number of the first row.
                 LastRow = br.ReadUInt16();                  // Read the number of the last row.
-                FirstCol = (byte)br.ReadByte();             // Read the number of the first column.
-                LastCol = (byte)br.ReadByte();              // Read the number of the last column.
+                FirstCol = br.ReadByte();                   // Read the number of the first column.
+                LastCol = br.ReadByte();                    // Read the number of the last column.
                 // This byte is discarded, but reading it keeps the count and length aligned.
                 br.ReadByte();                              // Skip 1 byte.
-                NumOfExistFORMULA = (byte)br.ReadByte();    // Read the number of the next FORMULA record. Must be calculated for all this records.
+                NumOfExistFORMULA = br.ReadByte();          // Read the number of the next FORMULA record. Must be calculated for all this records.
                 // A negative Length fails when the array is created and is reported as a format
                 // error. If the record is short, ReadBytes returns fewer bytes, so Data.Length can
                 // be less than Length.
