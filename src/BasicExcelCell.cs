@@ -919,10 +919,9 @@ namespace Docs.Excel
             }
             foreach (BasicExcelCell cell in UsingCells)
             {
-                Cell = cell;
-                int rowIndex = Cell.CellIndex.RowIndex;
-                int columnIndex = Cell.CellIndex.ColumnIndex;
-                int wsheetIndex = Cell.CellIndex.WsheetIndex;
+                int rowIndex = cell.CellIndex.RowIndex;
+                int columnIndex = cell.CellIndex.ColumnIndex;
+                int wsheetIndex = cell.CellIndex.WsheetIndex;
                 if (!ParentWsheet.ParentWbook._Worksheets[wsheetIndex].Rows[rowIndex][columnIndex].IsUsedInCell(this))
                     ParentWsheet.ParentWbook._Worksheets[wsheetIndex].Rows[rowIndex][columnIndex].UsedInCells.Add(this);
             }
@@ -1021,10 +1020,9 @@ namespace Docs.Excel
                         {
                             foreach (BasicExcelCell cell in UsingCells)
                             {
-                                Cell = cell;
-                                rowIndex = Cell.CellIndex.RowIndex;
-                                columnIndex = Cell.CellIndex.ColumnIndex;
-                                wsheetIndex = Cell.CellIndex.WsheetIndex;
+                                rowIndex = cell.CellIndex.RowIndex;
+                                columnIndex = cell.CellIndex.ColumnIndex;
+                                wsheetIndex = cell.CellIndex.WsheetIndex;
                                 ParentWsheet.ParentWbook._Worksheets[wsheetIndex].Rows[rowIndex][columnIndex].UsedInCells.Remove(this);
                             }
                             UsingCells.Clear();
@@ -1309,10 +1307,9 @@ namespace Docs.Excel
                                     {
                                         foreach (BasicExcelCell cell in UsingCells)
                                         {
-                                            Cell = cell;
-                                            rowIndex = Cell.CellIndex.RowIndex;
-                                            columnIndex = Cell.CellIndex.ColumnIndex;
-                                            wsheetIndex = Cell.CellIndex.WsheetIndex;
+                                            rowIndex = cell.CellIndex.RowIndex;
+                                            columnIndex = cell.CellIndex.ColumnIndex;
+                                            wsheetIndex = cell.CellIndex.WsheetIndex;
                                             ParentWsheet.ParentWbook._Worksheets[wsheetIndex].Rows[rowIndex][columnIndex].UsedInCells.Remove(this);
                                         }
                                         UsingCells.Clear();
@@ -1402,8 +1399,7 @@ namespace Docs.Excel
                     }
                     else if (Functions.IsErorr(Value.ToString()))
                     {
-                        double i1 = Functions.ValidValueOfFormula(Value.ToString());
-                        writer.Write(i1);
+                        writer.Write(Functions.ValidValueOfFormula(Value.ToString()));
                         writer.Write((Int16)0);
                         writer.Write((Int32)0);
                         writer.Write((Int16)this.RPN.Length);
@@ -1411,9 +1407,7 @@ namespace Docs.Excel
                     }
                     else if (Functions.IsDouble(Value))
                     {
-                        double i1 = Convert.ToDouble(Value, Culture);
-
-                        writer.Write(i1);
+                        writer.Write(Convert.ToDouble(Value, Culture));
                         writer.Write((Int16)0);
                         writer.Write((Int32)0);
                         writer.Write((Int16)this.RPN.Length);

@@ -178,8 +178,7 @@ namespace Docs.Excel
 				// Pixels / 7 * 256, rounded by Convert.ToInt16. For example, 64 gives 2340.57,
 				// which becomes 2341.
 				double temp = value / (double) 7;
-				short result = Convert.ToInt16( temp * 256 );
-				DefColWidth = result;
+				DefColWidth = Convert.ToInt16( temp * 256 );
 			}
 		}
 
@@ -268,8 +267,7 @@ namespace Docs.Excel
                 ColumnDescriptor colDesc = new ColumnDescriptor(index, DefColWidth, 0, cellStyle);
                 columnDescriptorList[index] = colDesc;
             }
-            ColumnDescriptor result = columnDescriptorList[index];
-			return result;
+			return columnDescriptorList[index];
 		}
 
         /// <summary>

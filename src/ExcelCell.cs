@@ -326,24 +326,20 @@ namespace Docs.Excel
                     // handed the same MCells.
                     int FirstRow, LastRow, FirstCol, LastCol;
                     MergedExcelCells MCells;
-                    BasicExcelCell cell;
                     FirstRow = ExcelCells[0].CellIndex.RowIndex;
                     LastRow = ExcelCells[ExcelCells.Count - 1].CellIndex.RowIndex;
                     FirstCol = ExcelCells[0].CellIndex.ColumnIndex;
                     LastCol = ExcelCells[ExcelCells.Count - 1].CellIndex.ColumnIndex;
                     MCells = new MergedExcelCells(FirstRow, LastRow, FirstCol, LastCol);
-                    foreach (BasicExcelCell cell1 in ExcelCells)
+                    foreach (BasicExcelCell cell in ExcelCells)
                     {
-                        cell = cell1;
                         cell.MergedCells = MCells;
                     }
                 }
                 else
                 {
-                    BasicExcelCell cell;
-                    foreach (BasicExcelCell cell1 in ExcelCells)
+                    foreach (BasicExcelCell cell in ExcelCells)
                     {
-                        cell = cell1;
                         // Each cell must already have a MergedCells. Only its flag is cleared; the
                         // stored span stays.
                         cell.MergedCells.IsMergered = false;

@@ -46,8 +46,7 @@ namespace Docs.Excel
 						cells.Add( ( Rows[ i ] )[ j ] );
 					}
 				}
-				ExcelCell CellRange = new ExcelCell( ParentWsheet, cells );
-				return CellRange;
+				return new ExcelCell( ParentWsheet, cells );
 			}
 		}
 
@@ -73,8 +72,7 @@ namespace Docs.Excel
                             if (excelCell.IsMerged) throw new ExcelCellRangeException("The range has merged cells."); 
 							cells.Add( excelCell );
 						}
-						ExcelCell cell = new ExcelCell( ParentWsheet, cells );
-						return cell;
+						return new ExcelCell( ParentWsheet, cells );
 					default: throw new ExcelCellIndexException( "Incorrect index of cell." );
 				}
 			}
@@ -159,8 +157,7 @@ namespace Docs.Excel
 			int row = 0;
             int.TryParse(match_d.Value, out row);
 			row--;
-			ExcelCellAddress addr = new ExcelCellAddress( row, col, (short) WorksheetNumber );
-			return addr;
+			return new ExcelCellAddress( row, col, (short) WorksheetNumber );
 		}
 
 		internal static ExcelCellAddress[] GetComplexIndex( string[] address, int WorksheetNumber )

@@ -24,8 +24,6 @@ namespace Docs.Excel
         /// </summary>
         internal int GetSimpleIndex(string address)
         {
-            char c;
-            c = address.ToUpper()[address.Length - 1];
             if ((address[0] < 'A') || (address[0] > 'Z'))
                 throw new ExcelColumnIndexException("The column index contains odd symbols.");
             return ExcelColumn.ColumNameToIndex(address);
@@ -137,8 +135,7 @@ namespace Docs.Excel
                 // Valid indices run from 0 to 16383 inclusive. Each access builds a new
                 // ExcelColumn.
                 if (Index < 0 || Index > 16383) throw new ExcelColumnIndexException("Incorrect index of column.");
-                ExcelColumn Column = new ExcelColumn(Index, ParentWsheet);
-                return Column;
+                return new ExcelColumn(Index, ParentWsheet);
             }
         }
 
@@ -151,8 +148,7 @@ namespace Docs.Excel
         {
             get
             {
-                int Index = GetSimpleIndex(Address);
-                return new ExcelColumn(Index, ParentWsheet);
+                return new ExcelColumn(GetSimpleIndex(Address), ParentWsheet);
             }
         }
 

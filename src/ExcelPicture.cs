@@ -176,8 +176,7 @@ namespace Docs.Excel
             // Only the first child of a:graphic is scanned, and the first c:chart found wins.
             foreach(XmlNode node in agraphic.ChildNodes[0].ChildNodes)
             {
-                string chart = node.Name;
-                if (chart == "c:chart")
+                if (node.Name == "c:chart")
                 {
                     XmlAttribute embedIdAttr = node.Attributes["r:id"];
 

@@ -308,10 +308,9 @@ namespace Docs.Excel
                     this.ExcelPictureList.RemoveAt(PictureIndex);
                     for (int i = PictureIndex; i < this.ExcelPictureList.Count; ++i)
                     {
-                        ExcelPicture arrrenger = this.ExcelPictureList[i];
                         // Every later picture's Id drops by one, and its name is rebuilt from the
                         // new Id minus one.
-                        arrrenger.Id -= 1;
+                        this.ExcelPictureList[i].Id -= 1;
                         this.ExcelPictureList[i].Name = "Picture"+(this.ExcelPictureList[i].Id - 1).ToString();
                     }
                 }
@@ -330,11 +329,9 @@ namespace Docs.Excel
                     {
                         if (ExcelPictureList[i]._ImageIndex >= Pickindex)
                         {
-                            ExcelPicture arrrenger = this.ExcelPictureList[i];
-                            arrrenger._ImageIndex -= 1;
+                            this.ExcelPictureList[i]._ImageIndex -= 1;
                         }
-                        ExcelPicture arrrenger1 = this.ExcelPictureList[i];
-                        arrrenger1.Id -= 1;
+                        this.ExcelPictureList[i].Id -= 1;
                         // For example, Id 5 becomes 4 and the name becomes "Picture 3".
                         this.ExcelPictureList[i].Name = "Picture " + (this.ExcelPictureList[i].Id-1).ToString();
                     }

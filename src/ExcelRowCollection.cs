@@ -225,7 +225,6 @@ namespace Docs.Excel
         /// </summary>
         internal SortedList<string, MergedExcelCells> GetMergedCellList()
         {
-            int MaxColumnIndex = 0;
             SortedList<string, MergedExcelCells> MCollection = new SortedList<string, MergedExcelCells>();
             ExcelCellAddress TopLeftCellAddress = new ExcelCellAddress();
             ExcelRow[] Rows = GetRows();
@@ -253,7 +252,6 @@ namespace Docs.Excel
                         if (!MCollection.ContainsKey(TopLeftCellAddress.ToString()))
                         {
                             MCollection.Add(TopLeftCellAddress.ToString(), this[TopLeftCellAddress.RowIndex][TopLeftCellAddress.ColumnIndex].MergedCells);
-                            MaxColumnIndex = this[TopLeftCellAddress.RowIndex][TopLeftCellAddress.ColumnIndex].MergedCells.LastColumn;
                         }
                     }
                 }
