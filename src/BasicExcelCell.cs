@@ -113,11 +113,11 @@ namespace Docs.Excel
                         break;
 
                     case "s":
-                        int a_s;
-                        if (!int.TryParse(CellAttr.Value, out a_s))
+                        int styleIndex;
+                        if (!int.TryParse(CellAttr.Value, out styleIndex))
                             throw (new ExcelDataFormatException("Incorrect value of s - attribute of \"c\" - tag. Value of s - attribute = " + CellAttr.Value + "."));
                         // The s index is offset by 21 into XfTable, so s="0" uses XfTable[21].
-                        this._CellStyle = new BasicExcelCellStyle(Wsheet.ParentWbook.XfTable[a_s + 21], this);
+                        this._CellStyle = new BasicExcelCellStyle(Wsheet.ParentWbook.XfTable[styleIndex + 21], this);
                         break;
 
                     // These attributes are accepted and ignored. Any other attribute name throws.
@@ -276,11 +276,11 @@ namespace Docs.Excel
 
                     break;
                 case TypeOfCells.Number:
-                    double vf8;
-                    if (!double.TryParse(CellChild_v.InnerText, NumberStyles.Any, Culture, out vf8))
+                    double number;
+                    if (!double.TryParse(CellChild_v.InnerText, NumberStyles.Any, Culture, out number))
                         throw (new ExcelDataFormatException("Incorrect InnerText of \"v\" tag. InnerText = " + CellChild_v.InnerText + "."));
 
-                    this._Value = vf8;
+                    this._Value = number;
                     break;
                 case TypeOfCells.Boolean:
                     if (CellChild_v.InnerText == "1")
@@ -781,7 +781,7 @@ namespace Docs.Excel
         }
         private string DateToString(decimal num, string format)
         {
-            double Nanoseconds = 0.0d;
+            double Seconds = 0.0d;
             long WholeDays = (long)num / 1;
             double FractionDays = (double)num % 1;
             int indEnd, indStart;
@@ -796,10 +796,10 @@ namespace Docs.Excel
             
             // Converts the fraction of a day to seconds; the Value getter shows the worked number.
             FractionDays *= 1000000000.0;
-            Nanoseconds = FractionDays / 115740740;
-            Nanoseconds *= 10000.0d;
-            Nanoseconds = Math.Round(Nanoseconds);
-            dt = dt.AddSeconds(Nanoseconds);
+            Seconds = FractionDays / 115740740;
+            Seconds *= 10000.0d;
+            Seconds = Math.Round(Seconds);
+            dt = dt.AddSeconds(Seconds);
 
             // In .NET "mm" means minutes, so a format that is only "mm" is read as a month
             // instead.
@@ -1186,7 +1186,7 @@ namespace Docs.Excel
                         if ((double)_Value < 0.0d)
                             return _Value;
 
-                        double Nanoseconds = 0.0d;
+                        double Seconds = 0.0d;
                         long WholeDays = (long)((double)_Value / 1);
                         double FractionDays = (double)_Value % 1;
 
@@ -1204,10 +1204,10 @@ namespace Docs.Excel
                         // FractionDays * 86400, which is the time of day in seconds. A fraction of
                         // 0.5 gives 43200 seconds, or noon.
                         FractionDays *= 1000000000.0;
-                        Nanoseconds = FractionDays / 115740740;
-                        Nanoseconds *= 10000.0;
-                        Nanoseconds = Math.Round(Nanoseconds);
-                        dt = dt.AddSeconds(Nanoseconds);
+                        Seconds = FractionDays / 115740740;
+                        Seconds *= 10000.0;
+                        Seconds = Math.Round(Seconds);
+                        dt = dt.AddSeconds(Seconds);
                         return dt;
                     }
                     catch (Exception)

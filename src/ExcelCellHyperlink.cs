@@ -170,19 +170,19 @@ namespace Docs.Excel
                         // Otherwise the link is taken as relative to the current directory, with
                         // each leading ".." segment dropping one directory. From C:\a\b,
                         // "../docs/x.xls" becomes C:\a\docs\x.xls.
-                        String _CurentPath = Directory.GetCurrentDirectory();
-                        String[] _CurentCatalogPath = Link.Split('/');
-                        String[] _LinkPath = _CurentPath.Split('\\');
+                        String _CurrentPath = Directory.GetCurrentDirectory();
+                        String[] _LinkParts = Link.Split('/');
+                        String[] _CurrentPathParts = _CurrentPath.Split('\\');
                         int _PointsCount = 0;
-                        for (int i = 0; i < _CurentCatalogPath.Length; i++)
-                            if (_CurentCatalogPath[i] == "..")
+                        for (int i = 0; i < _LinkParts.Length; i++)
+                            if (_LinkParts[i] == "..")
                                 _PointsCount++;
                         Link = "";
-                        for (int i = 0; i < _LinkPath.Length - _PointsCount; i++)
-                            Link = Link + _LinkPath[i] + @"\";
-                        for (int i = _PointsCount; i < _CurentCatalogPath.Length; i++)
+                        for (int i = 0; i < _CurrentPathParts.Length - _PointsCount; i++)
+                            Link = Link + _CurrentPathParts[i] + @"\";
+                        for (int i = _PointsCount; i < _LinkParts.Length; i++)
                         {
-                            Link = Link + _CurentCatalogPath[i];
+                            Link = Link + _LinkParts[i];
                             Link = Link + @"\";
                         }
                         Link = Link.Substring(0, Link.Length - 1);

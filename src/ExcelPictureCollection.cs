@@ -97,27 +97,27 @@ namespace Docs.Excel
             // both encodings have the same length and the same bytes. The return value is the
             // index of the matching stored image, or the index of the newly appended one.
             bool flag = false;
-            MemoryStream memstraem1 = new MemoryStream();
-            MemoryStream memstream2 = new MemoryStream();
-            UserImage.Save(memstraem1, System.Drawing.Imaging.ImageFormat.Jpeg);
+            MemoryStream userImageStream = new MemoryStream();
+            MemoryStream storedImageStream = new MemoryStream();
+            UserImage.Save(userImageStream, System.Drawing.Imaging.ImageFormat.Jpeg);
 
             for (int i = 0; i < this.OriginalImageList.Count; ++i)
             {
-                this.OriginalImageList[i].Save(memstream2, System.Drawing.Imaging.ImageFormat.Jpeg);
+                this.OriginalImageList[i].Save(storedImageStream, System.Drawing.Imaging.ImageFormat.Jpeg);
                 // A length mismatch with the stored image being checked ends the search, and the
                 // image is appended as a new entry.
-                if (memstraem1.Length != memstream2.Length)
+                if (userImageStream.Length != storedImageStream.Length)
                 {
                     OriginalImageList.Add(UserImage);
                     return OriginalImageList.Count - 1;
                 }
-                byte[] bytes = memstraem1.ToArray();
-                byte[] goodbytes = memstream2.ToArray();
+                byte[] userBytes = userImageStream.ToArray();
+                byte[] storedBytes = storedImageStream.ToArray();
                 // Emptied for the next stored image, which is saved into it from the start.
-                memstream2.SetLength(0);
+                storedImageStream.SetLength(0);
                 flag = true;
-                for (int j = 0; j < bytes.Length; ++j)
-                    if (bytes[j] != goodbytes[j])
+                for (int j = 0; j < userBytes.Length; ++j)
+                    if (userBytes[j] != storedBytes[j])
                     {
                         flag = false;
                         break;
@@ -155,7 +155,7 @@ namespace Docs.Excel
             int NumberOfChart = 0;
             // Entries 0 and 1 are the two anchor ends. Entries 2 to 5 are written in that order
             // under each end, matching the order of the values in Picture.Anchor[j].
-            string[] perforator = new string[6] { "from", "to", "col", "colOff", "row", "rowOff" };
+            string[] tagNames = new string[6] { "from", "to", "col", "colOff", "row", "rowOff" };
             for (int i = 0; i < ExcelPictureList.Count; ++i)
             {
 
@@ -163,14 +163,14 @@ namespace Docs.Excel
                 sw.Write(@"<xdr:twoCellAnchor editAs=""" + Picture.Anchor.EditAs + @""" >");
                 for (int j = 0; j < 2; ++j)
                 {
-                    sw.Write("<xdr:" + perforator[j] + ">");
+                    sw.Write("<xdr:" + tagNames[j] + ">");
                     for (int n = 0; n < 4; ++n)
                     {
-                        sw.Write("<xdr:" + perforator[n + 2] + ">");
+                        sw.Write("<xdr:" + tagNames[n + 2] + ">");
                         sw.Write(Picture.Anchor[j][n].ToString());
-                        sw.Write("</xdr:" + perforator[n + 2] + ">");
+                        sw.Write("</xdr:" + tagNames[n + 2] + ">");
                     }
-                    sw.Write("</xdr:" + perforator[j] + ">");
+                    sw.Write("</xdr:" + tagNames[j] + ">");
                 }
 
                 if (Picture.ImageType == ImageTypeEnum.Image)
