@@ -66,17 +66,17 @@ namespace Docs.Excel
             if (cellStyle._BordersStyle.TopLineStyle == TypeOfBorderLine.None)
                 cellStyle._BordersStyle.TopLineStyle = style._BordersStyle.TopLineStyle;
 
-            if (cellStyle._BackgroundColor == ColorPalette.GetColor(65))
+            if (cellStyle._BackgroundColor == ColorPalette.GetColor(ExcelColor.WindowBackground))
                 cellStyle._BackgroundColor = style._BackgroundColor;
             if (cellStyle._PatternFillStyle == TypeOfFillPattern.None)
                 cellStyle._PatternFillStyle = style._PatternFillStyle;
-            if (cellStyle._PatternForeColor == ColorPalette.GetColor(64))
+            if (cellStyle._PatternForeColor == ColorPalette.GetColor(ExcelColor.WindowText))
                 cellStyle._PatternForeColor = style._PatternForeColor;
 
             if (cellStyle._Font._BoldStyle == 400)
                 cellStyle._Font._BoldStyle = style._Font._BoldStyle;
 
-            if (cellStyle._Font._Color.ToArgb() == ColorPalette.GetColor(32767).ToArgb())
+            if (cellStyle._Font._Color.ToArgb() == ColorPalette.GetColor(ExcelColor.AutomaticFontColor).ToArgb())
                 cellStyle._Font._Color = style._Font._Color;
             if (cellStyle._Font._Height == 200)
                 cellStyle._Font._Height = style._Font._Height;

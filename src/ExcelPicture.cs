@@ -39,7 +39,7 @@ namespace Docs.Excel
         {
             // 3 marks the type as undefined until an xdr:pic (0) or xdr:graphicFrame (1) child is
             // found; if both appear, the later one wins.
-            this._imgType = 3;//undefined;
+            this._imgType = ImageTypeEnum.None;
             this._Anchor = new ExcelCellAnchor();
             this._ParentCollection = ParentCollection;
 
@@ -65,11 +65,11 @@ namespace Docs.Excel
                         this._Anchor.To = new ExcelCellAnchorAddress(node);
                         break;
                     case "xdr:pic":	//for simple image from file
-                        _imgType = 0;
+                        _imgType = ImageTypeEnum.Image;
                         ReadPictureProperties(node, DrawingPart);
                         break;
                     case "xdr:graphicFrame":   //for Chart image
-                        _imgType = 1;
+                        _imgType = ImageTypeEnum.Chart;
                         ReadGraphicProperties(node, DrawingPart);
                         break;
                 }

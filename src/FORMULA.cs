@@ -57,7 +57,7 @@ namespace Docs.Excel
 						// are consumed from DataStream, decrypted in step when the file has a password.
 						GenericBiff gBiff = new GenericBiff(DataStream);
 						if (Decrypter != null) gBiff = Decrypter.Decrypt(gBiff);
-						while (gBiff.Id != 0x0207)
+						while (gBiff.Id != (short)BIFF8Types.STRING)
 						{
 							gBiff = new GenericBiff(DataStream);
 							if (Decrypter != null) gBiff = Decrypter.Decrypt(gBiff);
