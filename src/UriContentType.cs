@@ -44,8 +44,7 @@ namespace Docs.Excel
 
         internal const string ATTRIBUTE_R = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
         /// <summary>
-        /// XML namespace of the schema library part; it has no summary of its own, unlike the
-        /// constants around it.
+        /// XML namespace of the schema library part.
         /// </summary>
         internal const string ATTRIBUTE_S1 = "http://schemas.openxmlformats.org/schemaLibrary/2006/main";
         /// <summary>
