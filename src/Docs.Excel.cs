@@ -301,7 +301,7 @@ namespace Docs.Excel
         internal void WriteTo(WorkbookWriter writer)
         {
             if (IsHeader)
-                writer.NotCryptedWrite((short)20);
+                writer.NotCryptedWrite((short)BIFF8Types.HEADER);
             else
                 writer.NotCryptedWrite((short)21);
             // The record length counts two bytes per character plus three, so "Page" gives 11. It

@@ -439,7 +439,7 @@ namespace Docs.Excel
 									ExcelCellFont font= new ExcelCellFont(gbrec);
 									Fonts.AddFont(font, false);
 									break;
-								case 0x0085:
+								case (short)BIFF8Types.BoundSheet:
 									//BoundSheet
 									BoundSheet bs = new BoundSheet(gbrec);
 									BoundSheets.AddBoundSheet(bs);
@@ -457,7 +457,7 @@ namespace Docs.Excel
 									ExternSheet ers = new ExternSheet(gbrec);
 									_3DRefs.Add(ers);
 									break;
-								case 0x0018:
+								case (short)BIFF8Types.Name:
 									//Name
 									_Name = new CellName(gbrec, _3DRefs);
 									if (_Name.worksheetInd >= 0)
@@ -489,7 +489,7 @@ namespace Docs.Excel
 									Supbook sup = new Supbook(gbrec);
 									_3DRefs.Add(sup);
 									break;
-								case 0x0293:
+								case (short)BIFF8Types.DefinedStyle:
 									//Style
 									DefinedStyle style = new DefinedStyle(gbrec);
 									Styles.AddStyle(style);
@@ -523,25 +523,25 @@ namespace Docs.Excel
 									wsheet._ProtectedSheet.SetProtection(gbrec);
 									break;
 								#region Read Records
-								case 0x020B:
+								case (short)BIFF8Types.Index:
 									//Index
 									wsheet.Index = new Index(gbrec);
 									break;
 								case 0x0200:
 									//DIMENSIONS
 									break;
-								case 0x0208:
+								case (short)BIFF8Types.ROW:
 									//Row
 									
 									ExcelRow row = new ExcelRow(gbrec, wsheet, XfTable);							
 									if (row.RowIndex >= 64) break;
 									wsheet.Rows.Add(row);
 									break;
-								case 0x1B8:
+								case (short)BIFF8Types.HLINK:
 									//HyperlinkRecord
 									wsheet.HyperlinkList.Add(new HyperlinkRecord(gbrec));
 									break;
-								case 0x800:
+								case (short)BIFF8Types.HLINKTOOLTIP:
 									//HyperlinkToolTip
 									HyperlinkToolTip toolTip = new HyperlinkToolTip(gbrec);
 									wsheet.Rows[toolTip.FirstRow].Cells[toolTip.FirstCol].Hyperlink.Tooltip = toolTip.ToolTip;
@@ -581,7 +581,7 @@ namespace Docs.Excel
 										wsheet.Rows[mulrk_rowIndex][i] = mulrk_cell;
 									}
 									break;
-								case 0x0201:
+								case (short)BIFF8Types.BLANK:
 									//BLANK
 									BLANK blank = new BLANK(gbrec);
 									int blank_xfIndex = blank.BasicProperts.XfIndex;
@@ -609,7 +609,7 @@ namespace Docs.Excel
 									rk_cell.CellType = TypeOfCells.RK;
 									wsheet.Rows[rk_rowIndex][rk_colIndex] = rk_cell;
 									break;
-								case 0x0203:
+								case (short)BIFF8Types.NUMBER:
 									//NUMBER
 									NUMBER number = new NUMBER(gbrec);
 									int num_xfIndex = number.BasicProperts.XfIndex;
@@ -623,7 +623,7 @@ namespace Docs.Excel
 									num_cell.CellType = TypeOfCells.Number;
 									wsheet.Rows[num_rowIndex][num_colIndex] = num_cell;
 									break;
-								case 0x0006:
+								case (short)BIFF8Types.FORMULA:
 									//Formula
 									FORMULA formula = new FORMULA(gbrec, workbookStream, encrypt ? decrypter : null);
 									int formula_xfIndex = formula.BasicProperts.XfIndex;
@@ -645,7 +645,7 @@ namespace Docs.Excel
 									SHRFMLA shFm = new SHRFMLA(gbrec);
 									wsheet.ShrFmlaList.Add(shFm);
                                     break;
-								case 0x00FD:
+								case (short)BIFF8Types.LABEL_SST:
 									//LABELSST
 									LABELSST labsst = new LABELSST(gbrec, Sst);
 									int labsst_xfIndex = labsst.BasicProperts.XfIndex;
@@ -663,7 +663,7 @@ namespace Docs.Excel
 									labsst_cell.CellType = TypeOfCells.LabelSST;
 									wsheet.Rows[labsst_rowIndex][labsst_colIndex] = labsst_cell;
 									break;
-								case 0x0205:
+								case (short)BIFF8Types.BOOLERR:
 									//BOOLERR
 									BOOLERR booleanErr = new BOOLERR(gbrec);
 									int bool_xfIndex = booleanErr.BasicPropers.XfIndex;
@@ -677,7 +677,7 @@ namespace Docs.Excel
 									bool_cell.CellType = TypeOfCells.BoolErr;
 									wsheet.Rows[bool_rowIndex][bool_colIndex] = bool_cell;
 									break;
-								case 0x0014:
+								case (short)BIFF8Types.HEADER:
 									//HEADER
 									if (gbrec.Length > 0)
 										wsheet._Header = new ExcelHeaderFooter(wsheet, gbrec);
@@ -726,15 +726,15 @@ namespace Docs.Excel
                                 case 0x004D:
                                     //PLS
                                     break;
-								case 0x0041:
+								case (short)BIFF8Types.PANE:
 									//PANE
 									wsheet._ViewOptions.panes = new ExcelPanes(gbrec, wsheet);
 									break;
-								case 0x0207:
+								case (short)BIFF8Types.STRING:
 									//STRING
 								case 0x00D6:
 									//RSTRING
-								case 0x00D7:
+								case (short)BIFF8Types.DBCell:
 									//DBCELL
 									break;
                                 case 0x001B:
@@ -1977,7 +1977,7 @@ namespace Docs.Excel
 				Wr = new WorkbookWriter(memStream); 
 			}
 			//BeginOfFile of Excel97/2000-workbook or Excel98-workbook.
-			BeginOfFile bofWorkbook = new BeginOfFile(0x05);
+			BeginOfFile bofWorkbook = new BeginOfFile((short)TypeBOF.WorkbookGlobals);
 			bofWorkbook.WriteTo(Wr);
 			if (password != string.Empty)
 				BE.filePass.WriteTo(Wr);
@@ -2012,7 +2012,7 @@ namespace Docs.Excel
 				BoundSheetTable[j].WriteBOfPos(Wr, (int)Wr.BaseStream.Length);
 
 				//BeginOfFile of worksheet
-				new BeginOfFile(0x10).WriteTo(Wr);
+				new BeginOfFile((short)TypeBOF.Worksheet).WriteTo(Wr);
 
 				//Write Worksheet records - Index
 				worksheet.Index.WriteTo(Wr);
