@@ -510,10 +510,10 @@ namespace Docs.Excel
 			{
 				System.IO.BinaryReader reader = new System.IO.BinaryReader(Biff.GetDataStream());
 				BOfPos = reader.ReadInt32();
-				Type = (byte)reader.ReadByte();
+				Type = reader.ReadByte();
 				// Only the low two bits of this byte are kept.
 				VisibilityType = (byte)(reader.ReadByte() & 3); 
-				Length = (byte)reader.ReadByte();
+				Length = reader.ReadByte();
 				Name = StringFactory.ReadComplexString(reader, (int)Length);
 			}
 			catch(Exception e)
@@ -540,9 +540,9 @@ namespace Docs.Excel
 			// stream offset is known.
 			offsetToBOfPos = writer.BaseStream.Position;
 			writer.NotCryptedWrite(BOfPos);
-			writer.Write((byte)Type);
+			writer.Write(Type);
 			writer.Write((byte)0);
-			writer.Write((byte)Length);
+			writer.Write(Length);
 			// Flag 1 marks the name as uncompressed UTF-16, which matches the Unicode bytes
 			// written next.
 			writer.Write((byte)1);
@@ -767,7 +767,7 @@ namespace Docs.Excel
 				writer.Write((short)(range ? 11 : 7));
 				writer.Write((short)0);
 				writer.Write((short)(topLeft.WsheetIndex+1));
-				writer.Write((int)0);
+				writer.Write(0);
 				writer.Write((byte)0);
 				writer.Write((byte)0x6);
 			}
@@ -781,8 +781,8 @@ namespace Docs.Excel
 				if(range)
 					writer.Write((short)(7+2+2));
 				else writer.Write((short)7);
-				writer.Write((int)0);
-				writer.Write((int)0);
+				writer.Write(0);
+				writer.Write(0);
 				writer.Write((byte)0);
 				writer.Write(name.ToCharArray());
 			}

@@ -51,7 +51,7 @@ namespace Docs.Excel
 
         static private int GetNodeID(RedBlackTreeNode<DirectoryEntry> node)
         {
-            if ((object)node == (object)RedBlackTreeNode<DirectoryEntry>.Nil)
+            if (node == RedBlackTreeNode<DirectoryEntry>.Nil)
             {
                 return -1;
             }

@@ -882,7 +882,7 @@ namespace Docs.Excel
             writer.Write((short)FirstCol);
             writer.Write((short)LastCol);
             writer.Write((short)RowHeight);
-            writer.Write((int)0);
+            writer.Write(0);
             writer.Write(Options.GetOption(Style.BasicStyle.IndXF));
             writer.Write(Style.BasicStyle.IndXF);
         }

@@ -27,7 +27,7 @@ namespace Docs.Excel
 				HorizontalPageBreak PageBreak;
 				// A negative count reads no breaks; a short body throws and is wrapped as a format
 				// error.
-				Int16 Amount = (Int16)reader.ReadInt16();
+				Int16 Amount = reader.ReadInt16();
 				for (int i = 0; i < Amount; i++)
 				{
 					PageBreak = new HorizontalPageBreak(reader);

@@ -23,7 +23,7 @@ namespace Docs.Excel
 				BinaryReader reader = new BinaryReader(MemStream);
 				VerticalPageBreak PageBreak;
 				// Same layout as the horizontal record: a 16-bit count then the breaks.
-				Int16 Amount = (Int16)reader.ReadInt16();
+				Int16 Amount = reader.ReadInt16();
 				for (int i = 0; i < Amount; i++)
 				{
 					PageBreak = new VerticalPageBreak(reader);

@@ -74,11 +74,11 @@ namespace Docs.Excel
 			writer.NotCryptedWrite((Int16)18);
 
 			writer.Write((Int16)option);
-			writer.Write((Int32)0);
+			writer.Write(0);
 			writer.Write((Int16)64);
-			writer.Write((Int32)0);
+			writer.Write(0);
 			writer.Write((Int16)parentWorksheet._ViewOptions.zoom);
-			writer.Write((Int32)0);
+			writer.Write(0);
 		}
 	}
 }
