@@ -21,9 +21,9 @@ namespace Docs.Excel
 
             DirectoryEntry dirEntry;
 
-            foreach (DirectoryEntry chieldEntry in storageEntry.Members.Values)
+            foreach (DirectoryEntry childEntry in storageEntry.Members.Values)
             {
-                dirEntry = chieldEntry;
+                dirEntry = childEntry;
                 dirEntryTree.Add(dirEntry);
             }
 
@@ -99,7 +99,7 @@ namespace Docs.Excel
 
             fatTable = new List<int>();
 
-            Sector settingStream;
+            Sector sector;
 
             int sectFatCount = xlsHead.numSectFat;  // общее количество FAT-секторов
 			if (xlsHead.sectDif > 0) { sectFatCount = FatSectInHead; difTable = new DifTable(CompoundFile); }
@@ -107,11 +107,11 @@ namespace Docs.Excel
 
             for (int i = 0; i < sectFatCount; i++)
             {
-                settingStream = Sectors[xlsHead.sectFat[i]];
+                sector = Sectors[xlsHead.sectFat[i]];
 
                 for (int j = 0; j < FatRecordsInSector; j++)
                 {
-                    fatTable.Add(BitConverter.ToInt32(settingStream.data, 4 * j));
+                    fatTable.Add(BitConverter.ToInt32(sector.data, 4 * j));
                 }
             }
 
@@ -119,11 +119,11 @@ namespace Docs.Excel
             {
                 for (int i = 0; i < difTable.Count; i++)
                 {
-                    settingStream = Sectors[difTable[i]];
+                    sector = Sectors[difTable[i]];
 
                     for (int j = 0; j < FatRecordsInSector; j++)
                     {
-                        fatTable.Add(BitConverter.ToInt32(settingStream.data, 4 * j));
+                        fatTable.Add(BitConverter.ToInt32(sector.data, 4 * j));
                     }
                 }
             }
@@ -169,7 +169,7 @@ namespace Docs.Excel
             switch (fatTable[position])
             {
                 case Sector.ENDOFCHAIN: result.Add(position); break;
-                case Sector.FREETEXT: break;
+                case Sector.FREESECT: break;
                 case Sector.FATSECT: break;
                 case Sector.DIFSECT: break;
             }
@@ -208,7 +208,7 @@ namespace Docs.Excel
 {
     class MiniFatTable
     {
-        private const byte blockNumber = 128;
+        private const byte MiniFatRecordsInSector = 128;
 
         public List<int> miniFatTable;
 
@@ -229,11 +229,11 @@ namespace Docs.Excel
 
             for (int i = 0; i < miniFatSectors.Count; i++)
             {
-                Sector settingStream = Sectors[(int)miniFatSectors[i]];
+                Sector sector = Sectors[(int)miniFatSectors[i]];
 
-                for (int j = 0; j < blockNumber; j++)
+                for (int j = 0; j < MiniFatRecordsInSector; j++)
                 {
-                    miniFatTable.Add(BitConverter.ToInt32(settingStream.data, 4 * j));
+                    miniFatTable.Add(BitConverter.ToInt32(sector.data, 4 * j));
                 }
             }
         }
@@ -278,7 +278,7 @@ namespace Docs.Excel
             switch (miniFatTable[position])
             {
                 case Sector.ENDOFCHAIN: result.Add(position); break;
-                case Sector.FREETEXT: break;
+                case Sector.FREESECT: break;
                 case Sector.FATSECT: break;
                 case Sector.DIFSECT: break;
             }
@@ -318,7 +318,7 @@ namespace Docs.Excel
     class Sector
     {
         public const int ENDOFCHAIN = -2;    // конец цепочки
-        public const int FREETEXT = -1;      // свободно
+        public const int FREESECT = -1;      // свободно
         public const int FATSECT = -3;       // сектор таблицы FAT
         public const int DIFSECT = -4;       // сектор таблицы DIF
 
@@ -327,9 +327,9 @@ namespace Docs.Excel
 
         public byte[] data;
 
-        public Sector(Stream steam)
+        public Sector(Stream stream)
         {
-            ReadSector(steam, SECTOR_SIZE);
+            ReadSector(stream, SECTOR_SIZE);
         }
 
         public Sector(Stream stream, int SectorSize)
@@ -361,9 +361,9 @@ namespace Docs.Excel
             SectorList = new ArrayList();
         }
    
-        public void Add(Sector ExempSect)
+        public void Add(Sector sector)
         {
-            SectorList.Add(ExempSect);
+            SectorList.Add(sector);
         }
 
 		public Sector this[int index]
@@ -391,8 +391,8 @@ namespace Docs.Excel
             MemoryStream stream = new MemoryStream();
             for (int i = 0; i < this.Count; i++)
             {
-                Sector settingStream = (Sector)SectorList[i];
-                settingStream.GetStream().WriteTo(stream);
+                Sector sector = (Sector)SectorList[i];
+                sector.GetStream().WriteTo(stream);
             }
             return stream;
         }
@@ -485,7 +485,7 @@ namespace Docs.Excel
             sectDifStart = Sector.ENDOFCHAIN;
             sectDif = 0;
             sectFat = new int[109];
-            for (byte i = 0; i < 109; i++) sectFat[i] = Sector.FREETEXT;
+            for (byte i = 0; i < 109; i++) sectFat[i] = Sector.FREESECT;
         }
 
         public MemoryStream GetStream()
@@ -670,7 +670,7 @@ namespace Docs.Excel
 				for (int j = 0; j < 127; j++)
 				{
 					int fat = 109 + k * 127 + j;
-					writer.Write(fat < fatCount ? firstFat + fat : Sector.FREETEXT);
+					writer.Write(fat < fatCount ? firstFat + fat : Sector.FREESECT);
 				}
 				writer.Write(k < difCount - 1 ? firstFat + fatCount + k + 1 : Sector.ENDOFCHAIN);
 			}
