@@ -678,14 +678,14 @@ namespace Docs.Excel
 			worksheetInd = externSheetInd;
 		}
 
-		internal CellName(CellName prototip, int worksheetIndex)
+		internal CellName(CellName prototype, int worksheetIndex)
 		{
-			this.topLeft = prototip.topLeft;
-			this.bottomRight = prototip.bottomRight;
-			this.hidden = prototip.hidden;
-			this.name = prototip.name;
+			this.topLeft = prototype.topLeft;
+			this.bottomRight = prototype.bottomRight;
+			this.hidden = prototype.hidden;
+			this.name = prototype.name;
 			this.externSheetInd = (short)worksheetIndex;
-			this.worksheetInd = prototip.worksheetInd;
+			this.worksheetInd = prototype.worksheetInd;
 		}
 
 		/// <summary>

@@ -258,7 +258,7 @@ namespace Docs.Excel
             filePass.encryptedVerifierHash = rc4.Encode(filePass.encryptedVerifierHash);
         }
 
-        public byte[] GetBytesForEncript(int count)
+        public byte[] GetBytesForEncrypt(int count)
         {
             byte[] bytes = new byte[count];
 
@@ -306,18 +306,18 @@ namespace Docs.Excel
 
         public override void PendingWrite(int length)
         {
-            encryptBytes.Enqueue(new Pending((int)BaseStream.Position, encrypter.GetBytesForEncript(length)));
+            encryptBytes.Enqueue(new Pending((int)BaseStream.Position, encrypter.GetBytesForEncrypt(length)));
             base.BaseStream.Write(new byte[length], 0, length);
         }
 
         public override void WritePended(int value)
         {
-            Pending value1 = encryptBytes.Dequeue();
+            Pending pending = encryptBytes.Dequeue();
 
-            BaseStream.Seek(value1.offset, SeekOrigin.Begin);
+            BaseStream.Seek(pending.offset, SeekOrigin.Begin);
             byte[] bytes = BitConverter.GetBytes(value);
             for (int i = 0; i < bytes.Length; i++)
-                base.BaseStream.WriteByte((byte)(bytes[i] ^ value1.encryptBytes[i]));
+                base.BaseStream.WriteByte((byte)(bytes[i] ^ pending.encryptBytes[i]));
             BaseStream.Seek(0, SeekOrigin.End);
         }
 

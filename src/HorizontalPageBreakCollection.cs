@@ -44,7 +44,7 @@ namespace Docs.Excel
 		{
 			pageBreaks = new List<HorizontalPageBreak>();
 			int rowNum;
-			HorizontalPageBreak brek ;
+			HorizontalPageBreak pageBreak ;
 			// Every attribute named id on every child yields one break, so a node with no id adds
 			// nothing.
 			foreach (XmlNode node in tag_rowBreaks.ChildNodes)
@@ -54,11 +54,11 @@ namespace Docs.Excel
 					{
 						if (!int.TryParse(attr.Value, out rowNum))
 							throw new ExcelIndexException("Incorrect row index of hotizontal page break.");
-						brek = new HorizontalPageBreak();
+						pageBreak = new HorizontalPageBreak();
 						// Breaks read from XML span columns 0 to 255.
-						brek.LastColumn = 255;
-						brek.Row = rowNum;
-						pageBreaks.Add(brek);
+						pageBreak.LastColumn = 255;
+						pageBreak.Row = rowNum;
+						pageBreaks.Add(pageBreak);
 					}
 				}
 		}

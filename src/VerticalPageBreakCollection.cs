@@ -40,7 +40,7 @@ namespace Docs.Excel
 		{
 			pageBreaks = new List<VerticalPageBreak>();
 			int colNum;
-			VerticalPageBreak brek;
+			VerticalPageBreak pageBreak;
 			// Each id attribute of each child becomes one break; other attributes are ignored.
 			foreach (XmlNode node in tag_colBreaks.ChildNodes)
 				foreach (XmlAttribute attr in node.Attributes)
@@ -49,11 +49,11 @@ namespace Docs.Excel
 					{
 						if (!int.TryParse(attr.Value, out colNum))
 							throw new ExcelIndexException("Incorrect column index of vertical page break.");
-						brek = new VerticalPageBreak();
+						pageBreak = new VerticalPageBreak();
 						// LastRow of -1 is written as 16-bit 0xFFFF, the full row span.
-						brek.LastRow = -1;
-						brek.Column = colNum;
-						pageBreaks.Add(brek);
+						pageBreak.LastRow = -1;
+						pageBreak.Column = colNum;
+						pageBreaks.Add(pageBreak);
 					}
 				}
 		}

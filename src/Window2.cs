@@ -13,7 +13,7 @@ namespace Docs.Excel
 		internal int zoom;
 		internal int option;
 		internal int rowIndex;
-		internal int coulumnIndex;
+		internal int columnIndex;
 
 		public Window2(GenericBiff Biff)
 		{
@@ -24,7 +24,7 @@ namespace Docs.Excel
 
 				option		= BinReader.ReadInt16();
 				rowIndex	= BinReader.ReadInt16();
-				coulumnIndex= BinReader.ReadInt16();
+				columnIndex= BinReader.ReadInt16();
 
 				// These 6 bytes between the column index and the zoom are skipped.
 				BinReader.ReadBytes(6);
