@@ -168,20 +168,20 @@ namespace Docs.Excel
 		//Check the path of URL.
 		static bool CheckFileNameIsURL( string fileName )
 		{
-			string[] URL;
-			string[] coutOfPoint;
-			URL = fileName.Split('/');
-			if (URL.Length > 2)
+			string[] urlParts;
+			string[] hostParts;
+			urlParts = fileName.Split('/');
+			if (urlParts.Length > 2)
 			{
-				string protokol = URL[0].ToLower();
-				coutOfPoint = URL[2].Split('.');
+				string protocol = urlParts[0].ToLower();
+				hostParts = urlParts[2].Split('.');
 
-				if (protokol == "ftp:"
-					|| protokol == "http:"
-					|| protokol == "https:")
+				if (protocol == "ftp:"
+					|| protocol == "http:"
+					|| protocol == "https:")
 				{
-					string lastPointMeaning = coutOfPoint[coutOfPoint.Length - 1].ToLower();
-					switch (lastPointMeaning)
+					string topLevelDomain = hostParts[hostParts.Length - 1].ToLower();
+					switch (topLevelDomain)
 					{
 						case "com":
 						case "net":
@@ -399,7 +399,7 @@ namespace Docs.Excel
 
 			BiffDecrypter decrypter = new BiffDecrypter();
 			bool encrypt = false;
-			float percentage = ((float)workbookStream.Length) / 95;
+			float nextProgressPosition = ((float)workbookStream.Length) / 95;
 			BeginOfFile bof;
 
 			while ((workbookStream.Length - workbookStream.Position) >= 4)
@@ -495,9 +495,9 @@ namespace Docs.Excel
 									Styles.AddStyle(style);
 									break;
 							}
-							if (workbookStream.Position >= percentage)
+							if (workbookStream.Position >= nextProgressPosition)
 							{
-								percentage = percentage * 2;
+								nextProgressPosition = nextProgressPosition * 2;
 								OnProgress(1);
 							}
 						}
@@ -759,9 +759,9 @@ namespace Docs.Excel
 									break;
 								#endregion Read Records
 							}
-							if (workbookStream.Position >= percentage)
+							if (workbookStream.Position >= nextProgressPosition)
 							{
-								percentage = percentage * 2;
+								nextProgressPosition = nextProgressPosition * 2;
 								OnProgress(1);
 							}
 						}
@@ -776,17 +776,17 @@ namespace Docs.Excel
 			#region ShrFmla
 			int j;
 			short t;
-			int o;
-			short h;
+			int rowIndex;
+			short columnIndex;
 			SHRFMLA shForm;
 			for (j = 0; j < _Worksheets.Count; j++)
 				for (t = 0; t < Worksheets[j].ShrFmlaList.Count; t++) 
 				{
 					shForm = Worksheets[j].ShrFmlaList[t];
 
-					for (o = shForm.FirstRow; o <= shForm.LastRow; o++)
-						for (h = shForm.FirstCol; h <= shForm.LastCol; h++)
-							Worksheets[j].Rows[o].Cells[h].RPN = FormulaParser.ReplaceRefNToRef(o, h, shForm);
+					for (rowIndex = shForm.FirstRow; rowIndex <= shForm.LastRow; rowIndex++)
+						for (columnIndex = shForm.FirstCol; columnIndex <= shForm.LastCol; columnIndex++)
+							Worksheets[j].Rows[rowIndex].Cells[columnIndex].RPN = FormulaParser.ReplaceRefNToRef(rowIndex, columnIndex, shForm);
 				}
 			#endregion
 			RecountFormulas();
@@ -971,11 +971,11 @@ namespace Docs.Excel
 		{
 			if (password != string.Empty)
 			{
-				CompoundFile cFilE = new CompoundFile(ExcelStream);
-				Stream encryptionInfoStream = cFilE.FindStream("EncryptionInfo");
-				Stream encryptedPactageStream = cFilE.FindStream("EncryptedPackage");
+				CompoundFile cFile = new CompoundFile(ExcelStream);
+				Stream encryptionInfoStream = cFile.FindStream("EncryptionInfo");
+				Stream encryptedPackageStream = cFile.FindStream("EncryptedPackage");
 	
-				PackageDecrypter decrypter = new PackageDecrypter(encryptionInfoStream, encryptedPactageStream);
+				PackageDecrypter decrypter = new PackageDecrypter(encryptionInfoStream, encryptedPackageStream);
 				ExcelWorkbook workbook = ReadXLSX(decrypter.Decrypt(password));
 				workbook.password = password;
 					
@@ -995,11 +995,11 @@ namespace Docs.Excel
 		{
 			if (password != string.Empty)
 			{
-				CompoundFile cFilE = new CompoundFile(ExcelStream);
-				Stream encryptionInfoStream = cFilE.FindStream("EncryptionInfo");
-				Stream encryptedPactageStream = cFilE.FindStream("EncryptedPackage");
+				CompoundFile cFile = new CompoundFile(ExcelStream);
+				Stream encryptionInfoStream = cFile.FindStream("EncryptionInfo");
+				Stream encryptedPackageStream = cFile.FindStream("EncryptedPackage");
 	
-				PackageDecrypter decrypter = new PackageDecrypter(encryptionInfoStream, encryptedPactageStream);
+				PackageDecrypter decrypter = new PackageDecrypter(encryptionInfoStream, encryptedPackageStream);
 				ExcelWorkbook workbook = ReadXLSX(decrypter.Decrypt(password), readingProgressHandler);
 				workbook.password = password;
 					
@@ -1069,8 +1069,8 @@ namespace Docs.Excel
 			#region ShrFmla
 			int j;
 			short t;
-			int o;
-			int h;
+			int rowOffset;
+			int colOffset;
 			SHRFMLA shForm;
 			for (j = 0; j < _Worksheets.Count; j++)
 				for (t = 0; t < Worksheets[j].ShrFmlaList.Count; t++)
@@ -1079,11 +1079,11 @@ namespace Docs.Excel
 
 					int row_count = shForm.LastRow - shForm.FirstRow;
 					int col_count = shForm.LastCol - shForm.FirstCol;
-					for (o = 0; o <= row_count; o++)
-						for (h = 0; h <= col_count; h++)
+					for (rowOffset = 0; rowOffset <= row_count; rowOffset++)
+						for (colOffset = 0; colOffset <= col_count; colOffset++)
 						{
-							Worksheets[j].Rows[shForm.FirstRow + o][shForm.FirstCol + h]._RPN =
-								FormulaParser.GetValidRPN(o, h, Worksheets[j], shForm);
+							Worksheets[j].Rows[shForm.FirstRow + rowOffset][shForm.FirstCol + colOffset]._RPN =
+								FormulaParser.GetValidRPN(rowOffset, colOffset, Worksheets[j], shForm);
 						}
 				}
 			#endregion
@@ -1736,7 +1736,7 @@ namespace Docs.Excel
 			NumberStyles number2DoubleValueStyle = NumberStyles.Any;
 			CultureInfo local = CultureInfo.CurrentCulture;
 
-			string testSRT;
+			string line;
 			List<string> strArray;
 			int countOfCell = 0;
 			int rowPos = 0;
@@ -1749,10 +1749,10 @@ namespace Docs.Excel
 				ws.Rows.Add(new ExcelRow(rowPos, ws));
 
 				//Read next string from csv-file.
-				testSRT = ReadLine(reader, false);
+				line = ReadLine(reader, false);
 
 				//Parsing current string to cells value.
-				strArray = SplitString(testSRT, this.Options.CsvDelimiter);
+				strArray = SplitString(line, this.Options.CsvDelimiter);
 
 				//Validatation number of cells in sheet row. Maximum limited in 16383 cells.
 				if (countOfCell < strArray.Count)
@@ -1789,7 +1789,7 @@ namespace Docs.Excel
 				rowPos++;
 
 				//Update progress
-				OnProgress((float)testSRT.Length / (float)CsvStream.Length * 100.0f);
+				OnProgress((float)line.Length / (float)CsvStream.Length * 100.0f);
 
 				#region Trial
 				//Trial limitation
@@ -1818,7 +1818,7 @@ namespace Docs.Excel
 			List<string> al = new List<string>();
 			string tempStr;
 			bool flag = false;
-			int startPosiont = 0;
+			int startPosition = 0;
 
 			for (int i = 0; i < InputString.Length; i++)
 			{
@@ -1828,13 +1828,13 @@ namespace Docs.Excel
 				}
 				if (InputString[i] == Delimeter && !flag)
 				{
-					tempStr = InputString.Substring(startPosiont, i - startPosiont);
+					tempStr = InputString.Substring(startPosition, i - startPosition);
 					tempStr = tempStr.Replace("\"", "");
 					al.Add(tempStr);
-					startPosiont = i + 1;
+					startPosition = i + 1;
 				}
 			}
-			al.Add(InputString.Substring(startPosiont, InputString.Length - startPosiont));
+			al.Add(InputString.Substring(startPosition, InputString.Length - startPosition));
 			return al;
 		}
 		//Read CSV-string with convert "\n" character
@@ -2068,8 +2068,8 @@ namespace Docs.Excel
 
 						//Initialize Localy cells and rows in current block.
 						int lenRowArray = db.ArrayOffsets.Length;
-						for (int avk = k; avk < k + lenRowArray; avk++)
-							rows[avk].WriteTo(Wr);
+						for (int rowIt = k; rowIt < k + lenRowArray; rowIt++)
+							rows[rowIt].WriteTo(Wr);
 
 						//Set record accurance pointers and write cells record in block.
 						for (int indexOffSet = 0; indexOffSet < lenRowArray; indexOffSet++)
@@ -2612,10 +2612,10 @@ namespace Docs.Excel
 		// получение массива CellName
 		public string[] GetListNamesOfCells()
 		{
-			string[] TempMassive = new string[defineCellNameList.Count];
+			string[] names = new string[defineCellNameList.Count];
 			for (int i = 0; i < defineCellNameList.Count; i++)
-				TempMassive[i] = defineCellNameList.GetCellName(i + 1).name;
-			return TempMassive;
+				names[i] = defineCellNameList.GetCellName(i + 1).name;
+			return names;
 		}
 
 		/// <summary>
