@@ -541,7 +541,7 @@ namespace Docs.Excel
         // Option flags
         internal RowOptionFlags Options;
 
-        internal const int STRUCT_SIZE = 20;
+        internal const int TWIPS_PER_POINT = 20;
 
         private SortedList<int, BasicExcelCell> ExcelCells;
 
@@ -655,7 +655,7 @@ namespace Docs.Excel
                         // ht is in points and is stored in twips, so "15.75" gives 315. The en-US
                         // culture keeps '.' as the decimal separator whatever the current culture
                         // is.
-                        RowHeight = (int)(_height * 20);
+                        RowHeight = (int)(_height * TWIPS_PER_POINT);
                         break;
                     case "s":
                         int styleIndex;
@@ -923,9 +923,8 @@ namespace Docs.Excel
             // scales them, so 300 twips give 15 points and Height 20. The cast truncates, so a
             // round trip can lose a unit: 310 twips read as 20 and are stored back as 300.
             get { return (int)((RowHeight / 20d) / (0.75)); }
-            // STRUCT_SIZE is 20 and serves here as the twips-per-point factor, so changing it
-            // changes every height set. Height 20 gives 20 * 20 * 0.75 = 300 twips.
-            set { RowHeight = (int)(value * STRUCT_SIZE*0.75); }
+            // Height 20 gives 20 * 20 * 0.75 = 300 twips.
+            set { RowHeight = (int)(value * TWIPS_PER_POINT*0.75); }
         }
 
         /// <summary>
