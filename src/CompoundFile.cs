@@ -23,8 +23,7 @@ namespace Docs.Excel
 
             foreach (DirectoryEntry childEntry in storageEntry.Members.Values)
             {
-                dirEntry = childEntry;
-                dirEntryTree.Add(dirEntry);
+                dirEntryTree.Add(childEntry);
             }
 
             foreach (RedBlackTreeNode<DirectoryEntry> node in dirEntryTree.InorderTreeWalk(dirEntryTree.Root))
@@ -340,7 +339,7 @@ namespace Docs.Excel
         public void ReadSector(Stream stream, int SectorSize)
         {
             data = new byte[SectorSize];
-            int count = stream.Read(data, 0, SectorSize);
+            stream.Read(data, 0, SectorSize);
         }
 
         public MemoryStream GetStream()

@@ -98,8 +98,7 @@ namespace Docs.Excel
                             Cells1D.Add(Row.RowIndex, Row[ColumnIndex]);
                     }
                 }
-                ExcelCellRange Column = new ExcelCellRange(ParentWsheet, this.Style.BasicStyle, ColumnIndex, Cells1D, false);
-                return Column;
+                return new ExcelCellRange(ParentWsheet, this.Style.BasicStyle, ColumnIndex, Cells1D, false);
             }
         }
 
@@ -108,8 +107,7 @@ namespace Docs.Excel
             get
             {
                 // Each call wraps the descriptor's style in a new ExcelCellStyle.
-                ExcelCellStyle _style = new ExcelCellStyle(ParentWsheet.ColumnWidths.GetColumnDescriptor(ColumnIndex).ColumnStyle);
-                return _style;
+                return new ExcelCellStyle(ParentWsheet.ColumnWidths.GetColumnDescriptor(ColumnIndex).ColumnStyle);
             }
 
         }
@@ -943,8 +941,7 @@ namespace Docs.Excel
         {
             get
             {
-                ExcelCellRange Row = new ExcelCellRange(ParentWsheet, RowStyle.BasicStyle, RowIndex, ExcelCells, true);
-                return Row;
+                return new ExcelCellRange(ParentWsheet, RowStyle.BasicStyle, RowIndex, ExcelCells, true);
             }
         }
 

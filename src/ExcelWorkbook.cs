@@ -1167,8 +1167,7 @@ namespace Docs.Excel
 				endCell = ExcelCellCollection.GetSimpleIndex(cellsAddress[1], _Worksheets[addr[0]].WorksheetNumber);
 			else endCell = beginCell;
 
-			ExcelCellAddress [] addrs = {beginCell, endCell};
-			return addrs;
+			return new ExcelCellAddress[] {beginCell, endCell};
 		}
 		//загрузка возможных тем
 		private void ReadThemeXmlDocument (PackagePart themePart)
@@ -2196,8 +2195,7 @@ namespace Docs.Excel
 										 Encrypter.encryptionInfo.GetStream() };
 			string[] StreamNames = {"EncryptedPackage", "EncryptionInfo"};
 
-			CompoundFile cFile = new CompoundFile();
-			return cFile.Save(Streams, StreamNames);
+			return new CompoundFile().Save(Streams, StreamNames);
 		}
 
 		#region Создание частей
@@ -2587,8 +2585,7 @@ namespace Docs.Excel
 			ds.BeginInit();
 			for (int i = 0; i < Worksheets.Count; i++)
 			{
-				ExcelWorksheet workSheet = Worksheets[i];
-				ds.Tables.Add(workSheet.WriteToDataTable());
+				ds.Tables.Add(Worksheets[i].WriteToDataTable());
 			}
 			ds.EndInit();
 			return ds;

@@ -24,14 +24,12 @@ namespace Docs.Excel
 			{
 				MemoryStream MemStream = new MemoryStream(biff.Data);
 				BinaryReader reader = new BinaryReader(MemStream);
-				HorizontalPageBreak PageBreak;
 				// A negative count reads no breaks; a short body throws and is wrapped as a format
 				// error.
 				Int16 Amount = reader.ReadInt16();
 				for (int i = 0; i < Amount; i++)
 				{
-					PageBreak = new HorizontalPageBreak(reader);
-					pageBreaks.Add(PageBreak);
+					pageBreaks.Add(new HorizontalPageBreak(reader));
 				}
 			}
 			catch (Exception ex)

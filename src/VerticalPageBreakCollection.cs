@@ -21,13 +21,11 @@ namespace Docs.Excel
 			{
 				MemoryStream MemStream = new MemoryStream(biff.Data);
 				BinaryReader reader = new BinaryReader(MemStream);
-				VerticalPageBreak PageBreak;
 				// Same layout as the horizontal record: a 16-bit count then the breaks.
 				Int16 Amount = reader.ReadInt16();
 				for (int i = 0; i < Amount; i++)
 				{
-					PageBreak = new VerticalPageBreak(reader);
-					pageBreaks.Add(PageBreak);
+					pageBreaks.Add(new VerticalPageBreak(reader));
 				}
 			}
 			catch (Exception ex)
