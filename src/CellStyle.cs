@@ -551,8 +551,8 @@ namespace Docs.Excel
 
 		public void WriteBOfPos(WorkbookWriter writer, int value)
 		{
-			// This overwrites the placeholder in place through BaseStream, as NotCryptedWrite did
-			// originally. It then seeks back to the end so later records are appended rather than
+			// This overwrites the placeholder in place through BaseStream, unencrypted as
+			// NotCryptedWrite wrote it. It then seeks back to the end so later records are appended rather than
 			// overwriting data.
 			writer.Seek((int)offsetToBOfPos, System.IO.SeekOrigin.Begin);
 			writer.BaseStream.Write(System.BitConverter.GetBytes(value), 0, 4);

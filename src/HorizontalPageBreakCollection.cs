@@ -109,7 +109,7 @@ namespace Docs.Excel
 			// Record id 27 with length count*6+2: e.g. 3 breaks give 20 bytes, a 2-byte count plus
 			// 6 bytes each.
 			writer.NotCryptedWrite((Int16)27);
-			writer.NotCryptedWrite((Int16)(Count*6+2)); //необходимо вычислить размер записи HORIZONTALPAGEBREAK
+			writer.NotCryptedWrite((Int16)(Count*6+2));
 			writer.Write((Int16)Count);
 			// Sorted before writing so rows go out ascending regardless of insertion order.
 			pageBreaks.Sort();

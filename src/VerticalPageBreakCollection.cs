@@ -101,7 +101,7 @@ namespace Docs.Excel
 		{
 			// Record id 26 with length count*6+2, e.g. 4 breaks give 26 bytes.
 			writer.NotCryptedWrite((Int16)26);
-			writer.NotCryptedWrite((Int16)(Count*6+2)); //необходимо вычислить размер записи VERTICALPAGEBREAK
+			writer.NotCryptedWrite((Int16)(Count*6+2));
 			writer.Write((Int16)Count);
 			// Columns go out ascending, independent of insertion order.
 			pageBreaks.Sort();
