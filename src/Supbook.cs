@@ -6,8 +6,7 @@ namespace Docs.Excel
 	class Supbook
 	{
 		/// <summary>
-		/// Same value as OwnWorkbook in the constructor below, which marks the reference as the
-		/// workbook's own sheets.
+		/// Value of OwnWorkbook that marks the reference as the workbook's own sheets.
 		/// </summary>
 		public const short MAGIC_NUMBER = 0x0401;
 		public short NumberOfSheets;
@@ -41,7 +40,7 @@ namespace Docs.Excel
 		public Supbook(int NumOfWsheet)
 		{
 			NumberOfSheets = (short)NumOfWsheet;
-			OwnWorkbook = 0x0401;
+			OwnWorkbook = MAGIC_NUMBER;
 		}
 
 		public void WriteTo(WorkbookWriter writer)
