@@ -306,13 +306,13 @@ namespace Docs.Excel
 
         public override void PendingWrite(int length)
         {
-            encryptBytes.Enqueue(new Pending((int)BaseStream.Position, encrypter.GetBytesForEncrypt(length)));
+            pendingWrites.Enqueue(new Pending((int)BaseStream.Position, encrypter.GetBytesForEncrypt(length)));
             base.BaseStream.Write(new byte[length], 0, length);
         }
 
         public override void WritePended(int value)
         {
-            Pending pending = encryptBytes.Dequeue();
+            Pending pending = pendingWrites.Dequeue();
 
             BaseStream.Seek(pending.offset, SeekOrigin.Begin);
             byte[] bytes = BitConverter.GetBytes(value);

@@ -16,7 +16,7 @@ namespace Docs.Excel
 		/// <summary>
 		/// Places reserved by PendingWrite, in the order they were reserved.
 		/// </summary>
-		protected Queue<Pending> encryptBytes;
+		protected Queue<Pending> pendingWrites;
 		/// <summary>
 		/// Encoding of characters: one byte each, as BIFF8 compressed strings hold them.
 		/// </summary>
@@ -24,7 +24,7 @@ namespace Docs.Excel
 
 		public WorkbookWriter(Stream output) : base(output, Encoding.GetEncoding("iso-8859-1"))
 		{
-			encryptBytes = new Queue<Pending>();
+			pendingWrites = new Queue<Pending>();
 			encoding = Encoding.GetEncoding("iso-8859-1");
 		}
 
@@ -45,13 +45,13 @@ namespace Docs.Excel
 
 		public virtual void PendingWrite(int length)
 		{
-			encryptBytes.Enqueue(new Pending((int)BaseStream.Position, new byte[length]));
+			pendingWrites.Enqueue(new Pending((int)BaseStream.Position, new byte[length]));
 			BaseStream.Write(new byte[length], 0, length);
 		}
 
 		public virtual void WritePended(int value)
 		{
-			Pending pending = encryptBytes.Dequeue();
+			Pending pending = pendingWrites.Dequeue();
 
 			BaseStream.Seek(pending.offset, SeekOrigin.Begin);
 			base.Write(value);
