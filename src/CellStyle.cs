@@ -510,10 +510,10 @@ namespace Docs.Excel
 			{
 				System.IO.BinaryReader reader = new System.IO.BinaryReader(Biff.GetDataStream());
 				BOfPos = reader.ReadInt32();
-				Type = (byte)reader.ReadByte();
+				Type = reader.ReadByte();
 				// Only the low two bits of this byte are kept.
 				VisibilityType = (byte)(reader.ReadByte() & 3); 
-				Length = (byte)reader.ReadByte();
+				Length = reader.ReadByte();
 				Name = StringFactory.ReadComplexString(reader, (int)Length);
 			}
 			catch(Exception e)
@@ -540,9 +540,9 @@ namespace Docs.Excel
 			// stream offset is known.
 			offsetToBOfPos = writer.BaseStream.Position;
 			writer.NotCryptedWrite(BOfPos);
-			writer.Write((byte)Type);
+			writer.Write(Type);
 			writer.Write((byte)0);
-			writer.Write((byte)Length);
+			writer.Write(Length);
 			// Flag 1 marks the name as uncompressed UTF-16, which matches the Unicode bytes
 			// written next.
 			writer.Write((byte)1);
@@ -551,8 +551,8 @@ namespace Docs.Excel
 
 		public void WriteBOfPos(WorkbookWriter writer, int value)
 		{
-			// This overwrites the placeholder in place through BaseStream, as NotCryptedWrite did
-			// originally. It then seeks back to the end so later records are appended rather than
+			// This overwrites the placeholder in place through BaseStream, unencrypted as
+			// NotCryptedWrite wrote it. It then seeks back to the end so later records are appended rather than
 			// overwriting data.
 			writer.Seek((int)offsetToBOfPos, System.IO.SeekOrigin.Begin);
 			writer.BaseStream.Write(System.BitConverter.GetBytes(value), 0, 4);
@@ -678,14 +678,14 @@ namespace Docs.Excel
 			worksheetInd = externSheetInd;
 		}
 
-		internal CellName(CellName prototip, int worksheetIndex)
+		internal CellName(CellName prototype, int worksheetIndex)
 		{
-			this.topLeft = prototip.topLeft;
-			this.bottomRight = prototip.bottomRight;
-			this.hidden = prototip.hidden;
-			this.name = prototip.name;
+			this.topLeft = prototype.topLeft;
+			this.bottomRight = prototype.bottomRight;
+			this.hidden = prototype.hidden;
+			this.name = prototype.name;
 			this.externSheetInd = (short)worksheetIndex;
-			this.worksheetInd = prototip.worksheetInd;
+			this.worksheetInd = prototype.worksheetInd;
 		}
 
 		/// <summary>
@@ -767,7 +767,7 @@ namespace Docs.Excel
 				writer.Write((short)(range ? 11 : 7));
 				writer.Write((short)0);
 				writer.Write((short)(topLeft.WsheetIndex+1));
-				writer.Write((int)0);
+				writer.Write(0);
 				writer.Write((byte)0);
 				writer.Write((byte)0x6);
 			}
@@ -781,8 +781,8 @@ namespace Docs.Excel
 				if(range)
 					writer.Write((short)(7+2+2));
 				else writer.Write((short)7);
-				writer.Write((int)0);
-				writer.Write((int)0);
+				writer.Write(0);
+				writer.Write(0);
 				writer.Write((byte)0);
 				writer.Write(name.ToCharArray());
 			}

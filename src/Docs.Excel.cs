@@ -98,8 +98,7 @@ namespace Docs.Excel
                             Cells1D.Add(Row.RowIndex, Row[ColumnIndex]);
                     }
                 }
-                ExcelCellRange Column = new ExcelCellRange(ParentWsheet, this.Style.BasicStyle, ColumnIndex, Cells1D, false);
-                return Column;
+                return new ExcelCellRange(ParentWsheet, this.Style.BasicStyle, ColumnIndex, Cells1D, false);
             }
         }
 
@@ -108,8 +107,7 @@ namespace Docs.Excel
             get
             {
                 // Each call wraps the descriptor's style in a new ExcelCellStyle.
-                ExcelCellStyle _style = new ExcelCellStyle(ParentWsheet.ColumnWidths.GetColumnDescriptor(ColumnIndex).ColumnStyle);
-                return _style;
+                return new ExcelCellStyle(ParentWsheet.ColumnWidths.GetColumnDescriptor(ColumnIndex).ColumnStyle);
             }
 
         }
@@ -301,7 +299,7 @@ namespace Docs.Excel
         internal void WriteTo(WorkbookWriter writer)
         {
             if (IsHeader)
-                writer.NotCryptedWrite((short)20);
+                writer.NotCryptedWrite((short)BIFF8Types.HEADER);
             else
                 writer.NotCryptedWrite((short)21);
             // The record length counts two bytes per character plus three, so "Page" gives 11. It
@@ -541,7 +539,7 @@ namespace Docs.Excel
         // Option flags
         internal RowOptionFlags Options;
 
-        internal const int STRUCT_SIZE = 20;
+        internal const int TWIPS_PER_POINT = 20;
 
         private SortedList<int, BasicExcelCell> ExcelCells;
 
@@ -655,7 +653,7 @@ namespace Docs.Excel
                         // ht is in points and is stored in twips, so "15.75" gives 315. The en-US
                         // culture keeps '.' as the decimal separator whatever the current culture
                         // is.
-                        RowHeight = (int)(_height * 20);
+                        RowHeight = (int)(_height * TWIPS_PER_POINT);
                         break;
                     case "s":
                         int styleIndex;
@@ -882,7 +880,7 @@ namespace Docs.Excel
             writer.Write((short)FirstCol);
             writer.Write((short)LastCol);
             writer.Write((short)RowHeight);
-            writer.Write((int)0);
+            writer.Write(0);
             writer.Write(Options.GetOption(Style.BasicStyle.IndXF));
             writer.Write(Style.BasicStyle.IndXF);
         }
@@ -923,9 +921,8 @@ namespace Docs.Excel
             // scales them, so 300 twips give 15 points and Height 20. The cast truncates, so a
             // round trip can lose a unit: 310 twips read as 20 and are stored back as 300.
             get { return (int)((RowHeight / 20d) / (0.75)); }
-            // STRUCT_SIZE is 20 and serves here as the twips-per-point factor, so changing it
-            // changes every height set. Height 20 gives 20 * 20 * 0.75 = 300 twips.
-            set { RowHeight = (int)(value * STRUCT_SIZE*0.75); }
+            // Height 20 gives 20 * 20 * 0.75 = 300 twips.
+            set { RowHeight = (int)(value * TWIPS_PER_POINT*0.75); }
         }
 
         /// <summary>
@@ -944,8 +941,7 @@ namespace Docs.Excel
         {
             get
             {
-                ExcelCellRange Row = new ExcelCellRange(ParentWsheet, RowStyle.BasicStyle, RowIndex, ExcelCells, true);
-                return Row;
+                return new ExcelCellRange(ParentWsheet, RowStyle.BasicStyle, RowIndex, ExcelCells, true);
             }
         }
 

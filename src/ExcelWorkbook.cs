@@ -168,20 +168,20 @@ namespace Docs.Excel
 		//Check the path of URL.
 		static bool CheckFileNameIsURL( string fileName )
 		{
-			string[] URL;
-			string[] coutOfPoint;
-			URL = fileName.Split('/');
-			if (URL.Length > 2)
+			string[] urlParts;
+			string[] hostParts;
+			urlParts = fileName.Split('/');
+			if (urlParts.Length > 2)
 			{
-				string protokol = URL[0].ToLower();
-				coutOfPoint = URL[2].Split('.');
+				string protocol = urlParts[0].ToLower();
+				hostParts = urlParts[2].Split('.');
 
-				if (protokol == "ftp:"
-					|| protokol == "http:"
-					|| protokol == "https:")
+				if (protocol == "ftp:"
+					|| protocol == "http:"
+					|| protocol == "https:")
 				{
-					string lastPointMeaning = coutOfPoint[coutOfPoint.Length - 1].ToLower();
-					switch (lastPointMeaning)
+					string topLevelDomain = hostParts[hostParts.Length - 1].ToLower();
+					switch (topLevelDomain)
 					{
 						case "com":
 						case "net":
@@ -399,7 +399,7 @@ namespace Docs.Excel
 
 			BiffDecrypter decrypter = new BiffDecrypter();
 			bool encrypt = false;
-			float percentage = ((float)workbookStream.Length) / 95;
+			float nextProgressPosition = ((float)workbookStream.Length) / 95;
 			BeginOfFile bof;
 
 			while ((workbookStream.Length - workbookStream.Position) >= 4)
@@ -439,7 +439,7 @@ namespace Docs.Excel
 									ExcelCellFont font= new ExcelCellFont(gbrec);
 									Fonts.AddFont(font, false);
 									break;
-								case 0x0085:
+								case (short)BIFF8Types.BoundSheet:
 									//BoundSheet
 									BoundSheet bs = new BoundSheet(gbrec);
 									BoundSheets.AddBoundSheet(bs);
@@ -457,7 +457,7 @@ namespace Docs.Excel
 									ExternSheet ers = new ExternSheet(gbrec);
 									_3DRefs.Add(ers);
 									break;
-								case 0x0018:
+								case (short)BIFF8Types.Name:
 									//Name
 									_Name = new CellName(gbrec, _3DRefs);
 									if (_Name.worksheetInd >= 0)
@@ -489,15 +489,15 @@ namespace Docs.Excel
 									Supbook sup = new Supbook(gbrec);
 									_3DRefs.Add(sup);
 									break;
-								case 0x0293:
+								case (short)BIFF8Types.DefinedStyle:
 									//Style
 									DefinedStyle style = new DefinedStyle(gbrec);
 									Styles.AddStyle(style);
 									break;
 							}
-							if (workbookStream.Position >= percentage)
+							if (workbookStream.Position >= nextProgressPosition)
 							{
-								percentage = percentage * 2;
+								nextProgressPosition = nextProgressPosition * 2;
 								OnProgress(1);
 							}
 						}
@@ -523,25 +523,25 @@ namespace Docs.Excel
 									wsheet._ProtectedSheet.SetProtection(gbrec);
 									break;
 								#region Read Records
-								case 0x020B:
+								case (short)BIFF8Types.Index:
 									//Index
 									wsheet.Index = new Index(gbrec);
 									break;
 								case 0x0200:
 									//DIMENSIONS
 									break;
-								case 0x0208:
+								case (short)BIFF8Types.ROW:
 									//Row
 									
 									ExcelRow row = new ExcelRow(gbrec, wsheet, XfTable);							
 									if (row.RowIndex >= 64) break;
 									wsheet.Rows.Add(row);
 									break;
-								case 0x1B8:
+								case (short)BIFF8Types.HLINK:
 									//HyperlinkRecord
 									wsheet.HyperlinkList.Add(new HyperlinkRecord(gbrec));
 									break;
-								case 0x800:
+								case (short)BIFF8Types.HLINKTOOLTIP:
 									//HyperlinkToolTip
 									HyperlinkToolTip toolTip = new HyperlinkToolTip(gbrec);
 									wsheet.Rows[toolTip.FirstRow].Cells[toolTip.FirstCol].Hyperlink.Tooltip = toolTip.ToolTip;
@@ -581,7 +581,7 @@ namespace Docs.Excel
 										wsheet.Rows[mulrk_rowIndex][i] = mulrk_cell;
 									}
 									break;
-								case 0x0201:
+								case (short)BIFF8Types.BLANK:
 									//BLANK
 									BLANK blank = new BLANK(gbrec);
 									int blank_xfIndex = blank.BasicProperts.XfIndex;
@@ -609,7 +609,7 @@ namespace Docs.Excel
 									rk_cell.CellType = TypeOfCells.RK;
 									wsheet.Rows[rk_rowIndex][rk_colIndex] = rk_cell;
 									break;
-								case 0x0203:
+								case (short)BIFF8Types.NUMBER:
 									//NUMBER
 									NUMBER number = new NUMBER(gbrec);
 									int num_xfIndex = number.BasicProperts.XfIndex;
@@ -623,7 +623,7 @@ namespace Docs.Excel
 									num_cell.CellType = TypeOfCells.Number;
 									wsheet.Rows[num_rowIndex][num_colIndex] = num_cell;
 									break;
-								case 0x0006:
+								case (short)BIFF8Types.FORMULA:
 									//Formula
 									FORMULA formula = new FORMULA(gbrec, workbookStream, encrypt ? decrypter : null);
 									int formula_xfIndex = formula.BasicProperts.XfIndex;
@@ -645,7 +645,7 @@ namespace Docs.Excel
 									SHRFMLA shFm = new SHRFMLA(gbrec);
 									wsheet.ShrFmlaList.Add(shFm);
                                     break;
-								case 0x00FD:
+								case (short)BIFF8Types.LABEL_SST:
 									//LABELSST
 									LABELSST labsst = new LABELSST(gbrec, Sst);
 									int labsst_xfIndex = labsst.BasicProperts.XfIndex;
@@ -663,7 +663,7 @@ namespace Docs.Excel
 									labsst_cell.CellType = TypeOfCells.LabelSST;
 									wsheet.Rows[labsst_rowIndex][labsst_colIndex] = labsst_cell;
 									break;
-								case 0x0205:
+								case (short)BIFF8Types.BOOLERR:
 									//BOOLERR
 									BOOLERR booleanErr = new BOOLERR(gbrec);
 									int bool_xfIndex = booleanErr.BasicPropers.XfIndex;
@@ -677,7 +677,7 @@ namespace Docs.Excel
 									bool_cell.CellType = TypeOfCells.BoolErr;
 									wsheet.Rows[bool_rowIndex][bool_colIndex] = bool_cell;
 									break;
-								case 0x0014:
+								case (short)BIFF8Types.HEADER:
 									//HEADER
 									if (gbrec.Length > 0)
 										wsheet._Header = new ExcelHeaderFooter(wsheet, gbrec);
@@ -726,15 +726,15 @@ namespace Docs.Excel
                                 case 0x004D:
                                     //PLS
                                     break;
-								case 0x0041:
+								case (short)BIFF8Types.PANE:
 									//PANE
 									wsheet._ViewOptions.panes = new ExcelPanes(gbrec, wsheet);
 									break;
-								case 0x0207:
+								case (short)BIFF8Types.STRING:
 									//STRING
 								case 0x00D6:
 									//RSTRING
-								case 0x00D7:
+								case (short)BIFF8Types.DBCell:
 									//DBCELL
 									break;
                                 case 0x001B:
@@ -759,9 +759,9 @@ namespace Docs.Excel
 									break;
 								#endregion Read Records
 							}
-							if (workbookStream.Position >= percentage)
+							if (workbookStream.Position >= nextProgressPosition)
 							{
-								percentage = percentage * 2;
+								nextProgressPosition = nextProgressPosition * 2;
 								OnProgress(1);
 							}
 						}
@@ -776,17 +776,17 @@ namespace Docs.Excel
 			#region ShrFmla
 			int j;
 			short t;
-			int o;
-			short h;
+			int rowIndex;
+			short columnIndex;
 			SHRFMLA shForm;
 			for (j = 0; j < _Worksheets.Count; j++)
 				for (t = 0; t < Worksheets[j].ShrFmlaList.Count; t++) 
 				{
 					shForm = Worksheets[j].ShrFmlaList[t];
 
-					for (o = shForm.FirstRow; o <= shForm.LastRow; o++)
-						for (h = shForm.FirstCol; h <= shForm.LastCol; h++)
-							Worksheets[j].Rows[o].Cells[h].RPN = FormulaParser.ReplaceRefNToRef(o, h, shForm);
+					for (rowIndex = shForm.FirstRow; rowIndex <= shForm.LastRow; rowIndex++)
+						for (columnIndex = shForm.FirstCol; columnIndex <= shForm.LastCol; columnIndex++)
+							Worksheets[j].Rows[rowIndex].Cells[columnIndex].RPN = FormulaParser.ReplaceRefNToRef(rowIndex, columnIndex, shForm);
 				}
 			#endregion
 			RecountFormulas();
@@ -971,11 +971,11 @@ namespace Docs.Excel
 		{
 			if (password != string.Empty)
 			{
-				CompoundFile cFilE = new CompoundFile(ExcelStream);
-				Stream encryptionInfoStream = cFilE.FindStream("EncryptionInfo");
-				Stream encryptedPactageStream = cFilE.FindStream("EncryptedPackage");
+				CompoundFile cFile = new CompoundFile(ExcelStream);
+				Stream encryptionInfoStream = cFile.FindStream("EncryptionInfo");
+				Stream encryptedPackageStream = cFile.FindStream("EncryptedPackage");
 	
-				PackageDecrypter decrypter = new PackageDecrypter(encryptionInfoStream, encryptedPactageStream);
+				PackageDecrypter decrypter = new PackageDecrypter(encryptionInfoStream, encryptedPackageStream);
 				ExcelWorkbook workbook = ReadXLSX(decrypter.Decrypt(password));
 				workbook.password = password;
 					
@@ -995,11 +995,11 @@ namespace Docs.Excel
 		{
 			if (password != string.Empty)
 			{
-				CompoundFile cFilE = new CompoundFile(ExcelStream);
-				Stream encryptionInfoStream = cFilE.FindStream("EncryptionInfo");
-				Stream encryptedPactageStream = cFilE.FindStream("EncryptedPackage");
+				CompoundFile cFile = new CompoundFile(ExcelStream);
+				Stream encryptionInfoStream = cFile.FindStream("EncryptionInfo");
+				Stream encryptedPackageStream = cFile.FindStream("EncryptedPackage");
 	
-				PackageDecrypter decrypter = new PackageDecrypter(encryptionInfoStream, encryptedPactageStream);
+				PackageDecrypter decrypter = new PackageDecrypter(encryptionInfoStream, encryptedPackageStream);
 				ExcelWorkbook workbook = ReadXLSX(decrypter.Decrypt(password), readingProgressHandler);
 				workbook.password = password;
 					
@@ -1069,8 +1069,8 @@ namespace Docs.Excel
 			#region ShrFmla
 			int j;
 			short t;
-			int o;
-			int h;
+			int rowOffset;
+			int colOffset;
 			SHRFMLA shForm;
 			for (j = 0; j < _Worksheets.Count; j++)
 				for (t = 0; t < Worksheets[j].ShrFmlaList.Count; t++)
@@ -1079,11 +1079,11 @@ namespace Docs.Excel
 
 					int row_count = shForm.LastRow - shForm.FirstRow;
 					int col_count = shForm.LastCol - shForm.FirstCol;
-					for (o = 0; o <= row_count; o++)
-						for (h = 0; h <= col_count; h++)
+					for (rowOffset = 0; rowOffset <= row_count; rowOffset++)
+						for (colOffset = 0; colOffset <= col_count; colOffset++)
 						{
-							Worksheets[j].Rows[shForm.FirstRow + o][shForm.FirstCol + h]._RPN =
-								FormulaParser.GetValidRPN(o, h, Worksheets[j], shForm);
+							Worksheets[j].Rows[shForm.FirstRow + rowOffset][shForm.FirstCol + colOffset]._RPN =
+								FormulaParser.GetValidRPN(rowOffset, colOffset, Worksheets[j], shForm);
 						}
 				}
 			#endregion
@@ -1167,8 +1167,7 @@ namespace Docs.Excel
 				endCell = ExcelCellCollection.GetSimpleIndex(cellsAddress[1], _Worksheets[addr[0]].WorksheetNumber);
 			else endCell = beginCell;
 
-			ExcelCellAddress [] addrs = {beginCell, endCell};
-			return addrs;
+			return new ExcelCellAddress[] {beginCell, endCell};
 		}
 		//загрузка возможных тем
 		private void ReadThemeXmlDocument (PackagePart themePart)
@@ -1736,7 +1735,7 @@ namespace Docs.Excel
 			NumberStyles number2DoubleValueStyle = NumberStyles.Any;
 			CultureInfo local = CultureInfo.CurrentCulture;
 
-			string testSRT;
+			string line;
 			List<string> strArray;
 			int countOfCell = 0;
 			int rowPos = 0;
@@ -1749,10 +1748,10 @@ namespace Docs.Excel
 				ws.Rows.Add(new ExcelRow(rowPos, ws));
 
 				//Read next string from csv-file.
-				testSRT = ReadLine(reader, false);
+				line = ReadLine(reader, false);
 
 				//Parsing current string to cells value.
-				strArray = SplitString(testSRT, this.Options.CsvDelimiter);
+				strArray = SplitString(line, this.Options.CsvDelimiter);
 
 				//Validatation number of cells in sheet row. Maximum limited in 16383 cells.
 				if (countOfCell < strArray.Count)
@@ -1789,7 +1788,7 @@ namespace Docs.Excel
 				rowPos++;
 
 				//Update progress
-				OnProgress((float)testSRT.Length / (float)CsvStream.Length * 100.0f);
+				OnProgress((float)line.Length / (float)CsvStream.Length * 100.0f);
 
 				#region Trial
 				//Trial limitation
@@ -1818,7 +1817,7 @@ namespace Docs.Excel
 			List<string> al = new List<string>();
 			string tempStr;
 			bool flag = false;
-			int startPosiont = 0;
+			int startPosition = 0;
 
 			for (int i = 0; i < InputString.Length; i++)
 			{
@@ -1828,13 +1827,13 @@ namespace Docs.Excel
 				}
 				if (InputString[i] == Delimeter && !flag)
 				{
-					tempStr = InputString.Substring(startPosiont, i - startPosiont);
+					tempStr = InputString.Substring(startPosition, i - startPosition);
 					tempStr = tempStr.Replace("\"", "");
 					al.Add(tempStr);
-					startPosiont = i + 1;
+					startPosition = i + 1;
 				}
 			}
-			al.Add(InputString.Substring(startPosiont, InputString.Length - startPosiont));
+			al.Add(InputString.Substring(startPosition, InputString.Length - startPosition));
 			return al;
 		}
 		//Read CSV-string with convert "\n" character
@@ -1977,7 +1976,7 @@ namespace Docs.Excel
 				Wr = new WorkbookWriter(memStream); 
 			}
 			//BeginOfFile of Excel97/2000-workbook or Excel98-workbook.
-			BeginOfFile bofWorkbook = new BeginOfFile(0x05);
+			BeginOfFile bofWorkbook = new BeginOfFile((short)TypeBOF.WorkbookGlobals);
 			bofWorkbook.WriteTo(Wr);
 			if (password != string.Empty)
 				BE.filePass.WriteTo(Wr);
@@ -2012,7 +2011,7 @@ namespace Docs.Excel
 				BoundSheetTable[j].WriteBOfPos(Wr, (int)Wr.BaseStream.Length);
 
 				//BeginOfFile of worksheet
-				new BeginOfFile(0x10).WriteTo(Wr);
+				new BeginOfFile((short)TypeBOF.Worksheet).WriteTo(Wr);
 
 				//Write Worksheet records - Index
 				worksheet.Index.WriteTo(Wr);
@@ -2068,8 +2067,8 @@ namespace Docs.Excel
 
 						//Initialize Localy cells and rows in current block.
 						int lenRowArray = db.ArrayOffsets.Length;
-						for (int avk = k; avk < k + lenRowArray; avk++)
-							rows[avk].WriteTo(Wr);
+						for (int rowIt = k; rowIt < k + lenRowArray; rowIt++)
+							rows[rowIt].WriteTo(Wr);
 
 						//Set record accurance pointers and write cells record in block.
 						for (int indexOffSet = 0; indexOffSet < lenRowArray; indexOffSet++)
@@ -2196,8 +2195,7 @@ namespace Docs.Excel
 										 Encrypter.encryptionInfo.GetStream() };
 			string[] StreamNames = {"EncryptedPackage", "EncryptionInfo"};
 
-			CompoundFile cFile = new CompoundFile();
-			return cFile.Save(Streams, StreamNames);
+			return new CompoundFile().Save(Streams, StreamNames);
 		}
 
 		#region Создание частей
@@ -2587,8 +2585,7 @@ namespace Docs.Excel
 			ds.BeginInit();
 			for (int i = 0; i < Worksheets.Count; i++)
 			{
-				ExcelWorksheet workSheet = Worksheets[i];
-				ds.Tables.Add(workSheet.WriteToDataTable());
+				ds.Tables.Add(Worksheets[i].WriteToDataTable());
 			}
 			ds.EndInit();
 			return ds;
@@ -2612,10 +2609,10 @@ namespace Docs.Excel
 		// получение массива CellName
 		public string[] GetListNamesOfCells()
 		{
-			string[] TempMassive = new string[defineCellNameList.Count];
+			string[] names = new string[defineCellNameList.Count];
 			for (int i = 0; i < defineCellNameList.Count; i++)
-				TempMassive[i] = defineCellNameList.GetCellName(i + 1).name;
-			return TempMassive;
+				names[i] = defineCellNameList.GetCellName(i + 1).name;
+			return names;
 		}
 
 		/// <summary>

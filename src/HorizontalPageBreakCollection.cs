@@ -24,14 +24,12 @@ namespace Docs.Excel
 			{
 				MemoryStream MemStream = new MemoryStream(biff.Data);
 				BinaryReader reader = new BinaryReader(MemStream);
-				HorizontalPageBreak PageBreak;
 				// A negative count reads no breaks; a short body throws and is wrapped as a format
 				// error.
-				Int16 Amount = (Int16)reader.ReadInt16();
+				Int16 Amount = reader.ReadInt16();
 				for (int i = 0; i < Amount; i++)
 				{
-					PageBreak = new HorizontalPageBreak(reader);
-					pageBreaks.Add(PageBreak);
+					pageBreaks.Add(new HorizontalPageBreak(reader));
 				}
 			}
 			catch (Exception ex)
@@ -44,7 +42,7 @@ namespace Docs.Excel
 		{
 			pageBreaks = new List<HorizontalPageBreak>();
 			int rowNum;
-			HorizontalPageBreak brek ;
+			HorizontalPageBreak pageBreak ;
 			// Every attribute named id on every child yields one break, so a node with no id adds
 			// nothing.
 			foreach (XmlNode node in tag_rowBreaks.ChildNodes)
@@ -54,11 +52,11 @@ namespace Docs.Excel
 					{
 						if (!int.TryParse(attr.Value, out rowNum))
 							throw new ExcelIndexException("Incorrect row index of hotizontal page break.");
-						brek = new HorizontalPageBreak();
+						pageBreak = new HorizontalPageBreak();
 						// Breaks read from XML span columns 0 to 255.
-						brek.LastColumn = 255;
-						brek.Row = rowNum;
-						pageBreaks.Add(brek);
+						pageBreak.LastColumn = 255;
+						pageBreak.Row = rowNum;
+						pageBreaks.Add(pageBreak);
 					}
 				}
 		}
@@ -111,7 +109,7 @@ namespace Docs.Excel
 			// Record id 27 with length count*6+2: e.g. 3 breaks give 20 bytes, a 2-byte count plus
 			// 6 bytes each.
 			writer.NotCryptedWrite((Int16)27);
-			writer.NotCryptedWrite((Int16)(Count*6+2)); //необходимо вычислить размер записи HORIZONTALPAGEBREAK
+			writer.NotCryptedWrite((Int16)(Count*6+2));
 			writer.Write((Int16)Count);
 			// Sorted before writing so rows go out ascending regardless of insertion order.
 			pageBreaks.Sort();

@@ -21,13 +21,11 @@ namespace Docs.Excel
 			{
 				MemoryStream MemStream = new MemoryStream(biff.Data);
 				BinaryReader reader = new BinaryReader(MemStream);
-				VerticalPageBreak PageBreak;
 				// Same layout as the horizontal record: a 16-bit count then the breaks.
-				Int16 Amount = (Int16)reader.ReadInt16();
+				Int16 Amount = reader.ReadInt16();
 				for (int i = 0; i < Amount; i++)
 				{
-					PageBreak = new VerticalPageBreak(reader);
-					pageBreaks.Add(PageBreak);
+					pageBreaks.Add(new VerticalPageBreak(reader));
 				}
 			}
 			catch (Exception ex)
@@ -40,7 +38,7 @@ namespace Docs.Excel
 		{
 			pageBreaks = new List<VerticalPageBreak>();
 			int colNum;
-			VerticalPageBreak brek;
+			VerticalPageBreak pageBreak;
 			// Each id attribute of each child becomes one break; other attributes are ignored.
 			foreach (XmlNode node in tag_colBreaks.ChildNodes)
 				foreach (XmlAttribute attr in node.Attributes)
@@ -49,11 +47,11 @@ namespace Docs.Excel
 					{
 						if (!int.TryParse(attr.Value, out colNum))
 							throw new ExcelIndexException("Incorrect column index of vertical page break.");
-						brek = new VerticalPageBreak();
+						pageBreak = new VerticalPageBreak();
 						// LastRow of -1 is written as 16-bit 0xFFFF, the full row span.
-						brek.LastRow = -1;
-						brek.Column = colNum;
-						pageBreaks.Add(brek);
+						pageBreak.LastRow = -1;
+						pageBreak.Column = colNum;
+						pageBreaks.Add(pageBreak);
 					}
 				}
 		}
@@ -103,7 +101,7 @@ namespace Docs.Excel
 		{
 			// Record id 26 with length count*6+2, e.g. 4 breaks give 26 bytes.
 			writer.NotCryptedWrite((Int16)26);
-			writer.NotCryptedWrite((Int16)(Count*6+2)); //необходимо вычислить размер записи VERTICALPAGEBREAK
+			writer.NotCryptedWrite((Int16)(Count*6+2));
 			writer.Write((Int16)Count);
 			// Columns go out ascending, independent of insertion order.
 			pageBreaks.Sort();
