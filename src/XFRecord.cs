@@ -18,10 +18,10 @@ namespace Docs.Excel
         private UInt16 Color1;
         private UInt16 Color2;
 
-        private Byte FillParent;
+        private Byte FillPattern;
 
-        private UInt16 Temp;
-        private Int32 Temp1;
+        private UInt16 LeftRightColorIndex;
+        private Int32 TopBottomDiagonalColorIndex;
 
         /// <summary>
         /// Packs a format into fixed-width bit fields. Each shift after an OR makes room for the
@@ -34,13 +34,13 @@ namespace Docs.Excel
             // GetColor(64), the fill becomes 1 and the two colours swap slots.
             if ((Xf.PatternFill == 0) & (Xf.BackGroundColor != ColorPalette.GetColor(65)) & (Xf.PatternForeColor == ColorPalette.GetColor(64)))
             {
-                FillParent = 1;
+                FillPattern = 1;
                 Color1 = (UInt16)ColorPalette.GetIdColor(Xf.PatternForeColor);
                 Color2 = (UInt16)ColorPalette.GetIdColor(Xf.BackGroundColor);
             }
             else
             {
-                FillParent = Xf.PatternFill;
+                FillPattern = Xf.PatternFill;
                 Color1 = (UInt16)ColorPalette.GetIdColor(Xf.BackGroundColor);
                 Color2 = (UInt16)ColorPalette.GetIdColor(Xf.PatternForeColor);
             }
@@ -77,34 +77,34 @@ namespace Docs.Excel
 
             Prop6 = Xf.Diagonal; Prop6 <<= 7;
 
-            Temp = (UInt16)ColorPalette.GetIdColor(Xf.RightLineColor);
+            LeftRightColorIndex = (UInt16)ColorPalette.GetIdColor(Xf.RightLineColor);
 
-            Prop6 |= Temp; Prop6 <<= 7;
+            Prop6 |= LeftRightColorIndex; Prop6 <<= 7;
 
-            Temp = (UInt16)ColorPalette.GetIdColor(Xf.LeftLineColor);
+            LeftRightColorIndex = (UInt16)ColorPalette.GetIdColor(Xf.LeftLineColor);
 
-            Prop6 |= Temp;
+            Prop6 |= LeftRightColorIndex;
 
             Prop7 = 0;
 
-            // After the later shifts of 5, 7, 7 and 7, FillParent sits from bit 26 of the 32-bit
+            // After the later shifts of 5, 7, 7 and 7, FillPattern sits from bit 26 of the 32-bit
             // value.
-            Prop7 = FillParent; Prop7 <<= 5;
+            Prop7 = FillPattern; Prop7 <<= 5;
             Prop7 |= Xf.DiagonalLineStyle; Prop7 <<= 7;
 
-            Temp1 = ColorPalette.GetIdColor(Xf.DiagonalLineColor);
+            TopBottomDiagonalColorIndex = ColorPalette.GetIdColor(Xf.DiagonalLineColor);
 
-            Prop7 |= (UInt32)Temp1;
+            Prop7 |= (UInt32)TopBottomDiagonalColorIndex;
             Prop7 <<= 7;
 
-            Temp1 = ColorPalette.GetIdColor(Xf.BottomLineColor);
+            TopBottomDiagonalColorIndex = ColorPalette.GetIdColor(Xf.BottomLineColor);
 
-            Prop7 |= (UInt32)Temp1;
+            Prop7 |= (UInt32)TopBottomDiagonalColorIndex;
             Prop7 <<= 7;
 
-            Temp1 = ColorPalette.GetIdColor(Xf.TopLineColor);
+            TopBottomDiagonalColorIndex = ColorPalette.GetIdColor(Xf.TopLineColor);
 
-            Prop7 |= (UInt32)Temp1;
+            Prop7 |= (UInt32)TopBottomDiagonalColorIndex;
 
             Prop8 = 0;
             Prop8 |= Color1; Prop8 <<= 7;
