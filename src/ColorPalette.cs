@@ -602,7 +602,7 @@ namespace Docs.Excel
         /// </summary>
         public static Color KnownColor_ActiveBorder
         {
-            get { return Palette[64]; }
+            get { return Palette[ExcelColor.Automatic]; }
         }
 
         /// <summary>
@@ -610,7 +610,7 @@ namespace Docs.Excel
         /// </summary>
         public static Color KnownColor_Window
         {
-            get { return Palette[65]; }
+            get { return Palette[ExcelColor.WindowBackground]; }
         }
 
         /// <summary>
@@ -666,7 +666,7 @@ namespace Docs.Excel
         /// </summary>
         public static Color KnownColor_WindowText
         {
-            get { return Palette[32767]; }
+            get { return Palette[ExcelColor.AutomaticFontColor]; }
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace Docs.Excel
 			BinaryWriter writer = new BinaryWriter(stream);
 			for (int i = 0; i < StyleXF.Length; i++)
 			{
-				writer.Write((short)0x0293);
+				writer.Write((short)BIFF8Types.DefinedStyle);
 				writer.Write((short)4);
 				writer.Write((short)(StyleXF[i] | unchecked((short)0x8000)));
 				writer.Write(BuiltInId[i]);

@@ -25,7 +25,7 @@ namespace Docs.Excel
 				writer.Write((short)(16 + FontName.Length));
 				writer.Write((short)200);		// height in twips
 				writer.Write((short)0);			// attributes
-				writer.Write((short)0x7FFF);	// automatic colour
+				writer.Write(ExcelColor.AutomaticFontColor);	// automatic colour
 				writer.Write((short)400);		// regular weight
 				writer.Write((short)0);			// no script
 				writer.Write((byte)0);			// no underline

@@ -30,9 +30,9 @@ namespace Docs.Excel
         /// </summary>
         public XFRecord(XF Xf)
         {
-            // With no pattern, a background unlike GetColor(65) and a foreground equal to
-            // GetColor(64), the fill becomes 1 and the two colours swap slots.
-            if ((Xf.PatternFill == 0) & (Xf.BackGroundColor != ColorPalette.GetColor(65)) & (Xf.PatternForeColor == ColorPalette.GetColor(64)))
+            // With no pattern, a background unlike GetColor(WindowBackground) and a foreground
+            // equal to GetColor(Automatic), the fill becomes 1 and the two colours swap slots.
+            if ((Xf.PatternFill == 0) & (Xf.BackGroundColor != ColorPalette.GetColor(ExcelColor.WindowBackground)) & (Xf.PatternForeColor == ColorPalette.GetColor(ExcelColor.Automatic)))
             {
                 FillPattern = 1;
                 Color1 = (UInt16)ColorPalette.GetIdColor(Xf.PatternForeColor);

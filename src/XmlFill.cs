@@ -52,7 +52,7 @@ namespace Docs.Excel
         {
             Color BackGroundColor,PatternForeColor;
             byte FillType;
-            if (Xf.PatternFill == (byte)PatternFill.None & Xf.BackGroundColor!=ColorPalette.GetColor(0x41) & Xf.PatternForeColor==ColorPalette.GetColor(0x40))
+            if (Xf.PatternFill == (byte)PatternFill.None & Xf.BackGroundColor!=ColorPalette.GetColor(ExcelColor.WindowBackground) & Xf.PatternForeColor==ColorPalette.GetColor(ExcelColor.Automatic))
             {
                 FillType = (byte)PatternFill.Solid;
                 BackGroundColor=Xf.PatternForeColor;
@@ -77,7 +77,7 @@ namespace Docs.Excel
         {
             Color BGColor, FGColor;
             byte FilType;
-            if (FillType == (byte)PatternFill.None & BackgroundColor != ColorPalette.GetColor(0x41) & ForegroundColor == ColorPalette.GetColor(0x40))
+            if (FillType == (byte)PatternFill.None & BackgroundColor != ColorPalette.GetColor(ExcelColor.WindowBackground) & ForegroundColor == ColorPalette.GetColor(ExcelColor.Automatic))
             {
                 FilType = (byte)PatternFill.Solid;
                 BGColor = ForegroundColor;

@@ -43,10 +43,10 @@ namespace Docs.Excel
             //Перекодировать все индексы
             XmlFill NewFill;
             List<XmlFill> TableFill = new List<XmlFill>();
-            // Indexes 0 and 1 are reserved, both with default colours: no fill, and type 17, which
+            // Indexes 0 and 1 are reserved, both with default colours: no fill, and Gray125, which
             // GetPatternFill writes as gray125.
-            TableFill.Add(new XmlFill((byte)0, ColorPalette.KnownColor_Window, ColorPalette.KnownColor_ActiveBorder));
-            TableFill.Add(new XmlFill((byte)17, ColorPalette.KnownColor_Window, ColorPalette.KnownColor_ActiveBorder));
+            TableFill.Add(new XmlFill((byte)TypeOfFillPattern.None, ColorPalette.KnownColor_Window, ColorPalette.KnownColor_ActiveBorder));
+            TableFill.Add(new XmlFill((byte)TypeOfFillPattern.Gray125, ColorPalette.KnownColor_Window, ColorPalette.KnownColor_ActiveBorder));
 
             for (int i = 0; i < XfTable.Count; i++)
             {                
@@ -56,7 +56,7 @@ namespace Docs.Excel
                 if (!NewFill.IsStandart)
                 {
                     // Contains and == both compare values, so the first equal entry is reused. A
-                    // type 17 fill with default colours finds index 1.
+                    // Gray125 fill with default colours finds index 1.
                     if (TableFill.Contains(NewFill))
                     {
                         for (int j = 0; j < TableFill.Count; j++)
