@@ -195,7 +195,7 @@ namespace Docs.Excel
 
 		public XF(XmlNode XmlXF, ExcelCellFontCollection Fonts, FormatCollection Formats, XmlBorderCollection XmlBorders, XmlFillCollection XmlFills)
 		{
-			bool locked = false;
+			bool applyProtection = false;
 
 			// These defaults match the values CreateTagXf leaves out: Locked 1, vertical 2
 			// (bottom) and horizontal 0 (general).
@@ -231,7 +231,7 @@ namespace Docs.Excel
                         // This only enables reading the protection child after the loop. Without
                         // it Locked stays 1.
                         if (XmlBoolean.ToBit(xmlAttribute.Value) == "1")
-                            locked = true;
+                            applyProtection = true;
                         break;
 
                     case "borderId":
@@ -281,13 +281,13 @@ namespace Docs.Excel
                 }
             }
 
-			if(locked)
+			if(applyProtection)
 			{
-				foreach(XmlNode xmlOpenedPairedNode in XmlXF.ChildNodes)
+				foreach(XmlNode childNode in XmlXF.ChildNodes)
 				{
-					if(xmlOpenedPairedNode.Name == "protection")
+					if(childNode.Name == "protection")
 					{
-						foreach(XmlAttribute xmlAttribute in xmlOpenedPairedNode.Attributes)
+						foreach(XmlAttribute xmlAttribute in childNode.Attributes)
 						{
 							if(xmlAttribute.Name == "locked")
 							{
@@ -422,12 +422,11 @@ namespace Docs.Excel
 			DiagonalLineColor = Border.DiagonalLineColor;
 		}
 
-		private void SetFill(XmlFill PatternFill)
+		private void SetFill(XmlFill Fill)
 		{
-			// The parameter shadows the field, so this is needed to reach the field.
-			this.PatternFill	= PatternFill.FillType;
-			PatternForeColor	= PatternFill.ForegroundColor;
-			BackGroundColor		= PatternFill.BackgroundColor;
+			PatternFill			= Fill.FillType;
+			PatternForeColor	= Fill.ForegroundColor;
+			BackGroundColor		= Fill.BackgroundColor;
 		}
 		
 		/// <summary>
