@@ -50,20 +50,20 @@ namespace Docs.Excel
         /// Copies every style and colour but binds the copy to the given parent, so merge handling
         /// follows the new cell.
         /// </summary>
-        internal ExcelCellBorder(ExcelCellBorder Prototip, BasicExcelCell ParentExcelCell)
+        internal ExcelCellBorder(ExcelCellBorder Prototype, BasicExcelCell ParentExcelCell)
         {
             ParentCell = ParentExcelCell;
-            _BottomLineColor = Prototip._BottomLineColor;
-            _BottomLineStyle = Prototip._BottomLineStyle;
-            _LeftLineColor = Prototip._LeftLineColor;
-            _LeftLineStyle = Prototip._LeftLineStyle;
-            _RightLineColor = Prototip._RightLineColor;
-            _RightLineStyle = Prototip._RightLineStyle;
-            _TopLineColor = Prototip._TopLineColor;
-            _TopLineStyle = Prototip._TopLineStyle;
-            _Diagonal = Prototip._Diagonal;
-            _DiagonalLineColor = Prototip._DiagonalLineColor;
-            _DiagonalLineStyle = Prototip._DiagonalLineStyle;
+            _BottomLineColor = Prototype._BottomLineColor;
+            _BottomLineStyle = Prototype._BottomLineStyle;
+            _LeftLineColor = Prototype._LeftLineColor;
+            _LeftLineStyle = Prototype._LeftLineStyle;
+            _RightLineColor = Prototype._RightLineColor;
+            _RightLineStyle = Prototype._RightLineStyle;
+            _TopLineColor = Prototype._TopLineColor;
+            _TopLineStyle = Prototype._TopLineStyle;
+            _Diagonal = Prototype._Diagonal;
+            _DiagonalLineColor = Prototype._DiagonalLineColor;
+            _DiagonalLineStyle = Prototype._DiagonalLineStyle;
         }
 		/// <summary>LeftLineColor
 		/// </summary>
