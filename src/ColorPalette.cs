@@ -792,11 +792,11 @@ namespace Docs.Excel
         /// = 177.5, and Tint −0.25 gives 75. The positive branch presumes Luminosity is on a 0–255
         /// scale.
         /// </summary>
-        internal static Color TintCorrection(Color InavidColor, Double Tint)
+        internal static Color TintCorrection(Color color, Double Tint)
         {
             Color Result;
             const Byte WidthByte = 255;
-            HSLColor hslColor = new HSLColor(InavidColor);
+            HSLColor hslColor = new HSLColor(color);
             if (Tint < 0)
                 hslColor.Luminosity = (double)(hslColor.Luminosity * (1 + Tint));
             else if (Tint > 0)
@@ -814,7 +814,7 @@ namespace Docs.Excel
             string result = String.Empty;
 
             Double MinDistance = Double.MaxValue;
-            Double TheshDeltaE;
+            Double deltaE;
             Int16 indexColor = 0;
 
             XYZColor sourceColor_xyzColor = new XYZColor(invalidateColor);
@@ -825,12 +825,12 @@ namespace Docs.Excel
             // the first candidate always replaces the MaxValue start.
             for (Int16 I = 8; I < 64; I++)
             {
-                TheshDeltaE = Double.MaxValue;
+                deltaE = Double.MaxValue;
                 paletteColor_xyzColor = new XYZColor(ColorPalette.Palette[I]);
-                TheshDeltaE = delta_E_2000(sourceColor_cielabColor, new CIELabColor(paletteColor_xyzColor));
-                if (TheshDeltaE < MinDistance)
+                deltaE = delta_E_2000(sourceColor_cielabColor, new CIELabColor(paletteColor_xyzColor));
+                if (deltaE < MinDistance)
                 {
-                    MinDistance = TheshDeltaE;
+                    MinDistance = deltaE;
                     indexColor = I;
                 }
             }

@@ -105,8 +105,8 @@ namespace Docs.Excel
                         }
                         break;
                     case "charset":
-                        XmlAttributeCollection attributtes = _Node.Attributes;
-                        XmlAttribute _Attr = attributtes["val"];
+                        XmlAttributeCollection AttributesOfFontElementCharset = _Node.Attributes;
+                        XmlAttribute _Attr = AttributesOfFontElementCharset["val"];
                         if (_Attr == null)
                         {
                             throw new ExcelDataFormatException("Not found \"val\" attribute of \"charset\" element of font.");
@@ -114,7 +114,7 @@ namespace Docs.Excel
                         // TryParse rejects values outside 0 to 255 as well as non-numbers.
                         if (!Byte.TryParse(_Attr.InnerText, out this._CharSet))
                         {
-                            throw new ExcelDataFormatException("Incorrect value of \"charset\" element. val = " + attributtes["val"].InnerText + ".");
+                            throw new ExcelDataFormatException("Incorrect value of \"charset\" element. val = " + AttributesOfFontElementCharset["val"].InnerText + ".");
                         }
                         break;
                     case "color":

@@ -144,7 +144,7 @@ namespace Docs.Excel
                 return CreatePatternFillTag();
             else
                 if (FillType >= 19 && FillType <= 35)
-                    return CreateGradienFillTag();
+                    return CreateGradientFillTag();
                 else
                     throw new ExcelDataFormatException("Incorrect Id of fill pattern. Id = " + FillType + ".");
             
@@ -176,7 +176,7 @@ namespace Docs.Excel
             return FillTag.ToString();
         }
 
-        private string CreateGradienFillTag()
+        private string CreateGradientFillTag()
         {
             StringBuilder FillTag = new StringBuilder();            
             FillTag.Append("<fill><gradientFill ");

@@ -91,7 +91,7 @@ namespace Docs.Excel
                 }
                 if (Type == "linear")
                 {
-                    FillType = (byte)GetLinerGradientFill(Degree, Position05);
+                    FillType = (byte)GetLinearGradientFill(Degree, Position05);
                 }
                 else
                     if (Type == "path")
@@ -112,7 +112,7 @@ namespace Docs.Excel
             return GradientFill;
         }
 
-        private TypeOfFillPattern GetLinerGradientFill(int Degree,bool Position05)
+        private TypeOfFillPattern GetLinearGradientFill(int Degree,bool Position05)
         {
             // With a middle stop the gradient is mirrored, so opposite angles (0 and 180, 90 and
             // 270, 45 and 225, 135 and 315) give the same centre type. Any other angle throws.

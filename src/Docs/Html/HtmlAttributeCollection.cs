@@ -33,9 +33,9 @@ namespace Docs.Html
 		/// <returns></returns>
 		public HtmlAttribute Add(string name, string value)
 		{
-			HtmlAttribute s1 = new HtmlAttribute(name, value);
-			List.Add(s1);
-			return s1;
+			HtmlAttribute attribute = new HtmlAttribute(name, value);
+			List.Add(attribute);
+			return attribute;
 		}
 
 		/// <summary>
