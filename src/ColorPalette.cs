@@ -794,15 +794,13 @@ namespace Docs.Excel
         /// </summary>
         internal static Color TintCorrection(Color color, Double Tint)
         {
-            Color Result;
             const Byte WidthByte = 255;
             HSLColor hslColor = new HSLColor(color);
             if (Tint < 0)
                 hslColor.Luminosity = (double)(hslColor.Luminosity * (1 + Tint));
             else if (Tint > 0)
                 hslColor.Luminosity = (double)((hslColor.Luminosity * (1 - Tint)) + (WidthByte - WidthByte * (1 - Tint)));
-            Result = (Color)hslColor;
-            return Result;
+            return (Color)hslColor;
         }
 
         /// <summary>
@@ -811,8 +809,6 @@ namespace Docs.Excel
         /// </summary>
         public static Color ReplaceColor(Color invalidateColor)
         {
-            string result = String.Empty;
-
             Double MinDistance = Double.MaxValue;
             Double deltaE;
             Int16 indexColor = 0;

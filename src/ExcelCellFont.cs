@@ -497,8 +497,7 @@ namespace Docs.Excel
             BinaryWriter storage = new BinaryWriter(OutputStream, Encoding.Unicode);
             storage.Write((Int16)49);
             storage.Write((Int16)(16 + this.Name.Length * 2));
-            FontRecord Font = new FontRecord(this);
-            Font.GetStream().WriteTo(OutputStream);
+            new FontRecord(this).GetStream().WriteTo(OutputStream);
 
             OutputStream.Seek(0, SeekOrigin.Begin);
             return OutputStream;
@@ -511,8 +510,7 @@ namespace Docs.Excel
         {
             writer.NotCryptedWrite((Int16)49);
             writer.NotCryptedWrite((Int16)(16 + this.Name.Length * 2));
-            FontRecord Font = new FontRecord(this);
-            Font.WriteTo(writer);
+            new FontRecord(this).WriteTo(writer);
         }
 
         /// <summary>

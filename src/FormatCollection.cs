@@ -60,8 +60,7 @@ namespace Docs.Excel
 		{
 			// The count attribute is optional, so it is looked up by name and is null when absent.
 			XmlAttribute XmlAttr = XmlFormatCollection.Attributes["count"];
-			XmlNodeList XmlNoteList = XmlFormatCollection.ChildNodes;
-			foreach(XmlNode Node in XmlNoteList)
+			foreach(XmlNode Node in XmlFormatCollection.ChildNodes)
 			{
 				// Any child other than numFmt rejects the whole element; formats added before the
 				// bad child stay in Formats.
@@ -77,8 +76,7 @@ namespace Docs.Excel
 		internal void InitStandartFormatTable()
 		{
 
-			IList<short> Keys = new List<short>();
-			Keys = StandartFormats.Keys;
+			IList<short> Keys = StandartFormats.Keys;
 
 			for(int i=0; i< Keys.Count; i++)
 			{
@@ -166,8 +164,7 @@ namespace Docs.Excel
 			get
 			{
 				short max;
-				IList<short> Index = new List<short>();
-				Index = Keys;
+				IList<short> Index = Keys;
 				// Throws on an empty collection. SortedList keys are ascending, so this is always
 				// the last key.
 				max = Index[0];

@@ -33,8 +33,7 @@ namespace Docs.Excel
             // With no child, every field stays at its default: FillType 0 and empty colours.
             if (Fills.HasChildNodes)
             {
-                XmlAttributeCollection Attribue = GradientFillNode.Attributes;
-                foreach (XmlAttribute Att in Attribue)
+                foreach (XmlAttribute Att in GradientFillNode.Attributes)
                 {
                     switch (Att.Name)
 			        {
@@ -67,8 +66,7 @@ namespace Docs.Excel
                     }
                 }
 
-                XmlNodeList Childs = GradientFillNode.ChildNodes;
-                foreach (XmlNode Child in Childs)
+                foreach (XmlNode Child in GradientFillNode.ChildNodes)
                 {
                     if(Child.Name!="stop")
                         throw new ExcelDataFormatException("Unknown name of attribute of \"stop\" - tag. Name of attribute - " + Child.Name + ".");

@@ -15,10 +15,9 @@ namespace Docs.Excel.Converting
         /// <param name="wbook">Excel file.</param>
         public ExcelToHtml(ExcelWorkbook wbook)
         {
-            ExcelWorkbook EobjWbook = wbook;
             WorksheetList = new List<Worksheet>();
-            for (int i = 0; i < EobjWbook.Worksheets.Count; i++)
-                WorksheetList.Add(new Worksheet(EobjWbook.Worksheets[i]));
+            for (int i = 0; i < wbook.Worksheets.Count; i++)
+                WorksheetList.Add(new Worksheet(wbook.Worksheets[i]));
         }
 
 
