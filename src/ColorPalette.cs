@@ -797,9 +797,9 @@ namespace Docs.Excel
             const Byte WidthByte = 255;
             HSLColor hslColor = new HSLColor(color);
             if (Tint < 0)
-                hslColor.Luminosity = (double)(hslColor.Luminosity * (1 + Tint));
+                hslColor.Luminosity = hslColor.Luminosity * (1 + Tint);
             else if (Tint > 0)
-                hslColor.Luminosity = (double)((hslColor.Luminosity * (1 - Tint)) + (WidthByte - WidthByte * (1 - Tint)));
+                hslColor.Luminosity = (hslColor.Luminosity * (1 - Tint)) + (WidthByte - WidthByte * (1 - Tint));
             return (Color)hslColor;
         }
 
@@ -873,16 +873,16 @@ namespace Docs.Excel
 
             Double AvgCPower_7_Temp;
 
-            Double nDenom = (Double)(cielab_1.CIE_a
+            Double nDenom = (cielab_1.CIE_a
                 * cielab_1.CIE_a);
 
-            Double nDenom_1 = (Double)(cielab_1.CIE_b
+            Double nDenom_1 = (cielab_1.CIE_b
                 * cielab_1.CIE_b);
 
-            Double nDenom_2 = (Double)(cielab_2.CIE_a
+            Double nDenom_2 = (cielab_2.CIE_a
                 * cielab_2.CIE_a);
 
-            Double nDenom_3 = (Double)(cielab_2.CIE_b
+            Double nDenom_3 = (cielab_2.CIE_b
                 * cielab_2.CIE_b);
 
             // Weighting factors kL, kC and kH are all 1, so the scales S_L, S_C and S_H apply
@@ -891,9 +891,9 @@ namespace Docs.Excel
             Double W_C = 1;
             Double W_H = 1;
 
-            C_1 = (Double)Math.Sqrt(nDenom + nDenom_1);
+            C_1 = Math.Sqrt(nDenom + nDenom_1);
 
-            C_2 = (Double)Math.Sqrt(nDenom_2 + nDenom_3);
+            C_2 = Math.Sqrt(nDenom_2 + nDenom_3);
 
             C_avg = (C_1 + C_2) / 2;
 
@@ -903,16 +903,16 @@ namespace Docs.Excel
 
             // G enlarges a* for low-chroma colours. At a mean chroma of 0, G = 0.5, so a′ =
             // 1.5·a*; as chroma grows, G tends to 0.
-            G_factor = 0.5 * (1 - (Double)Math.Sqrt(AvgCPower_7_Temp / (AvgCPower_7_Temp + AvgCPower_7)));
+            G_factor = 0.5 * (1 - Math.Sqrt(AvgCPower_7_Temp / (AvgCPower_7_Temp + AvgCPower_7)));
 
-            aprime_1 = (1 + G_factor) * (Double)cielab_1.CIE_a;
+            aprime_1 = (1 + G_factor) * cielab_1.CIE_a;
 
-            aprime_2 = (1 + G_factor) * (Double)cielab_2.CIE_a;
+            aprime_2 = (1 + G_factor) * cielab_2.CIE_a;
 
             // Chroma is recomputed from the adjusted a′ and the unchanged b*.
-            C_1 = (Double)Math.Sqrt((aprime_1 * aprime_1) + nDenom_1);
+            C_1 = Math.Sqrt((aprime_1 * aprime_1) + nDenom_1);
 
-            C_2 = (Double)Math.Sqrt((aprime_2 * aprime_2) + nDenom_3);
+            C_2 = Math.Sqrt((aprime_2 * aprime_2) + nDenom_3);
 
             hprime_1 = CieLab2Hue(aprime_1, cielab_1.CIE_b);
 
@@ -955,9 +955,9 @@ namespace Docs.Excel
 
             // Converts the hue-angle difference into ΔH′ = 2·√(C1′·C2′)·sin(Δh′/2), reusing the
             // variable.
-            Delta_hprime = 2 * (Double)Math.Sqrt(C_1 * C_2) * (Double)Math.Sin(MathUtilities.deg2rad(Delta_hprime / 2));
+            Delta_hprime = 2 * Math.Sqrt(C_1 * C_2) * Math.Sin(MathUtilities.deg2rad(Delta_hprime / 2));
 
-            Lprime = ((Double)cielab_1.CIE_L + (Double)cielab_2.CIE_L) / 2;
+            Lprime = (cielab_1.CIE_L + cielab_2.CIE_L) / 2;
 
             CprimeAvg = (C_1 + C_2) / 2;
 
@@ -970,7 +970,7 @@ namespace Docs.Excel
             }
             else
             {
-                nDenom = (Double)Math.Abs(Math.Round((Double)hprime_1 - (Double)hprime_2, 12));
+                nDenom = Math.Abs(Math.Round(hprime_1 - hprime_2, 12));
 
                 // Across the 0/360 seam the sum is shifted by 360 before halving. For h1 = 350 and
                 // h2 = 10 the sum is 360, which becomes 0 and then 0 after halving, not 180.
@@ -996,37 +996,37 @@ namespace Docs.Excel
             // T weights the hue term by the mean hue angle.
             T_factor = 1
                 - 0.17 *
-                (Double)Math.Cos(MathUtilities.deg2rad(hprime_avg - 30))
+                Math.Cos(MathUtilities.deg2rad(hprime_avg - 30))
                 + 0.24 *
-                (Double)Math.Cos(MathUtilities.deg2rad(2 * hprime_avg))
+                Math.Cos(MathUtilities.deg2rad(2 * hprime_avg))
                 + 0.32 *
-                (Double)Math.Cos(MathUtilities.deg2rad(3 * hprime_avg + 6))
+                Math.Cos(MathUtilities.deg2rad(3 * hprime_avg + 6))
                 - 0.2 *
-                (Double)Math.Cos(MathUtilities.deg2rad(4 * hprime_avg - 63));
+                Math.Cos(MathUtilities.deg2rad(4 * hprime_avg - 63));
 
             // Δθ = 30·exp(−((h′ − 275)/25)²) degrees, largest near 275° in the blue region.
             sqrter = (hprime_avg - 275) / 25;
 
-            ExponC_0 = 30 * (Double)Math.Exp(-1 * (sqrter * sqrter));
+            ExponC_0 = 30 * Math.Exp(-1 * (sqrter * sqrter));
 
             AvgCPower_7_Temp = Math.Pow(
                 CprimeAvg,
                 7);
 
-            SqrtExponCprime_0 = 2 * (Double)Math.Sqrt(AvgCPower_7_Temp / (AvgCPower_7_Temp + Math.Pow(25, 7)));
+            SqrtExponCprime_0 = 2 * Math.Sqrt(AvgCPower_7_Temp / (AvgCPower_7_Temp + Math.Pow(25, 7)));
 
             sqrter = Lprime - 50;
 
             // S_L is 1 at a mean lightness of 50 and grows toward either end of the lightness
             // range.
-            nLenthtCorr = 1 + 0.015 * (sqrter * sqrter) / (Double)Math.Sqrt(20 + sqrter * sqrter);
+            nLenthtCorr = 1 + 0.015 * (sqrter * sqrter) / Math.Sqrt(20 + sqrter * sqrter);
 
             nCromaDeltaH = 1 + 0.045 * CprimeAvg;
 
             nHueDeltaH = 1 + 0.015 * CprimeAvg * T_factor;
 
             // R_T = −sin(2Δθ)·R_C. Δθ is in degrees, hence the conversion.
-            ExponCprime_0 = -(Double)Math.Sin(MathUtilities.deg2rad(2 * ExponC_0)) * SqrtExponCprime_0;
+            ExponCprime_0 = -Math.Sin(MathUtilities.deg2rad(2 * ExponC_0)) * SqrtExponCprime_0;
 
             nDeltaL /= W_L * nLenthtCorr;
             Delta_Cprime /= W_C * nCromaDeltaH;
@@ -1034,7 +1034,7 @@ namespace Docs.Excel
 
             // The last product is the rotation term. It uses ΔC′ and ΔH′ after they have been
             // divided by their scales.
-            Double result = (Double)Math.Sqrt(
+            Double result = Math.Sqrt(
                 nDeltaL * nDeltaL +
                 Delta_Cprime * Delta_Cprime +
                 Delta_hprime * Delta_hprime +
@@ -1087,7 +1087,7 @@ namespace Docs.Excel
                 rZ = 360.0;
             }
 
-            return MathUtilities.rad2deg((Double)Math.Atan(b / a)) + rZ;
+            return MathUtilities.rad2deg(Math.Atan(b / a)) + rZ;
         }
 
     }

@@ -32,7 +32,7 @@ namespace Docs.Excel
 				writer.Write((short)(i == 0 || i == 15 ? 0 : unchecked((short)0xF400)));
 				writer.Write((short)0);									// no border lines
 				writer.Write((short)0x2040);							// left and right colours
-				writer.Write((int)0x00102040);							// top, bottom and diagonal colours
+				writer.Write(0x00102040);							// top, bottom and diagonal colours
 				writer.Write((short)0x20C0);							// pattern colours
 			}
 			stream.Position = 0;
