@@ -49,7 +49,7 @@ namespace Docs.Excel
 		#region Methods
 
 		/// <summary>
-		/// Stream layout is 8 bytes of shorts, then 6 single bytes, then the name.
+		/// Stream layout is 10 bytes of shorts, then 6 single bytes, then the name.
 		/// </summary>
 		public MemoryStream GetStream() {
 			MemoryStream stream = new MemoryStream();

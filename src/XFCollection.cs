@@ -73,7 +73,7 @@ namespace Docs.Excel
 			int Index = -1;
 			for (int i = 0; i < XfTable.Count; i++)
 			{
-				// Matches by reference, not value, so an equal but separate XF returns -1.
+				// The cast makes == the value comparison of XF, so an equal but separate XF matches.
 				if ((XF)XfTable[i] == Xf)
 				{
 					Index = i;
