@@ -1051,7 +1051,7 @@ namespace Docs.Excel
         {
 
             Double NULL_ = 0;
-            Double rZero = 180;
+            Double halfTurn = 180;
             Double rZ = 0;
 
             // This branch also catches a = 0, b = 0, giving a hue of 0.
@@ -1061,7 +1061,7 @@ namespace Docs.Excel
             }
             else if ((a < NULL_) && (b == NULL_))
             {
-                return (rZero);
+                return (halfTurn);
             }
             else if ((a == NULL_) && (b > NULL_))
             {
