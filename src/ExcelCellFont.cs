@@ -105,8 +105,8 @@ namespace Docs.Excel
                         }
                         break;
                     case "charset":
-                        XmlAttributeCollection attributtes = _Node.Attributes;
-                        XmlAttribute _Attr = attributtes["val"];
+                        XmlAttributeCollection AttributesOfFontElementCharset = _Node.Attributes;
+                        XmlAttribute _Attr = AttributesOfFontElementCharset["val"];
                         if (_Attr == null)
                         {
                             throw new ExcelDataFormatException("Not found \"val\" attribute of \"charset\" element of font.");
@@ -114,7 +114,7 @@ namespace Docs.Excel
                         // TryParse rejects values outside 0 to 255 as well as non-numbers.
                         if (!Byte.TryParse(_Attr.InnerText, out this._CharSet))
                         {
-                            throw new ExcelDataFormatException("Incorrect value of \"charset\" element. val = " + attributtes["val"].InnerText + ".");
+                            throw new ExcelDataFormatException("Incorrect value of \"charset\" element. val = " + AttributesOfFontElementCharset["val"].InnerText + ".");
                         }
                         break;
                     case "color":
@@ -497,8 +497,7 @@ namespace Docs.Excel
             BinaryWriter storage = new BinaryWriter(OutputStream, Encoding.Unicode);
             storage.Write((Int16)49);
             storage.Write((Int16)(16 + this.Name.Length * 2));
-            FontRecord Font = new FontRecord(this);
-            Font.GetStream().WriteTo(OutputStream);
+            new FontRecord(this).GetStream().WriteTo(OutputStream);
 
             OutputStream.Seek(0, SeekOrigin.Begin);
             return OutputStream;
@@ -511,8 +510,7 @@ namespace Docs.Excel
         {
             writer.NotCryptedWrite((Int16)49);
             writer.NotCryptedWrite((Int16)(16 + this.Name.Length * 2));
-            FontRecord Font = new FontRecord(this);
-            Font.WriteTo(writer);
+            new FontRecord(this).WriteTo(writer);
         }
 
         /// <summary>

@@ -33,8 +33,7 @@ namespace Docs.Excel
             // With no child, every field stays at its default: FillType 0 and empty colours.
             if (Fills.HasChildNodes)
             {
-                XmlAttributeCollection Attribue = GradientFillNode.Attributes;
-                foreach (XmlAttribute Att in Attribue)
+                foreach (XmlAttribute Att in GradientFillNode.Attributes)
                 {
                     switch (Att.Name)
 			        {
@@ -67,8 +66,7 @@ namespace Docs.Excel
                     }
                 }
 
-                XmlNodeList Childs = GradientFillNode.ChildNodes;
-                foreach (XmlNode Child in Childs)
+                foreach (XmlNode Child in GradientFillNode.ChildNodes)
                 {
                     if(Child.Name!="stop")
                         throw new ExcelDataFormatException("Unknown name of attribute of \"stop\" - tag. Name of attribute - " + Child.Name + ".");
@@ -91,7 +89,7 @@ namespace Docs.Excel
                 }
                 if (Type == "linear")
                 {
-                    FillType = (byte)GetLinerGradientFill(Degree, Position05);
+                    FillType = (byte)GetLinearGradientFill(Degree, Position05);
                 }
                 else
                     if (Type == "path")
@@ -112,7 +110,7 @@ namespace Docs.Excel
             return GradientFill;
         }
 
-        private TypeOfFillPattern GetLinerGradientFill(int Degree,bool Position05)
+        private TypeOfFillPattern GetLinearGradientFill(int Degree,bool Position05)
         {
             // With a middle stop the gradient is mirrored, so opposite angles (0 and 180, 90 and
             // 270, 45 and 225, 135 and 315) give the same centre type. Any other angle throws.
