@@ -35,7 +35,7 @@ namespace Docs.Excel
             double result = 0;
             for (int i = 0; i < parameters.Length; i++)
             {
-                result += (double)parameters[i];
+                result += parameters[i];
             }
             // Divides by the length of the converted array, so every entry it holds counts toward
             // the mean.

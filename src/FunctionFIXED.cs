@@ -59,7 +59,7 @@ namespace Docs.Excel
                 throw new Exception("Incorrect value.");
 
             val = Convert.ToDouble(Values[nrOfValues - 1], ciEng);
-            val = Convert.ToDouble(new FunctionROUND(locationId).Calculate(Convert.ToDouble(val), Convert.ToDouble(decimals)), ciEng);
+            val = Convert.ToDouble(new FunctionROUND(locationId).Calculate(val, Convert.ToDouble(decimals)), ciEng);
             // The number pattern shows the given count of decimals, at least one integer digit and
             // the current culture's group and decimal separators.
             if (noCulture == false)

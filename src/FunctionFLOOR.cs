@@ -38,7 +38,7 @@ namespace Docs.Excel
             // A positive multiple rounds down. For example, 7 and 3 give 7 / 3 = 2.33, floored to 2,
             // times 3 = 6, and -7 and 3 give -9. A negative multiple truncates toward zero.
             double value2 = values[0] > 0 ? Math.Floor(value1) : Math.Truncate(value1);
-            double result = (double)value2 * values[0];
+            double result = value2 * values[0];
 
             return result;
         }

@@ -32,7 +32,7 @@ namespace Docs.Excel
         {
             double[] parameters = Functions.ObjectToDouble(values);
             double i1 = Math.Sign(parameters[0]);
-            double result = Math.Truncate((double)parameters[0]);
+            double result = Math.Truncate(parameters[0]);
             // Truncation alone moves negatives up, so a negative with a fraction has one more
             // subtracted. For example, -2.5 truncates to -2 and then becomes -3, while 2.5 gives
             // 2.

@@ -33,7 +33,7 @@ namespace Docs.Excel
         override public object Calculate(object[] values)
         {
             double[] parameters = Functions.ObjectToDouble(values);
-            return Math.Log((double)parameters[0]);
+            return Math.Log(parameters[0]);
         }
     }
 }

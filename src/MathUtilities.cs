@@ -19,7 +19,7 @@ namespace Docs.Excel
 			// Adding 0.5 and then flooring rounds halves upward: 2.5 becomes 3 and -2.5 becomes
 			// -2.
 			double tmp = Math.Floor( number * factor + 0.5 );
-			return (double)tmp / (double)factor;
+			return tmp / (double)factor;
 		}
 		/// <summary>
 		/// A scaled value within 15 significant digits of a whole number is taken as that number:
