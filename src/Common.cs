@@ -34,7 +34,7 @@ namespace Docs.Excel
                 case 20:
                 case 1044:
                 case 2068:
-                    LocId = 1;
+                    LocId = (int)LocationId.Norway;
                     break;
                     // German
                 case 7:
@@ -42,7 +42,7 @@ namespace Docs.Excel
                 case 2055:
                 case 4103:
                 case 5127:
-                    LocId = 2;
+                    LocId = (int)LocationId.German;
                     break;
                     // Spanish
                 case 10:
@@ -65,7 +65,7 @@ namespace Docs.Excel
                 case 18442:
                 case 19466:
                 case 20490:
-                    LocId = 3;
+                    LocId = (int)LocationId.Spanish;
                     break;
                     // French
                 case 12:
@@ -75,22 +75,22 @@ namespace Docs.Excel
                 case 4108:
                 case 5132:
                 case 6156:
-                    LocId = 4;
+                    LocId = (int)LocationId.French;
                     break;
                     // Italian
                 case 16:
                 case 1040:
                 case 2064:
-                    LocId = 5;
+                    LocId = (int)LocationId.Italian;
                     break;
                     // Portuguese
                 case 22:
                 case 1046:
                 case 526358:
-                    LocId = 6;
+                    LocId = (int)LocationId.Portugese;
                     break;
                 default:
-                    LocId = 0;
+                    LocId = (int)LocationId.USA;
                     break;
             }
             // The indexer overwrites silently, so if two functions share an ID only the later one

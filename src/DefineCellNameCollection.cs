@@ -137,7 +137,7 @@ namespace Docs.Excel
                 {
                     // A supbook is reused only when its sheet count equals the current worksheet
                     // count.
-                    if (collection.GetSupBook(i).NumberOfSheets == parentWorkbook._Worksheets.Count && collection.GetSupBook(i).OwnWorkbook == 1025)
+                    if (collection.GetSupBook(i).NumberOfSheets == parentWorkbook._Worksheets.Count && collection.GetSupBook(i).OwnWorkbook == Supbook.MAGIC_NUMBER)
                     {
                         supbookInd = i;
                         flag = true;

@@ -23,8 +23,8 @@ namespace Docs.Excel
             _MaxPar = 30;
             _RetClass = 'V';
 
-            // Sized 30 to match _MaxPar, and every slot uses class 'R'.
-            _ParamClass = new char[30];
+            // Every slot uses class 'R'.
+            _ParamClass = new char[_MaxPar];
             for (byte i = 0; i < _MaxPar; i++)
                 _ParamClass[i] = 'R';
         }

@@ -23,8 +23,8 @@ namespace Docs.Excel
             _MaxPar = 30;
             _RetClass = 'V';
 
-            _ParamClass = new char[30];
-            for (byte i = 0; i < 30; i++)
+            _ParamClass = new char[_MaxPar];
+            for (byte i = 0; i < _MaxPar; i++)
                 _ParamClass[i] = 'R';
         }
 

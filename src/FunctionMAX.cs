@@ -15,8 +15,8 @@ namespace Docs.Excel {
             _MinPar = 1;
             _MaxPar = 30;
             _RetClass = 'V';
-            // One parameter class per possible argument; the length 30 must match _MaxPar.
-            _ParamClass = new char[30];
+            // One parameter class per possible argument.
+            _ParamClass = new char[_MaxPar];
             for (byte I = 0; I < _MaxPar; I++) _ParamClass[I] = 'R';
         }
 

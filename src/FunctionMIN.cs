@@ -15,8 +15,8 @@ namespace Docs.Excel {
             _MinPar = 1;
             _MaxPar = 30;
             _RetClass = 'V';
-            // Sized to 30 to match _MaxPar, one class per argument.
-            _ParamClass = new char[30];
+            // One class per argument.
+            _ParamClass = new char[_MaxPar];
 
             for (byte I = 0; I < _MaxPar; I++) _ParamClass[I] = 'R';
         }
