@@ -5,11 +5,11 @@ namespace Docs.Excel
 		public FunctionSUM(int locationId)
 		{
 			// locationId must be 0 to 6, the size of this name table.
-			string [] langId = new string[7] {"SUM", "SUMMER", "SUMME", "SUMA", "SOMME", "SOMMA", "SOMA"};
+			string [] localName = new string[7] {"SUM", "SUMMER", "SUMME", "SUMA", "SOMME", "SOMMA", "SOMA"};
 
 			_ID = 4;
 			_Name = "SUM";
-			LocalName = langId[locationId];
+			LocalName = localName[locationId];
 			_MinPar = 0;
 			_MaxPar = 30;
 			_RetClass = 'V';

@@ -6,11 +6,11 @@ namespace Docs.Excel
 	{
 		public FunctionSUMSQ(int locationId)
 		{
-			string [] langId = new string[7] {"SUMSQ", "SUMMERKVADRAT", "QUADRATESUMME", "SUMA.CUADRADOS", "SOMME.CARRES", "SOMMA.Q", "SOMARQUAD" };
+			string [] localName = new string[7] {"SUMSQ", "SUMMERKVADRAT", "QUADRATESUMME", "SUMA.CUADRADOS", "SOMME.CARRES", "SOMMA.Q", "SOMARQUAD" };
 
 			_ID = 321;
 			_Name = "SUMSQ";
-			LocalName = langId[locationId];
+			LocalName = localName[locationId];
 			_MinPar = 1;
 			_MaxPar = 30;
 			_RetClass = 'V';

@@ -4,10 +4,10 @@ namespace Docs.Excel
 	{
 		public FunctionSYD(int locationId)
 		{
-			string[] langId = new string[7] { "SYD", "ÅRSAVS", "DIA", "SYD", "SYD", "AMMORT.ANNUO", "AMORTD" };
+			string[] localName = new string[7] { "SYD", "ÅRSAVS", "DIA", "SYD", "SYD", "AMMORT.ANNUO", "AMORTD" };
 			_ID = 143;
 			_Name = "SYD";
-			LocalName = langId[locationId];
+			LocalName = localName[locationId];
 			_MinPar = 4;
 			_MaxPar = 4;
 			_RetClass = 'V';

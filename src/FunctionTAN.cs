@@ -7,11 +7,11 @@ namespace Docs.Excel
 
 		public FunctionTAN(int locationId)
 		{
-			string [] langId = new string[7] {"TAN", "TAN", "TAN", "TAN", "TAN", "TAN", "TAN"};
+			string [] localName = new string[7] {"TAN", "TAN", "TAN", "TAN", "TAN", "TAN", "TAN"};
 
 			_ID = 17;
 			_Name = "TAN";
-			LocalName = langId[locationId];
+			LocalName = localName[locationId];
 			_MinPar = 1;
 			_MaxPar = 1;
 			_RetClass = 'V';

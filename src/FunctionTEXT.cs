@@ -6,11 +6,11 @@ namespace Docs.Excel
 	{
 		public FunctionTEXT(int locationId)
 		{
-			string [] langId = new string[7] {"TEXT", "TEKST", "TEXT", "TEXTO", "TEXTE", "TESTO", "TEXTO"};
+			string [] localName = new string[7] {"TEXT", "TEKST", "TEXT", "TEXTO", "TEXTE", "TESTO", "TEXTO"};
 
 			_ID = 48;
 			_Name = "TEXT";
-			LocalName = langId[locationId];
+			LocalName = localName[locationId];
 			_MinPar = 1;
 			_MaxPar = 30;
 			_RetClass = 'V';

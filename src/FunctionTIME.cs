@@ -6,11 +6,11 @@ namespace Docs.Excel
 	{
 		public FunctionTIME(int locationId)
 		{
-			string [] langId = new string[7] {"TIME", "TID", "ZEIT", "NSHORA", "TEMPS", "ORARIO", "TEMPO" };
+			string [] localName = new string[7] {"TIME", "TID", "ZEIT", "NSHORA", "TEMPS", "ORARIO", "TEMPO" };
 
 			_ID = 66;
 			_Name = "TIME";
-			LocalName = langId[locationId];
+			LocalName = localName[locationId];
 			_MinPar = 3;
 			_MaxPar = 3;
 			_RetClass = 'V';

@@ -10,11 +10,11 @@ namespace Docs.Excel
 		public FunctionTIMEVALUE(int locationId)
 		{
 			this.locationId = locationId;
-			string[] langId = new string[7] { "TIMEVALUE", "TIDSVERDI", "ZEITWERT", "VALHORA", "TEMPSVAL", "ORARIO.VALORE", "VALOR.TEMPO" };
+			string[] localName = new string[7] { "TIMEVALUE", "TIDSVERDI", "ZEITWERT", "VALHORA", "TEMPSVAL", "ORARIO.VALORE", "VALOR.TEMPO" };
 
 			_ID = 141;
 			_Name = "TIMEVALUE";
-			LocalName = langId[locationId];
+			LocalName = localName[locationId];
 			_MinPar = 1;
 			_MaxPar = 1;
 			_RetClass = 'V';

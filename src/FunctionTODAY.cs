@@ -8,11 +8,11 @@ namespace Docs.Excel
 
 		public FunctionTODAY(int locationId)
 		{
-			string[] langId = new string[7] { "TODAY", "IDAG", "HEUTE", "HOY", "AUJOURDHUI", "OGGI", "HOJE" };
+			string[] localName = new string[7] { "TODAY", "IDAG", "HEUTE", "HOY", "AUJOURDHUI", "OGGI", "HOJE" };
 
 			_ID = 221;
 			_Name = "TODAY";
-			LocalName = langId[locationId];
+			LocalName = localName[locationId];
 			_MinPar = 0;
 			_MaxPar = 0;
 			_RetClass = 'V';

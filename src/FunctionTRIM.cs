@@ -6,11 +6,11 @@ namespace Docs.Excel
 	{
 		public FunctionTRIM(int locationId)
 		{
-			string [] langId = new string[7] {"TRIM", "TRIMME", "GLÄTTEN", "ESPACIOS", "SUPPRESPACE", "ANNULLA.SPAZI", "COMPACTAR"};
+			string [] localName = new string[7] {"TRIM", "TRIMME", "GLÄTTEN", "ESPACIOS", "SUPPRESPACE", "ANNULLA.SPAZI", "COMPACTAR"};
 
 			_ID = 118;
 			_Name = "TRIM";
-			LocalName = langId[locationId];
+			LocalName = localName[locationId];
 			_MinPar = 1;
 			_MaxPar = 1;
 			_RetClass = 'V';

@@ -6,11 +6,11 @@ namespace Docs.Excel
 		public FunctionTRUE(int locationId)
 		{
 
-			string [] langId = new string[7] {"TRUE", "SANN", "WAHR", "VERDADERO", "VRAI", "VERO", "VERDADEIRO"};
+			string [] localName = new string[7] {"TRUE", "SANN", "WAHR", "VERDADERO", "VRAI", "VERO", "VERDADEIRO"};
 
 			_ID = 34;
 			_Name = "TRUE";
-			LocalName = langId[locationId];
+			LocalName = localName[locationId];
 			_MinPar = 0;
 			_MaxPar = 0;
 			_RetClass = 'V';

@@ -6,11 +6,11 @@ namespace Docs.Excel
 	{
 		public FunctionTRUNC(int locationId)
 		{			
-			string [] langId = new string[7] {"TRUNC", "AVKORT", "KÜRZEN", "TRUNCAR", "TRONQUE", "TRONCA", "TRUNCAR"};
+			string [] localName = new string[7] {"TRUNC", "AVKORT", "KÜRZEN", "TRUNCAR", "TRONQUE", "TRONCA", "TRUNCAR"};
 
 			_ID = 197;
 			_Name = "TRUNC";
-			LocalName = langId[locationId];
+			LocalName = localName[locationId];
 			_MinPar = 1;
 			_MaxPar = 2;
 			_RetClass = 'V';

@@ -6,11 +6,11 @@ namespace Docs.Excel
 	{
 		public FunctionUPPER(int locationId)
 		{
-			string [] langId = new string[7] {"UPPER", "STORE", "GROSS", "MAYUSC", "MAJUSCULE", "MAIUSC", "MAIÚSCULAS"};
+			string [] localName = new string[7] {"UPPER", "STORE", "GROSS", "MAYUSC", "MAJUSCULE", "MAIUSC", "MAIÚSCULAS"};
 
 			_ID = 113;
 			_Name = "UPPER";
-			LocalName = langId[locationId];
+			LocalName = localName[locationId];
 			_MinPar = 1;
 			_MaxPar = 1;
 			_RetClass = 'V';

@@ -7,11 +7,11 @@ namespace Docs.Excel
 	{
 		public FunctionVALUE(int locationId)
 		{
-			string [] langId = new string[7] {"VALUE", "VERDI", "WERT", "VALOR", "CNUM", "VALORE", "VALOR"};
+			string [] localName = new string[7] {"VALUE", "VERDI", "WERT", "VALOR", "CNUM", "VALORE", "VALOR"};
 
 			_ID = 33;
 			_Name = "VALUE";
-			LocalName = langId[locationId];
+			LocalName = localName[locationId];
 			_MinPar = 1;
 			_MaxPar = 1;
 			_RetClass = 'V';

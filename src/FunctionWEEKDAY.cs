@@ -6,11 +6,11 @@ namespace Docs.Excel
 	{
 		public FunctionWEEKDAY(int locationId)
 		{
-			string [] langId = new string[7] { "WEEKDAY", "UKEDAG", "WOCHENTAG", "DIASEM", "JOURSEM", "GIORNO.SETTIMANA", "DIA.SEMANA"};
+			string [] localName = new string[7] { "WEEKDAY", "UKEDAG", "WOCHENTAG", "DIASEM", "JOURSEM", "GIORNO.SETTIMANA", "DIA.SEMANA"};
 
 			_ID = 70;
 			_Name = "WEEKDAY";
-			LocalName = langId[locationId];
+			LocalName = localName[locationId];
 			_MinPar = 1;
 			_MaxPar = 1;
 			_RetClass = 'V';

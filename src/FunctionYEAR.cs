@@ -6,11 +6,11 @@ namespace Docs.Excel
 	{
 		public FunctionYEAR(int locationId)
 		{
-			string [] langId = new string[7] {"YEAR", "ÅR", "JAHR", "AÑO", "ANNEE", "ANNO", "ANO"};
+			string [] localName = new string[7] {"YEAR", "ÅR", "JAHR", "AÑO", "ANNEE", "ANNO", "ANO"};
 
 			_ID = 69;
 			_Name = "YEAR";
-			LocalName = langId[locationId];
+			LocalName = localName[locationId];
 			_MinPar = 1;
 			_MaxPar = 1;
 			_RetClass = 'V';
