@@ -29,7 +29,7 @@ namespace Docs.Excel {
         /// <param name="Values">array of function parameters</param>
         /// <returns>function value</returns>
         public override object Calculate(object[] Values) {
-            double resultD, doubleSeconds;
+            double resultD, dayFraction;
             double seconds = 0;
             DateTime current = DateTime.Now;
             // Day, month and year are passed in that order. The date part comes from DATE, the
@@ -42,13 +42,13 @@ namespace Docs.Excel {
 
             // Turns seconds since midnight into a fraction of a day. Noon, 43200 seconds, comes
             // out as 0.5.
-            doubleSeconds = seconds * 1157407407;
-            doubleSeconds *= 0.00001;
+            dayFraction = seconds * 1157407407;
+            dayFraction *= 0.00001;
             // Rounding before the last scaling leaves at most nine decimals in the time fraction.
-            doubleSeconds = Math.Round(doubleSeconds);
-            doubleSeconds *= 0.000000001;
+            dayFraction = Math.Round(dayFraction);
+            dayFraction *= 0.000000001;
 
-            resultD += doubleSeconds;
+            resultD += dayFraction;
 
             return resultD;
         }

@@ -44,17 +44,17 @@ namespace Docs.Excel {
             int sign = Math.Sign(value2);
             double result = 0;
             if (sign < 0) {
-                // i becomes 10 to the minus digit count. For ROUND(1250, -2) it is 0.01: 12.5
+                // factor becomes 10 to the minus digit count. For ROUND(1250, -2) it is 0.01: 12.5
                 // rounds to 13, and dividing back gives 1300.
-                double i = 0.1;
+                double factor = 0.1;
                 // Dropping the fraction first cannot change the result, since the halfway points
                 // (5, 50, ...) are whole numbers.
                 value1 = Math.Truncate(value1);
                 value2 = Math.Abs(value2);
-                for (byte l = 1; l < value2; l++) i *= 0.1;
-                double resMltp = value1 * i;
+                for (byte l = 1; l < value2; l++) factor *= 0.1;
+                double resMltp = value1 * factor;
                 double tmp = Math.Round(resMltp, MidpointRounding.AwayFromZero);
-                result = tmp / i;
+                result = tmp / factor;
             }
 
             if (sign == 0) result = Math.Round(value1, MidpointRounding.AwayFromZero);

@@ -33,29 +33,29 @@ namespace Docs.Excel {
             // Index 0 is the digit count and index 1 the value.
             int sign = Math.Sign(dblParam[0]);
             double result = 0;
-            double i = 0;
-            // i is 10 to the minus count for negative digits and 10 to the count for positive
+            double factor = 0;
+            // factor is 10 to the minus count for negative digits and 10 to the count for positive
             // ones. The value is scaled, truncated and scaled back.
             if (sign < 0) {
-                i = 0.1;
+                factor = 0.1;
                 dblParam[0] = Math.Abs(dblParam[0]);
-                for (byte I = 1; I < dblParam[0]; I++) i *= 0.1;
+                for (byte I = 1; I < dblParam[0]; I++) factor *= 0.1;
             }
 
             // Zero digits simply drop the fraction.
             if (sign == 0) return Math.Truncate(dblParam[1]);
 
             if (sign > 0) {
-                i = 10;
+                factor = 10;
                 dblParam[0] = Math.Abs(dblParam[0]);
-                for (byte I = 1; I < dblParam[0]; I++) i *= 10;
+                for (byte I = 1; I < dblParam[0]; I++) factor *= 10;
             }
             // A product within 15 digits of a whole number is that number, so 0.29 * 100 is 29.
-            double resMltp = MathUtilities.snapToWhole(dblParam[1] * i);
+            double resMltp = MathUtilities.snapToWhole(dblParam[1] * factor);
             // Truncation moves toward zero, so ROUNDDOWN(-2.57, 1) gives -2.5. ROUNDDOWN(1299, -2)
             // goes through 12.99 and 12 to 1200.
             double resTrn = Math.Truncate(resMltp);
-            result = resTrn / i;
+            result = resTrn / factor;
             return result;
         }
     }

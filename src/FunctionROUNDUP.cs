@@ -31,31 +31,31 @@ namespace Docs.Excel {
             double[] dblParam = Functions.ObjectToDouble(Values);
 
             // Index 0 is the digit count and index 1 the value. Unlike ROUNDDOWN, the value is
-            // divided by i, so positive digits use powers of 0.1.
+            // divided by factor, so positive digits use powers of 0.1.
             int sign = Math.Sign(dblParam[0]);
             double result = 0;
-            double i = 0;
-            // Two digits make i 0.01, and minus two digits make it 100.
+            double factor = 0;
+            // Two digits make factor 0.01, and minus two digits make it 100.
             if (sign > 0) {
-                i = 0.1;
+                factor = 0.1;
                 dblParam[0] = Math.Abs(dblParam[0]);
-                for (byte I = 1; I < dblParam[0]; I++) i *= 0.1;
+                for (byte I = 1; I < dblParam[0]; I++) factor *= 0.1;
             }
-            if (sign == 0) i = 1;
+            if (sign == 0) factor = 1;
             if (sign < 0) {
-                i = 10;
+                factor = 10;
                 dblParam[0] = Math.Abs(dblParam[0]);
-                for (byte I = 1; I < dblParam[0]; I++) i *= 10;
+                for (byte I = 1; I < dblParam[0]; I++) factor *= 10;
             }
             // A quotient within 15 digits of a whole number is that number, so 0.1+0.2 to one
             // digit stays 0.3.
-            double resDiv = MathUtilities.snapToWhole(dblParam[1] / i);
+            double resDiv = MathUtilities.snapToWhole(dblParam[1] / factor);
             double resTrn = Math.Truncate(resDiv);
             // Any remainder after truncation moves the quotient one away from zero. ROUNDUP(3.21, 1)
             // goes through 32.1 and 33 to 3.3, ROUNDUP(-3.21, 1) to -3.3. With zero digits the
             // result is the next whole number away from zero.
             if (resDiv - resTrn != 0) resTrn += Math.Sign(resDiv);
-            result = resTrn * i;
+            result = resTrn * factor;
 
             return result;
         }

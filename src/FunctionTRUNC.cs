@@ -28,30 +28,30 @@ namespace Docs.Excel
 			if ( args.Length == 1 ) args = new double[2] { 0, args[0] };
 			int sign = Math.Sign(args[0]);
 
-			double t1 = 0.0;
-			double d = 0.0;
+			double result = 0.0;
+			double factor = 0.0;
 
 			if ( sign > 0 )
 			{
-				d = 0.1;
+				factor = 0.1;
 				args[0] = Math.Abs(args[0]);
-				for ( byte i = 1; i < args[0]; i++ ) d *= 0.1;
+				for ( byte i = 1; i < args[0]; i++ ) factor *= 0.1;
 			}
-			if ( sign==0 ) d = 1;
+			if ( sign==0 ) factor = 1;
 			if ( sign < 0 )
 			{
-				d = 10;
+				factor = 10;
 				args[0] = Math.Abs(args[0]);
-				for ( byte i = 1; i <args[0]; i++ ) d *= 10;
+				for ( byte i = 1; i <args[0]; i++ ) factor *= 10;
 			}
 
-			// d is ten to the minus digit count. With 2 digits, 3.14159 becomes 314, then 3.14.
+			// factor is ten to the minus digit count. With 2 digits, 3.14159 becomes 314, then 3.14.
 			// With -1, 1234 becomes 1230.
-			double temp = MathUtilities.snapToWhole(args[1]/d);
-			double t2 = Math.Truncate(temp);
+			double quotient = MathUtilities.snapToWhole(args[1]/factor);
+			double truncated = Math.Truncate(quotient);
 			
-			t1 = t2*d;
-			return t1;
+			result = truncated*factor;
+			return result;
 		}
 	}
 }

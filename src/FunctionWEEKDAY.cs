@@ -25,14 +25,14 @@ namespace Docs.Excel
 			double [] args = Functions.ObjectToDouble(Values);
 			DateTime dt = new DateTime(1899, 12, 31, 0,0,0);
 			// Maps DayOfWeek (Sunday 0) to Monday-first numbering, Monday 0 through Sunday 6.
-			byte[] eur2am = new byte[] { 6, 0, 1, 2, 3, 4, 5 };
+			byte[] mondayFirst = new byte[] { 6, 0, 1, 2, 3, 4, 5 };
 
-			byte WD = 1;
+			byte returnType = 1;
 			double days = 0;
 			if( args.Length == 2 )
 			{
 				days = args[1]; 
-				WD = Convert.ToByte(args[0]);
+				returnType = Convert.ToByte(args[0]);
 			}
 			else
 				days = args[0];
@@ -43,19 +43,19 @@ namespace Docs.Excel
 			dt = dt.AddDays(days);
 			byte WDay = (byte)dt.DayOfWeek;
 		
-			if ( args.Length == 2 ) WD = Convert.ToByte(args[0]);
+			if ( args.Length == 2 ) returnType = Convert.ToByte(args[0]);
 
 			byte ret;
 			// Type 1 gives Sunday 1 to Saturday 7, type 2 Monday 1 to Sunday 7, and type 3 Monday
 			// 0 to Sunday 6.
-			switch ( WD )
+			switch ( returnType )
 			{
 				case 1: return WDay += 1;
 				case 2:
-					ret = eur2am[WDay];
+					ret = mondayFirst[WDay];
 					return ret += 1;
 				case 3:
-					ret = eur2am[WDay];
+					ret = mondayFirst[WDay];
 					return ret;
 				default: throw new Exception("Incorrect type.");
 			}
