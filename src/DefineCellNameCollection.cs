@@ -125,7 +125,7 @@ namespace Docs.Excel
         private short CreateSupbookAndRefStruct(short sheetInd)
         {
             short supbookInd = 0;
-            bool flag = false;
+            bool found = false;
             _3DRefCollection collection = parentWorkbook._3DRefs;
             if (collection.CountOfSupBookBlock == 0)
             {
@@ -140,15 +140,15 @@ namespace Docs.Excel
                     if (collection.GetSupBook(i).NumberOfSheets == parentWorkbook._Worksheets.Count && collection.GetSupBook(i).OwnWorkbook == Supbook.MAGIC_NUMBER)
                     {
                         supbookInd = i;
-                        flag = true;
+                        found = true;
                         break;
                     }
                 }
-                if (!flag)
+                if (!found)
                     supbookInd = (short)collection.Add(new Supbook(parentWorkbook.Worksheets.Count - 1));
             }
             short externSheetInd = 0;
-            flag = false;
+            found = false;
             if (collection.CountOfExternSheetRec == 0)
             {
                 // Add returns the position of the new entry, which becomes the extern-sheet index.
@@ -162,11 +162,11 @@ namespace Docs.Excel
                     if (tempRefStruct.IndSupBookRec == supbookInd && tempRefStruct.IndFirstSheet == sheetInd && tempRefStruct.IndLastSheet == sheetInd)
                     {
                         externSheetInd = i;
-                        flag = true;
+                        found = true;
                         break;
                     }
                 }
-                if (!flag)
+                if (!found)
                     externSheetInd = (short)collection.Add(new RefStructures(supbookInd, sheetInd, sheetInd));
             }
             return externSheetInd;

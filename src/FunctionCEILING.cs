@@ -44,11 +44,11 @@ namespace Docs.Excel
         /// </summary>
         public object Calculate(double value1, double value2)
         {
-            double result1 = value1 / value2;
-            double result2 = Math.Truncate(result1);
-            if ((result1 - result2) != 0)
-                result2 += 1;
-            double result = result2 * value2;
+            double quotient = value1 / value2;
+            double rounded = Math.Truncate(quotient);
+            if ((quotient - rounded) != 0)
+                rounded += 1;
+            double result = rounded * value2;
 
             return result;
         }

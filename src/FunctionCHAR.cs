@@ -37,11 +37,11 @@ namespace Docs.Excel
 
             // Convert.ToByte rounds a fraction to the nearest whole number, with halves going to
             // even.
-            byte a = Convert.ToByte(values[0]);
+            byte code = Convert.ToByte(values[0]);
 
             // The byte is cast directly, so the result is the UTF-16 character with that number,
             // with no code page involved.
-            return (char)a;
+            return (char)code;
         }
     }
 }

@@ -35,17 +35,17 @@ namespace Docs.Excel
             double result;
             string s = Convert.ToString(Values[0]);
             char[] chars = s.ToCharArray();
-            byte[] b = new byte[1];
-            int a;
-            int c;
-            bool c1;
+            byte[] bytes = new byte[1];
+            int charsUsed;
+            int bytesUsed;
+            bool completed;
             System.Text.Encoding enc = System.Text.Encoding.Default;
             System.Text.Encoder encoder = enc.GetEncoder();
             // Only one char is read into a one-byte buffer, so the rest of the text is ignored,
             // and an empty string throws.
-            encoder.Convert(chars, 0, 1, b, 0, 1, true, out a, out c, out c1);
+            encoder.Convert(chars, 0, 1, bytes, 0, 1, true, out charsUsed, out bytesUsed, out completed);
 
-            result = Convert.ToDouble(b[0]);
+            result = Convert.ToDouble(bytes[0]);
             return result;
         }
     }

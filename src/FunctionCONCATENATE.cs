@@ -34,15 +34,15 @@ namespace Docs.Excel
             string result = "";
             // Values holds the last argument first, so the texts are copied in reverse to restore
             // the written order. A null becomes an empty string through Convert.ToString.
-            string[] b = new string[Values.Length];
-            int c = Values.Length - 1;
+            string[] texts = new string[Values.Length];
+            int sourceIndex = Values.Length - 1;
             for (int i = 0; i < Values.Length; i++)
             {
-                b[i] = Convert.ToString(Values[c]);
-                c--;
+                texts[i] = Convert.ToString(Values[sourceIndex]);
+                sourceIndex--;
             }
             // Parts are appended with += one at a time, and at most 30 parts are expected.
-            foreach (string s in b)
+            foreach (string s in texts)
             {
                 result += s;
             }

@@ -37,9 +37,9 @@ namespace Docs.Excel
             // Both the conversion and DateTime.Parse use the current culture, so the accepted day
             // and month order depends on the server. Unparsable text throws FormatException.
             string date = Convert.ToString(Values[0], CultureInfo.CurrentCulture);
-            DateTime d1 = DateTime.Parse(date);
+            DateTime parsed = DateTime.Parse(date);
             // Any time of day in the text is dropped.
-            return new FunctionDATE(locationId).Calculate(d1.Year, d1.Month, d1.Day);
+            return new FunctionDATE(locationId).Calculate(parsed.Year, parsed.Month, parsed.Day);
         }
     }
 }

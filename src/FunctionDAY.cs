@@ -29,13 +29,13 @@ namespace Docs.Excel
         {
             double[] values = Functions.ObjectToDouble(Values);
             // Serial 1 is 1900-01-01, one day after this base.
-            DateTime c = new DateTime(1899, 12, 31, 0, 0, 0);
+            DateTime date = new DateTime(1899, 12, 31, 0, 0, 0);
             // Serials from 60 up move back one day to offset the 29 February 1900 counted in the
             // numbering. For example, 61 becomes 60, which lands on 1900-03-01.
             if (values[0] >= 60)
                 values[0] -= 1;
-            c = c.AddDays(values[0]);
-            return c.Day;
+            date = date.AddDays(values[0]);
+            return date.Day;
         }
     }
 }

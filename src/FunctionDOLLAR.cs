@@ -58,11 +58,11 @@ namespace Docs.Excel
                 else
                     throw new Exception("Incorrect of number of values.");
             CultureInfo current = CultureInfo.CurrentCulture;
-            double value1 = Convert.ToDouble(new FunctionROUND(locationId).Calculate(value, decimalValue), current);
+            double rounded = Convert.ToDouble(new FunctionROUND(locationId).Calculate(value, decimalValue), current);
             // Convert.ToString uses the culture's general number format, so no group separators
             // appear. The symbol is always appended after the number, whatever the culture's
             // currency pattern.
-            result = Convert.ToString(value1, current);
+            result = Convert.ToString(rounded, current);
             result += current.NumberFormat.CurrencySymbol;
             return result;
         }

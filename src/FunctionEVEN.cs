@@ -33,17 +33,17 @@ namespace Docs.Excel
         override public object Calculate(object[] Values)
         {
             double[] values = Functions.ObjectToDouble(Values);
-            int i1 = Math.Sign(values[0]);
-            double d1 = Math.Abs(values[0]);
+            int sign = Math.Sign(values[0]);
+            double abs = Math.Abs(values[0]);
             // For a positive input, 2.5 becomes 3 here and then 4 below. 3 also becomes 4, and 4
             // stays 4.
-            double d2 = Convert.ToDouble(new FunctionCEILING(locationId).Calculate(d1, Convert.ToDouble(i1)));
-            if ((d2 % 2) != 0)
-                d2++;
-            if (i1 < 0)
-                d2 = 0 - d2;
+            double result = Convert.ToDouble(new FunctionCEILING(locationId).Calculate(abs, Convert.ToDouble(sign)));
+            if ((result % 2) != 0)
+                result++;
+            if (sign < 0)
+                result = 0 - result;
 
-            return d2;
+            return result;
         }
     }
 }

@@ -31,12 +31,12 @@ namespace Docs.Excel
         override public object Calculate(object[] values)
         {
             double[] parameters = Functions.ObjectToDouble(values);
-            double i1 = Math.Sign(parameters[0]);
+            double sign = Math.Sign(parameters[0]);
             double result = Math.Truncate(parameters[0]);
             // Truncation alone moves negatives up, so a negative with a fraction has one more
             // subtracted. For example, -2.5 truncates to -2 and then becomes -3, while 2.5 gives
             // 2.
-            if (i1 < 0 && result != parameters[0])
+            if (sign < 0 && result != parameters[0])
                 result--;
             return result;
         }

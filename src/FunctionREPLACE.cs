@@ -30,18 +30,18 @@ namespace Docs.Excel {
         public override object Calculate(object[] Values) {
             // Read from the highest index down: original text at 3, start at 2, count at 1, new
             // text at 0.
-            string param1 = Convert.ToString(Values[3]);
-            int param2 = Convert.ToInt32(Values[2]);
-            int param3 = Convert.ToInt32(Values[1]);
-            string param4 = Convert.ToString(Values[0]);
+            string text = Convert.ToString(Values[3]);
+            int start = Convert.ToInt32(Values[2]);
+            int count = Convert.ToInt32(Values[1]);
+            string newText = Convert.ToString(Values[0]);
             // Start must be 1 or more and count 0 or more. A start past the end appends, and a count
             // reaching past the end removes up to the end.
-            if (param2 < 1 | param3 < 0) throw new Exception("Incorrect value.");
-            param2 = Math.Min(param2 - 1, param1.Length);
+            if (start < 1 | count < 0) throw new Exception("Incorrect value.");
+            start = Math.Min(start - 1, text.Length);
             // Remove then insert at the same index. REPLACE("abcdef", 2, 3, "X") gives "aXef".
-            param1 = param1.Remove(param2, Math.Min(param3, param1.Length - param2));
-            param1 = param1.Insert(param2, param4);
-            return param1;
+            text = text.Remove(start, Math.Min(count, text.Length - start));
+            text = text.Insert(start, newText);
+            return text;
         }
     }
 }

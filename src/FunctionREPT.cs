@@ -29,7 +29,7 @@ namespace Docs.Excel {
         /// <returns>function value</returns>
         public override object Calculate(object[] Values) {
             // The text sits at index 1 and the repeat count at index 0.
-            string doublicatedValue = Convert.ToString(Values[1]);
+            string text = Convert.ToString(Values[1]);
             double multiplier = 0;
             string retString = "";
 
@@ -41,7 +41,7 @@ namespace Docs.Excel {
             multiplier = Math.Truncate(multiplier);
 
             // Builds by repeated concatenation, so cost grows with count times text length.
-            for (int I = 0; I < multiplier; I++) retString += doublicatedValue;
+            for (int I = 0; I < multiplier; I++) retString += text;
 
             return retString;
         }

@@ -31,21 +31,21 @@ namespace Docs.Excel {
 
             int Length = Values.Length;
             // With one argument the length defaults to 1, giving the last character.
-            int lenght = 1;
+            int numChars = 1;
             string text;
 
             // With two arguments, the text is at index 1 and the length at index 0.
             if (Length == 2) {
                 text = Convert.ToString(Values[1]);
-                lenght = Convert.ToInt32(Values[0]);
+                numChars = Convert.ToInt32(Values[0]);
             }
             else text = Convert.ToString(Values[0]);
 
             // A length longer than the text returns the whole text, and empty text gives "". A
             // negative length makes Substring throw.
-            if (lenght > text.Length) lenght = text.Length;
+            if (numChars > text.Length) numChars = text.Length;
 
-            return text.Substring((text.Length - lenght), lenght);
+            return text.Substring((text.Length - numChars), numChars);
         }
     }
 }

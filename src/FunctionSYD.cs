@@ -22,8 +22,8 @@ namespace Docs.Excel
 			double[] dblValues = Functions.ObjectToDouble(Values);
 			// Example: cost 1000, salvage 100, life 5, period 1 gives 900 * 5 * 2 / 30 = 300.
 			double dblSyd = (dblValues[3] - dblValues[2]) * (dblValues[1] - dblValues[0] + 1) * 2;
-			double dblTemp = dblValues[1] * (dblValues[1] + 1);
-			double dblRet = dblSyd / dblTemp;
+			double dblDivisor = dblValues[1] * (dblValues[1] + 1);
+			double dblRet = dblSyd / dblDivisor;
 
 			return dblRet;
 		}
