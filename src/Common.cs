@@ -431,8 +431,7 @@ namespace Docs.Excel
         /// <returns>True, when current string is string representation of Int64 value.</returns>
         public static bool IsNumber(object obj)
         {
-            string EnterString = Convert.ToString(obj,new CultureInfo("en-US",false));
-            return Functions.IsNumber(EnterString);
+            return Functions.IsNumber(Convert.ToString(obj,new CultureInfo("en-US",false)));
         }
         /// <summary>
         /// Method checks current char value, when current char value is char Value of digit.
@@ -443,8 +442,7 @@ namespace Docs.Excel
         {
             // A single character passes only if it is a digit 0 to 9. A lone sign has no digits
             // and fails.
-            string EnterString=EnterChar.ToString();
-            return Functions.IsNumber(EnterString);
+            return Functions.IsNumber(EnterChar.ToString());
         }
         /// <summary>
         /// Method checks current string value, when current string is string value of Int64 object.

@@ -49,7 +49,6 @@ namespace Docs.Excel
         {
             long result = 0;
             DateTime date = new DateTime(1900, 2, 28);
-            CultureInfo currentCulture = CultureInfo.CurrentCulture;
             // Years 1 to 1899 are read as offsets from 1900, so 99 becomes 1999.
             if (Year > 0 & Year <= 1899)
                 Year += 1900;
@@ -76,9 +75,7 @@ namespace Docs.Excel
             if (dateTime > date)
                 result++;
 
-            double returnValue = Convert.ToDouble(result);
-
-            return returnValue;
+            return Convert.ToDouble(result);
         }
     }
 }

@@ -24,8 +24,7 @@ namespace Docs.Excel
 		{
 			double [] args = Functions.ObjectToDouble(Values);
 			// The argument is taken in radians, so pi/4 gives about 1.
-			double ret = Math.Tan(args[0]);
-			return ret;
+			return Math.Tan(args[0]);
 		}
 	}
 }
