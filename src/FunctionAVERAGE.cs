@@ -23,8 +23,8 @@ namespace Docs.Excel
             _MaxPar = 30;
             _RetClass = 'V';
 
-            // Sized 30 to match _MaxPar, and every slot uses class 'R'.
-            _ParamClass = new char[30];
+            // Every slot uses class 'R'.
+            _ParamClass = new char[_MaxPar];
             for (byte i = 0; i < _MaxPar; i++)
                 _ParamClass[i] = 'R';
         }
@@ -35,7 +35,7 @@ namespace Docs.Excel
             double result = 0;
             for (int i = 0; i < parameters.Length; i++)
             {
-                result += (double)parameters[i];
+                result += parameters[i];
             }
             // Divides by the length of the converted array, so every entry it holds counts toward
             // the mean.

@@ -4,10 +4,10 @@ namespace Docs.Excel
 	{
 		public FunctionSYD(int locationId)
 		{
-			string[] langId = new string[7] { "SYD", "ÅRSAVS", "DIA", "SYD", "SYD", "AMMORT.ANNUO", "AMORTD" };
+			string[] localName = new string[7] { "SYD", "ÅRSAVS", "DIA", "SYD", "SYD", "AMMORT.ANNUO", "AMORTD" };
 			_ID = 143;
 			_Name = "SYD";
-			LocalName = langId[locationId];
+			LocalName = localName[locationId];
 			_MinPar = 4;
 			_MaxPar = 4;
 			_RetClass = 'V';
@@ -22,8 +22,8 @@ namespace Docs.Excel
 			double[] dblValues = Functions.ObjectToDouble(Values);
 			// Example: cost 1000, salvage 100, life 5, period 1 gives 900 * 5 * 2 / 30 = 300.
 			double dblSyd = (dblValues[3] - dblValues[2]) * (dblValues[1] - dblValues[0] + 1) * 2;
-			double dblTemp = dblValues[1] * (dblValues[1] + 1);
-			double dblRet = dblSyd / dblTemp;
+			double dblDivisor = dblValues[1] * (dblValues[1] + 1);
+			double dblRet = dblSyd / dblDivisor;
 
 			return dblRet;
 		}
