@@ -5,15 +5,15 @@ namespace Docs.Excel
     internal class XFRecord
     {
 
-        internal UInt16 Prop0;
-        internal UInt16 Prop1;
-        internal UInt16 Prop2;
-        internal UInt16 Prop3;
-        internal UInt16 Prop4;
-        internal UInt16 Prop5;
-        internal UInt16 Prop6;
-        internal UInt32 Prop7;
-        internal UInt16 Prop8;
+        internal UInt16 FontIndex;
+        internal UInt16 FormatIndex;
+        internal UInt16 TypeAndProtection;
+        internal UInt16 Alignment;
+        internal UInt16 IndentAndUsedAttributes;
+        internal UInt16 BorderLineStyles;
+        internal UInt16 DiagonalAndSideBorderColors;
+        internal UInt32 BorderColorsAndFill;
+        internal UInt16 PatternColors;
 
         private UInt16 Color1;
         private UInt16 Color2;
@@ -44,71 +44,71 @@ namespace Docs.Excel
                 Color1 = (UInt16)ColorPalette.GetIdColor(Xf.BackGroundColor);
                 Color2 = (UInt16)ColorPalette.GetIdColor(Xf.PatternForeColor);
             }
-            Prop0 = (UInt16)Xf.IndFont;
-            Prop1 = (UInt16)Xf.IndFormat;
+            FontIndex = (UInt16)Xf.IndFont;
+            FormatIndex = (UInt16)Xf.IndFormat;
             // Final layout: Locked bit 0, Hidden bit 1, CellStyle bits 2-3, Parent from bit 4. For
             // example, Parent 1 and Locked 1 give 0x11.
-            Prop2 = Xf.Parent; Prop2 <<= 2;
-            Prop2 |= Xf.CellStyle; Prop2 <<= 1;
-            Prop2 |= Xf.Hidden; Prop2 <<= 1;
-            Prop2 |= Xf.Locked;
-            Prop3 = 0;
-            Prop3 |= Xf.Rotation; Prop3 <<= 4;
-            Prop3 |= Xf.VAlignment; Prop3 <<= 1;
-            Prop3 |= Xf.Wrapped; Prop3 <<= 3;
-            Prop3 |= Xf.HAlignment;
+            TypeAndProtection = Xf.Parent; TypeAndProtection <<= 2;
+            TypeAndProtection |= Xf.CellStyle; TypeAndProtection <<= 1;
+            TypeAndProtection |= Xf.Hidden; TypeAndProtection <<= 1;
+            TypeAndProtection |= Xf.Locked;
+            Alignment = 0;
+            Alignment |= Xf.Rotation; Alignment <<= 4;
+            Alignment |= Xf.VAlignment; Alignment <<= 1;
+            Alignment |= Xf.Wrapped; Alignment <<= 3;
+            Alignment |= Xf.HAlignment;
             // The 0x0100 flag is shifted 5 more bits below, ending at 0x2000.
             if ((Xf.TopLineStyle != 0) || (Xf.RightLineStyle != 0) || (Xf.BottomLineStyle != 0) || (Xf.LeftLineStyle != 0) || (Xf.Diagonal != 0))
-                Prop4 = 0x0100;
-            else Prop4 = 0;
-            Prop4 |= Xf.MergeCell; Prop4 <<= 1;
-            Prop4 |= Xf.ShrinkToFit; Prop4 <<= 4;
+                IndentAndUsedAttributes = 0x0100;
+            else IndentAndUsedAttributes = 0;
+            IndentAndUsedAttributes |= Xf.MergeCell; IndentAndUsedAttributes <<= 1;
+            IndentAndUsedAttributes |= Xf.ShrinkToFit; IndentAndUsedAttributes <<= 4;
             // Final layout: Indent bits 0-3, ShrinkToFit bit 4, MergeCell bit 5.
-            Prop4 |= Xf.Indent;
+            IndentAndUsedAttributes |= Xf.Indent;
 
-            Prop5 = 0;
+            BorderLineStyles = 0;
 
-            Prop5 = Xf.BottomLineStyle; Prop5 <<= 4;
-            Prop5 |= Xf.TopLineStyle; Prop5 <<= 4;
-            Prop5 |= Xf.RightLineStyle; Prop5 <<= 4;
-            Prop5 |= Xf.LeftLineStyle;
+            BorderLineStyles = Xf.BottomLineStyle; BorderLineStyles <<= 4;
+            BorderLineStyles |= Xf.TopLineStyle; BorderLineStyles <<= 4;
+            BorderLineStyles |= Xf.RightLineStyle; BorderLineStyles <<= 4;
+            BorderLineStyles |= Xf.LeftLineStyle;
 
-            Prop6 = 0;
+            DiagonalAndSideBorderColors = 0;
 
-            Prop6 = Xf.Diagonal; Prop6 <<= 7;
+            DiagonalAndSideBorderColors = Xf.Diagonal; DiagonalAndSideBorderColors <<= 7;
 
             LeftRightColorIndex = (UInt16)ColorPalette.GetIdColor(Xf.RightLineColor);
 
-            Prop6 |= LeftRightColorIndex; Prop6 <<= 7;
+            DiagonalAndSideBorderColors |= LeftRightColorIndex; DiagonalAndSideBorderColors <<= 7;
 
             LeftRightColorIndex = (UInt16)ColorPalette.GetIdColor(Xf.LeftLineColor);
 
-            Prop6 |= LeftRightColorIndex;
+            DiagonalAndSideBorderColors |= LeftRightColorIndex;
 
-            Prop7 = 0;
+            BorderColorsAndFill = 0;
 
             // After the later shifts of 5, 7, 7 and 7, FillPattern sits from bit 26 of the 32-bit
             // value.
-            Prop7 = FillPattern; Prop7 <<= 5;
-            Prop7 |= Xf.DiagonalLineStyle; Prop7 <<= 7;
+            BorderColorsAndFill = FillPattern; BorderColorsAndFill <<= 5;
+            BorderColorsAndFill |= Xf.DiagonalLineStyle; BorderColorsAndFill <<= 7;
 
             TopBottomDiagonalColorIndex = ColorPalette.GetIdColor(Xf.DiagonalLineColor);
 
-            Prop7 |= (UInt32)TopBottomDiagonalColorIndex;
-            Prop7 <<= 7;
+            BorderColorsAndFill |= (UInt32)TopBottomDiagonalColorIndex;
+            BorderColorsAndFill <<= 7;
 
             TopBottomDiagonalColorIndex = ColorPalette.GetIdColor(Xf.BottomLineColor);
 
-            Prop7 |= (UInt32)TopBottomDiagonalColorIndex;
-            Prop7 <<= 7;
+            BorderColorsAndFill |= (UInt32)TopBottomDiagonalColorIndex;
+            BorderColorsAndFill <<= 7;
 
             TopBottomDiagonalColorIndex = ColorPalette.GetIdColor(Xf.TopLineColor);
 
-            Prop7 |= (UInt32)TopBottomDiagonalColorIndex;
+            BorderColorsAndFill |= (UInt32)TopBottomDiagonalColorIndex;
 
-            Prop8 = 0;
-            Prop8 |= Color1; Prop8 <<= 7;
-            Prop8 |= Color2;
+            PatternColors = 0;
+            PatternColors |= Color1; PatternColors <<= 7;
+            PatternColors |= Color2;
         }
 
         /// <summary>
@@ -119,15 +119,15 @@ namespace Docs.Excel
         {
             writer.NotCryptedWrite((Int16)0x00E0);
             writer.NotCryptedWrite((Int16)20);
-            writer.Write(Prop0);
-            writer.Write(Prop1);
-            writer.Write(Prop2);
-            writer.Write(Prop3);
-            writer.Write(Prop4);
-            writer.Write(Prop5);
-            writer.Write(Prop6);
-            writer.Write(Prop7);
-            writer.Write(Prop8);
+            writer.Write(FontIndex);
+            writer.Write(FormatIndex);
+            writer.Write(TypeAndProtection);
+            writer.Write(Alignment);
+            writer.Write(IndentAndUsedAttributes);
+            writer.Write(BorderLineStyles);
+            writer.Write(DiagonalAndSideBorderColors);
+            writer.Write(BorderColorsAndFill);
+            writer.Write(PatternColors);
         }
 
     }
