@@ -1397,7 +1397,7 @@ namespace Docs.Excel
                         writer.Write((Int16)this.RPN.Length);
                         writer.Write(this.RPN);
                     }
-                    else if (Functions.IsErorr(Value.ToString()))
+                    else if (Functions.IsError(Value.ToString()))
                     {
                         writer.Write(Functions.ValidValueOfFormula(Value.ToString()));
                         writer.Write((Int16)0);
@@ -1594,7 +1594,7 @@ namespace Docs.Excel
                 {
                     if (this.Value.ToString().ToUpper() == "TRUE")
                         ans.Append("<v>1</v>");
-                    else if (Functions.IsErorr(_Value))
+                    else if (Functions.IsError(_Value))
                         ans.Append("<v>" + _Value.ToString() + "</v>");
                     else
                         ans.Append("<v>0</v>");
@@ -1617,7 +1617,7 @@ namespace Docs.Excel
                 case TypeOfCells.Hyperlink:
                     return "t=\"s\" ";
                 case TypeOfCells.BoolErr:
-                    if (Functions.IsErorr(_Value))
+                    if (Functions.IsError(_Value))
                         return "t=\"e\" ";
                     else
                         return "t=\"b\" ";
@@ -1633,7 +1633,7 @@ namespace Docs.Excel
                         return String.Empty;
                     else if (Functions.IsBool(_Value.ToString()))
                         return "t=\"b\" ";
-                    else if (Functions.IsErorr(_Value))
+                    else if (Functions.IsError(_Value))
                         return "t=\"e\" ";
                     else
                         return "t=\"str\" ";

@@ -303,7 +303,7 @@ namespace Docs.Excel
                 ErrorList = tmp_ErrorList;
             }
             #endregion
-            // This is set only after all three tables are built. IsBool, IsErorr, IsOperator and
+            // This is set only after all three tables are built. IsBool, IsError, IsOperator and
             // GetFunction read those tables and throw NullReferenceException if called before
             // InitFunctions.
             IsInitialized = true;
@@ -473,7 +473,7 @@ namespace Docs.Excel
         /// </summary>
         /// <param name="EnterString">String which value is representation of error.</param>
         /// <returns>True, when current string is string representation of error.</returns>
-        public static bool IsErorr(string EnterString) 
+        public static bool IsError(string EnterString) 
         {
             // Comparison is exact and case-sensitive, so "#div/0!" is not recognized here.
             foreach(string val in Functions.ErrorList) 
@@ -485,9 +485,9 @@ namespace Docs.Excel
         /// </summary>
         /// <param name="obj">Object, value of which containing error.</param>
         /// <returns>True, when current object contain error value.</returns>
-        public static bool IsErorr(object obj)
+        public static bool IsError(object obj)
         {
-            return Functions.IsErorr(Convert.ToString(obj,new CultureInfo("en-US",false)));
+            return Functions.IsError(Convert.ToString(obj,new CultureInfo("en-US",false)));
         }
         /// <summary>
         /// Method check, when current string is name of worksheets or pair sheet_name:name, using for temporary value and don't actual.
@@ -495,7 +495,7 @@ namespace Docs.Excel
         /// <param name="EnterString">String for checking.</param>
         /// <param name="WSheet">Worksheet, contain this string.</param>
         /// <returns>True, when current string is name of worksheets or contain this name.</returns>
-        public static bool IsWorsheetName(string EnterString,ExcelWorksheet WSheet)
+        public static bool IsWorksheetName(string EnterString,ExcelWorksheet WSheet)
         {
             // Returns true when any colon-separated part equals a sheet name exactly, so
             // "Sheet1:A1" matches a sheet named Sheet1. Comparison is case-sensitive.
@@ -694,7 +694,7 @@ namespace Docs.Excel
                     else TypeOfValue[2]=0;
                     val=BitConverter.ToDouble(TypeOfValue,0);
                 }
-                else if (Functions.IsErorr(Value))
+                else if (Functions.IsError(Value))
                 {
                     TypeOfValue[0]=2;
                     TypeOfValue[2]= ErrorType.GetIdOfError(Value);

@@ -137,7 +137,7 @@ namespace Docs.Excel
                 {
                     // A supbook is reused only when its sheet count equals the current worksheet
                     // count.
-                    if (collection.GetSupBook(i).NumberOfSheets == parentWorkbook._Worksheets.Count && collection.GetSupBook(i).OwnWorkbook == Supbook.MAGIC_NUMBER)
+                    if (collection.GetSupBook(i).NumberOfSheets == parentWorkbook._Worksheets.Count && collection.GetSupBook(i).OwnWorkbook == Supbook.OWN_WORKBOOK)
                     {
                         supbookInd = i;
                         found = true;

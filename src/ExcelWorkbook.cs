@@ -584,9 +584,9 @@ namespace Docs.Excel
 								case (short)BIFF8Types.BLANK:
 									//BLANK
 									BLANK blank = new BLANK(gbrec);
-									int blank_xfIndex = blank.BasicProperts.XfIndex;
-									int blank_rowIndex = blank.BasicProperts.RowIndex;
-									int blank_colIndex = blank.BasicProperts.ColumnIndex;
+									int blank_xfIndex = blank.BasicProperties.XfIndex;
+									int blank_rowIndex = blank.BasicProperties.RowIndex;
+									int blank_colIndex = blank.BasicProperties.ColumnIndex;
 									
 									if (blank_rowIndex >= 64)
 										break;
@@ -598,9 +598,9 @@ namespace Docs.Excel
 								case 0x027E:
 									//RK
 									RK rk = new RK(gbrec);
-									int rk_xfIndex = rk.BasicProperts.XfIndex;
-									int rk_rowIndex = rk.BasicProperts.RowIndex;
-									int rk_colIndex = rk.BasicProperts.ColumnIndex;
+									int rk_xfIndex = rk.BasicProperties.XfIndex;
+									int rk_rowIndex = rk.BasicProperties.RowIndex;
+									int rk_colIndex = rk.BasicProperties.ColumnIndex;
 									object rk_value = rk.Rk.value;
                                     
 									if (rk_rowIndex >= 64)
@@ -612,9 +612,9 @@ namespace Docs.Excel
 								case (short)BIFF8Types.NUMBER:
 									//NUMBER
 									NUMBER number = new NUMBER(gbrec);
-									int num_xfIndex = number.BasicProperts.XfIndex;
-									int num_rowIndex = number.BasicProperts.RowIndex;
-									int num_colIndex = number.BasicProperts.ColumnIndex;
+									int num_xfIndex = number.BasicProperties.XfIndex;
+									int num_rowIndex = number.BasicProperties.RowIndex;
+									int num_colIndex = number.BasicProperties.ColumnIndex;
 									object num_value = number.Num;
                                     
 									if (num_rowIndex >= 64)
@@ -626,9 +626,9 @@ namespace Docs.Excel
 								case (short)BIFF8Types.FORMULA:
 									//Formula
 									FORMULA formula = new FORMULA(gbrec, workbookStream, encrypt ? decrypter : null);
-									int formula_xfIndex = formula.BasicProperts.XfIndex;
-									int formula_rowIndex = formula.BasicProperts.RowIndex;
-									int formula_colIndex = formula.BasicProperts.ColumnIndex;
+									int formula_xfIndex = formula.BasicProperties.XfIndex;
+									int formula_rowIndex = formula.BasicProperties.RowIndex;
+									int formula_colIndex = formula.BasicProperties.ColumnIndex;
 									object formula_value = formula.Num;
 									
 									if (formula_rowIndex >= 64)
@@ -648,9 +648,9 @@ namespace Docs.Excel
 								case (short)BIFF8Types.LABEL_SST:
 									//LABELSST
 									LABELSST labsst = new LABELSST(gbrec, Sst);
-									int labsst_xfIndex = labsst.BasicProperts.XfIndex;
-									int labsst_rowIndex = labsst.BasicProperts.RowIndex;
-									int labsst_colIndex = labsst.BasicProperts.ColumnIndex;
+									int labsst_xfIndex = labsst.BasicProperties.XfIndex;
+									int labsst_rowIndex = labsst.BasicProperties.RowIndex;
+									int labsst_colIndex = labsst.BasicProperties.ColumnIndex;
 									object labsst_value = "";
                                     
 									if (labsst_rowIndex >= 64)
@@ -666,9 +666,9 @@ namespace Docs.Excel
 								case (short)BIFF8Types.BOOLERR:
 									//BOOLERR
 									BOOLERR booleanErr = new BOOLERR(gbrec);
-									int bool_xfIndex = booleanErr.BasicPropers.XfIndex;
-									int bool_rowIndex = booleanErr.BasicPropers.RowIndex;
-									int bool_colIndex = booleanErr.BasicPropers.ColumnIndex;
+									int bool_xfIndex = booleanErr.BasicProperties.XfIndex;
+									int bool_rowIndex = booleanErr.BasicProperties.RowIndex;
+									int bool_colIndex = booleanErr.BasicProperties.ColumnIndex;
 									object bool_value = booleanErr.FlagError == 0 ? (object)(booleanErr.BoolError == "true") : booleanErr.BoolError;
 
 									if (bool_rowIndex >= 64)

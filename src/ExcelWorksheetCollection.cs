@@ -193,7 +193,7 @@ namespace Docs.Excel
             Worksheets.RemoveAt(Index);
             // Three-dimensional references are updated first, so those to the removed sheet are
             // found missing below.
-            ParentWbook._3DRefs.ReplaseIndOfSheet(Index, false);
+            ParentWbook._3DRefs.ReplaceIndOfSheet(Index, false);
             for (int i = 0; i < Worksheets.Count; i++)
             {
                 Worksheets[i].WorksheetNumber = i;
@@ -267,7 +267,7 @@ namespace Docs.Excel
             }
             // Three-dimensional references in the workbook are updated for the inserted sheet
             // position.
-            ParentWbook._3DRefs.ReplaseIndOfSheet(Index, true);
+            ParentWbook._3DRefs.ReplaceIndOfSheet(Index, true);
         }//public void Insert(int Index,string Name)
     }
 }

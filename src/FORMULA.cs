@@ -5,7 +5,7 @@ namespace Docs.Excel
 {
 	internal struct FORMULA
 	{
-       	public BasicProperties	BasicProperts;
+       	public BasicProperties	BasicProperties;
 		public object			Num;
 		public short			Options;
 		private int				Reserved;
@@ -19,7 +19,7 @@ namespace Docs.Excel
 				Stream StreamData = new MemoryStream(Biff.Data);
 				BinaryReader BinReader = new BinaryReader(StreamData);
 
-				BasicProperts	= new BasicProperties(BinReader);
+				BasicProperties	= new BasicProperties(BinReader);
 				Num				= BinReader.ReadDouble();
 				Options			= BinReader.ReadInt16();
 				Reserved		= BinReader.ReadInt32();

@@ -307,7 +307,7 @@ namespace Docs.Excel
 			_3DRefCollection refs = workbook._3DRefs;
 			short supbook = -1;
 			for (short i = 0; i < refs.CountOfSupBookBlock && supbook < 0; i++)
-				if (refs.GetSupBook(i).OwnWorkbook == Supbook.MAGIC_NUMBER)
+				if (refs.GetSupBook(i).OwnWorkbook == Supbook.OWN_WORKBOOK)
 					supbook = i;
 			if (supbook < 0)
 				supbook = (short)refs.Add(new Supbook(workbook.Worksheets.Count));
@@ -634,7 +634,7 @@ namespace Docs.Excel
 			left = Scalar(left);
 			right = Scalar(right);
 			foreach (object value in new object[] { left, right })
-				if (value is string && Functions.IsErorr((string)value))
+				if (value is string && Functions.IsError((string)value))
 					return value;
 			if (ptg == 0x08)
 				return Text(left) + Text(right);
@@ -715,7 +715,7 @@ namespace Docs.Excel
 			double number;
 			if (text == "")
 				return 0.0;
-			if (Functions.IsErorr(text))
+			if (Functions.IsError(text))
 				return text;
 			if (double.TryParse(text, NumberStyles.Any, Invariant, out number))
 				return number;
@@ -977,7 +977,7 @@ namespace Docs.Excel
 					return true;
 				RefStructures sheets = refs.GetExternSheet(index);
 				if (sheets.IndSupBookRec < 0 || sheets.IndSupBookRec >= refs.CountOfSupBookBlock
-					|| refs.GetSupBook(sheets.IndSupBookRec).OwnWorkbook != Supbook.MAGIC_NUMBER
+					|| refs.GetSupBook(sheets.IndSupBookRec).OwnWorkbook != Supbook.OWN_WORKBOOK
 					|| sheets.IndFirstSheet < 0 || sheets.IndLastSheet >= worksheet.ParentWbook.Worksheets.Count)
 					return true;
 			}

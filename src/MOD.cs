@@ -86,7 +86,7 @@ namespace Docs.Excel
 
     internal struct RSTRING
     {
-        public BasicProperties BasicProperts;
+        public BasicProperties BasicProperties;
         public short Length;
         public string UserString;
         public Byte NumOfStuct;
@@ -97,7 +97,7 @@ namespace Docs.Excel
             try
             {
                 BinaryReader Reader = new BinaryReader(Biff.GetDataStream());
-                BasicProperts = new BasicProperties(Reader);
+                BasicProperties = new BasicProperties(Reader);
                 Length = Reader.ReadInt16();
                 UserString = StringFactory.ReadComplexString(Reader, Length);
                 // The run count is a single byte, so there are at most 255 two-byte runs.

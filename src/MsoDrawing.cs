@@ -78,7 +78,7 @@ namespace Docs.Excel
 
     internal struct BLANK
     {
-        public BasicProperties BasicProperts;
+        public BasicProperties BasicProperties;
 
         public BLANK(GenericBiff Biff)
         {
@@ -86,7 +86,7 @@ namespace Docs.Excel
             {
                 Stream ms = new MemoryStream(Biff.Data);
                 BinaryReader br = new BinaryReader(ms);
-                BasicProperts = new BasicProperties(br);
+                BasicProperties = new BasicProperties(br);
             }
             catch (Exception e)
             {
@@ -97,7 +97,7 @@ namespace Docs.Excel
 
     internal struct BOOLERR
     {
-        public BasicProperties BasicPropers;
+        public BasicProperties BasicProperties;
         public string BoolError;
         public byte FlagError;
         private byte Buffer;
@@ -108,7 +108,7 @@ namespace Docs.Excel
             {
                 Stream ms = new MemoryStream(Biff.Data);
                 BinaryReader br = new BinaryReader(ms);
-                BasicPropers = new BasicProperties(br);
+                BasicProperties = new BasicProperties(br);
                 // The value byte is read before the flag byte; both are needed to decide between a
                 // boolean and an error code.
                 Buffer = br.ReadByte();
@@ -124,7 +124,7 @@ namespace Docs.Excel
 
     internal struct LABEL
     {
-        public BasicProperties BasicProperts;
+        public BasicProperties BasicProperties;
         private byte Length;
         public string Label;
 
@@ -135,7 +135,7 @@ namespace Docs.Excel
                 Stream ms = new MemoryStream(Biff.Data);
                 BinaryReader br = new BinaryReader(ms);
 
-                BasicProperts = new BasicProperties(br);
+                BasicProperties = new BasicProperties(br);
                 // The length is a single byte, so a label read here holds at most 255 characters.
                 Length = br.ReadByte();
                 Label = StringFactory.ReadComplexString(br, (int)Length);
@@ -149,7 +149,7 @@ namespace Docs.Excel
 
     internal struct LABELSST
     {
-        public BasicProperties BasicProperts;
+        public BasicProperties BasicProperties;
         public bool IsRichText;
         public int IndSST;
 
@@ -159,7 +159,7 @@ namespace Docs.Excel
             {
                 Stream ms = new MemoryStream(Biff.Data);
                 BinaryReader br = new BinaryReader(ms);
-                BasicProperts = new BasicProperties(br);
+                BasicProperties = new BasicProperties(br);
                 // The shared-string index is a 32-bit value read straight after the six-byte cell
                 // header.
                 IndSST = br.ReadInt32();

@@ -8,7 +8,7 @@ namespace Docs.Excel
     /// </summary>
     struct NUMBER
     {
-        public BasicProperties BasicProperts;   // Basic properties.
+        public BasicProperties BasicProperties;   // Basic properties.
         public double Num;                      // Double numeber.
 
         public NUMBER(GenericBiff Biff)
@@ -19,7 +19,7 @@ namespace Docs.Excel
                 // data buffer.
                 Stream st = new MemoryStream(Biff.Data);                            // Convert record data to stream.
                 BinaryReader br = new BinaryReader(st);                             // Convert stream to binary.
-                BasicProperts = new BasicProperties(br);                          // Read the basic data of the cell from the buffer.
+                BasicProperties = new BasicProperties(br);                          // Read the basic data of the cell from the buffer.
                 // The 8-byte double must come right after the basic properties. Reading in another
                 // order would misread both.
                 Num = br.ReadDouble();                                              // Read double.

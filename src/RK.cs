@@ -8,7 +8,7 @@ namespace Docs.Excel
     /// </summary>
     struct RK
     {
-        public BasicProperties BasicProperts;   // Basic properties.
+        public BasicProperties BasicProperties;   // Basic properties.
         public RkValue Rk;                      // Cell value.
 
         public RK(GenericBiff Biff)
@@ -19,7 +19,7 @@ namespace Docs.Excel
                 // packed value.
                 Stream st = new MemoryStream(Biff.Data);                                // Convert record data to stream.
                 BinaryReader br = new BinaryReader(st);                                 // Convert stream to binary.
-                BasicProperts = new BasicProperties(br);                              // Read the basic properties of the cell.
+                BasicProperties = new BasicProperties(br);                              // Read the basic properties of the cell.
                 // The 32 bits are passed as read. Decoding the packed number is left to RkValue.
                 Rk = new RkValue(br.ReadInt32());                                       // Read the data from the buffer as an integer.
             }

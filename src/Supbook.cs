@@ -8,7 +8,7 @@ namespace Docs.Excel
 		/// <summary>
 		/// Value of OwnWorkbook that marks the reference as the workbook's own sheets.
 		/// </summary>
-		public const short MAGIC_NUMBER = 0x0401;
+		public const short OWN_WORKBOOK = 0x0401;
 		public short NumberOfSheets;
 		public short OwnWorkbook;
 
@@ -40,7 +40,7 @@ namespace Docs.Excel
 		public Supbook(int NumOfWsheet)
 		{
 			NumberOfSheets = (short)NumOfWsheet;
-			OwnWorkbook = MAGIC_NUMBER;
+			OwnWorkbook = OWN_WORKBOOK;
 		}
 
 		public void WriteTo(WorkbookWriter writer)

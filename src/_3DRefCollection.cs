@@ -71,7 +71,7 @@ namespace Docs.Excel
 		/// Заменяет все индексы XTI, которые больше заданного. 
 		/// </summary>
 		/// <param name="IsAdd">true, если новый лист был добавлен.</param>
-		public void ReplaseIndOfSheet(Int32 Index, bool IsAdd)
+		public void ReplaceIndOfSheet(Int32 Index, bool IsAdd)
 		{
 			// Shifts by one up or down the entries whose first sheet lies after Index, on insertion
 			// also the one at Index; on removal the entries of the removed sheet get -1 (deleted).
