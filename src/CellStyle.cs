@@ -429,7 +429,7 @@ namespace Docs.Excel
 					return false;
 				else if(Font._Height != 200)
 					return false;
-				else if(Font._Atributes != 0)
+				else if(Font._Attributes != 0)
 					return false;
 				else if(Font._Script != TypeOfScript.None)
 					return false;
@@ -476,7 +476,7 @@ namespace Docs.Excel
 				Font._BoldStyle = 400;
 				Font._Color = ColorPalette.GetColor(ExcelColor.AutomaticFontColor);
 				Font._Height = 200;
-				Font._Atributes = 0;
+				Font._Attributes = 0;
 				Font._Script = TypeOfScript.None;
 				Font._Underline = TypeOfUnderline.None;
 				Font._Name = "Arial Cyr";

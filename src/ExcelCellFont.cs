@@ -10,13 +10,13 @@ namespace Docs.Excel
 {
     /// <summary>
     /// Font of a cell style, kept in the binary record's units: height in twentieths of a point,
-    /// italic and strikeout as bits 2 and 8 of _Atributes, and weight 400 or 700 for bold. The same
+    /// italic and strikeout as bits 2 and 8 of _Attributes, and weight 400 or 700 for bold. The same
     /// object serves the binary record and both XML forms, the font element and the rich-text run.
     /// </summary>
     public class ExcelCellFont
     {
         internal Int16 _Height;
-        internal Int16 _Atributes;
+        internal Int16 _Attributes;
         internal TypeOfScript _Script;
         internal Color _Color;
         internal Int16 _BoldStyle;
@@ -32,7 +32,7 @@ namespace Docs.Excel
         internal ExcelCellFont()
         {
             _Height = 220;
-            _Atributes = 0;
+            _Attributes = 0;
 
             this._Script = TypeOfScript.None;
             _Color = ColorPalette.KnownColor_WindowText;
@@ -56,7 +56,7 @@ namespace Docs.Excel
             {
                 BinaryReader storage = new BinaryReader(Biff.GetDataStream());
                 this._Height = storage.ReadInt16();
-                this._Atributes = storage.ReadInt16();
+                this._Attributes = storage.ReadInt16();
 
                 // A colour index outside the palette does not stop the read. The font falls back
                 // to the window text colour and reading goes on.
@@ -138,7 +138,7 @@ namespace Docs.Excel
                         break;
                     case "i":
                         // This is the same bit the Italic property reads.
-                        this._Atributes |= 2;
+                        this._Attributes |= 2;
                         break;
                     // Both element names set the name, matching the two forms that CreateTagFont
                     // and CreateTagRichFont write.
@@ -160,7 +160,7 @@ namespace Docs.Excel
                         break;
                     case "strike":
                         // This is the same bit the Strikeout property reads.
-                        this._Atributes |= 8;
+                        this._Attributes |= 8;
                         break;
                     case "sz":
                         // Parsed with en-US rules, so "10.5" means ten and a half whatever the
@@ -268,7 +268,7 @@ namespace Docs.Excel
         public ExcelCellFont(ExcelCellFont Prototype)
         {
             this._Height = Prototype._Height;
-            this._Atributes = Prototype._Atributes;
+            this._Attributes = Prototype._Attributes;
             this._Color = Prototype._Color;
             this._Script = Prototype._Script;
             this._BoldStyle = Prototype._BoldStyle;
@@ -290,7 +290,7 @@ namespace Docs.Excel
             )
         {
             this.Size = (short)Size;
-            this._Atributes = 0;
+            this._Attributes = 0;
             this._Script = TypeOfScript.None;
             this._Color = FontColor;
             this._BoldStyle = 400;
@@ -383,7 +383,7 @@ namespace Docs.Excel
         {
             get
             {
-                if (((this._Atributes & 2) >> 1) == 1)
+                if (((this._Attributes & 2) >> 1) == 1)
                 {
                     return true;
                 }
@@ -395,9 +395,9 @@ namespace Docs.Excel
             set
             {
                 if (value == true)
-                    this._Atributes |= 2;
+                    this._Attributes |= 2;
                 else
-                    this._Atributes &= 8;
+                    this._Attributes &= 8;
             }
         }
 
@@ -405,7 +405,7 @@ namespace Docs.Excel
         {
             get
             {
-                if (((this._Atributes & 8) >> 3) == 1)
+                if (((this._Attributes & 8) >> 3) == 1)
                 {
                     return true;
                 }
@@ -417,10 +417,10 @@ namespace Docs.Excel
             set
             {
                 if (value == true)
-                    this._Atributes |= 8;
+                    this._Attributes |= 8;
 
                 else
-                    this._Atributes &= 2;
+                    this._Attributes &= 2;
             }
         }
 
@@ -619,7 +619,7 @@ namespace Docs.Excel
                 return true;
             if (ReferenceEquals(lhs, null) || ReferenceEquals(rhs, null))
                 return false;
-            if (!(lhs._Atributes == rhs._Atributes))
+            if (!(lhs._Attributes == rhs._Attributes))
                 return false;
             if (!(lhs._BoldStyle == rhs._BoldStyle))
                 return false;

@@ -80,8 +80,8 @@ namespace Docs.Excel
                 cellStyle._Font._Color = style._Font._Color;
             if (cellStyle._Font._Height == 200)
                 cellStyle._Font._Height = style._Font._Height;
-            if (cellStyle._Font._Atributes == 0)
-                cellStyle._Font._Atributes = style._Font._Atributes;
+            if (cellStyle._Font._Attributes == 0)
+                cellStyle._Font._Attributes = style._Font._Attributes;
             if (cellStyle._Font._Script == TypeOfScript.None)
                 cellStyle._Font._Script = style._Font._Script;
             if (cellStyle._Font._Underline == TypeOfUnderline.None)

@@ -12,7 +12,7 @@ namespace Docs.Excel
 		#region Fields
 		
 		internal short Height;
-		internal short Atributes;
+		internal short Attributes;
 		internal short IndColor;
 		internal short BoldStyle;
 		internal short Script;
@@ -28,7 +28,7 @@ namespace Docs.Excel
 		
 		public FontRecord(ExcelCellFont CellFont) {
 			Height = CellFont._Height;
-			Atributes = CellFont._Atributes;
+			Attributes = CellFont._Attributes;
 			IndColor = ColorPalette.GetIdColor(CellFont.Color);
 			BoldStyle = CellFont._BoldStyle;
 			// Script is a short, yet its value is cut to one byte here, so anything above 255
@@ -55,7 +55,7 @@ namespace Docs.Excel
 			MemoryStream stream = new MemoryStream();
 			BinaryWriter writer = new BinaryWriter(stream, Encoding.Unicode);
 			writer.Write(Height);
-			writer.Write(Atributes);
+			writer.Write(Attributes);
 			writer.Write(IndColor);
 			writer.Write(BoldStyle);
 			writer.Write(Script);
@@ -79,7 +79,7 @@ namespace Docs.Excel
 		
 		public void WriteTo(WorkbookWriter writer) {
 			writer.Write(Height);
-			writer.Write(Atributes);
+			writer.Write(Attributes);
 			writer.Write(IndColor);
 			writer.Write(BoldStyle);
 			writer.Write(Script);

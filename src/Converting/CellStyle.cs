@@ -73,7 +73,7 @@ namespace Docs.Excel.Converting
                 return false;
             if (font._Color != objCellStyle.font._Color)
                 return false;
-            if (font._Atributes != objCellStyle.font._Atributes)
+            if (font._Attributes != objCellStyle.font._Attributes)
                 return false;
             if (font._BoldStyle != objCellStyle.font._BoldStyle)
                 return false;
