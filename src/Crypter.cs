@@ -205,8 +205,6 @@ namespace Docs.Excel
 {
     internal class BiffEncrypter : BiffCrypter
     {
-        private const int SIZE_OF_ENCRYPTED_BLOCK = 1024;
-
         public BiffEncrypter() : base()
         {
         }
