@@ -646,17 +646,17 @@ namespace Docs.Excel
         {
             bool Find = false;
             int IndFraction = 1;
-            double Znam = 1;
+            double denominator = 1;
             FractPosition = 0;
             
-            // Chisel is the fractional digits as a number and Znam is 10 to the power of their
+            // numerator is the fractional digits as a number and denominator is 10 to the power of their
             // count, so 2.75 gives 75 over 100. A whole number, with no '.' or ',' in its
             // current-culture text, gets the digits "0" and no fraction text below.
             string StrNum = Convert.ToString(num);
             string[] Temp = (StrNum + ".0").Split(new char[] { '.', ',' });
-            double Chisel = Convert.ToDouble(Temp[1]);
+            double numerator = Convert.ToDouble(Temp[1]);
             for (int i = 0; i < Temp[1].Length; i++)
-                Znam *= 10;
+                denominator *= 10;
 
             for (int i = 0; i < format.Length; i++)
             {
@@ -666,7 +666,7 @@ namespace Docs.Excel
                     break;
                 }
             }
-            if (Chisel == 0)
+            if (numerator == 0)
                 return "";
             // Reads the denominator after '/'. A fixed 2, 4, 8, 16 or power of ten sets
             // IndFraction, and '?' is skipped. Any other character, including '3', leaves Find
@@ -736,19 +736,19 @@ namespace Docs.Excel
             
             if(Find)
             {
-                // Rescales to the fixed denominator. For 0.3 with "/4", Chisel 3 and Znam 10 give
-                // temp 2.5, so Znam becomes 4 and Chisel 1.2. That rounds to 1, giving "1/4".
-                double temp = Znam / (double)IndFraction;
-                Znam = Znam / temp;
-                Chisel = Chisel / temp;
+                // Rescales to the fixed denominator. For 0.3 with "/4", numerator 3 and denominator 10 give
+                // temp 2.5, so denominator becomes 4 and numerator 1.2. That rounds to 1, giving "1/4".
+                double temp = denominator / (double)IndFraction;
+                denominator = denominator / temp;
+                numerator = numerator / temp;
             }
             else
             {
-                double a = Znam;
-                double b = Chisel;
+                double a = denominator;
+                double b = numerator;
                 double r;
 
-                // Euclid's algorithm on Znam and Chisel, stopping when the remainder is below 1.
+                // Euclid's algorithm on denominator and numerator, stopping when the remainder is below 1.
                 // For 0.75, 100 and 75 leave a remainder of 25, then 75 and 25 leave 0. Both are
                 // divided by 25, giving "3/4".
                 while (true)
@@ -766,17 +766,17 @@ namespace Docs.Excel
                         b = r;
                     }
                 }
-                Znam = Znam / r;
-                Chisel = Chisel / r;
+                denominator = denominator / r;
+                numerator = numerator / r;
             }
-            Znam = Math.Round(Znam);
-            Chisel = Math.Round(Chisel);
+            denominator = Math.Round(denominator);
+            numerator = Math.Round(numerator);
             // A numerator that rounds to 0 is raised to 1, so a small nonzero fraction never
             // prints as "0/n".
-            if (Chisel < 1)
-                Chisel = 1;
+            if (numerator < 1)
+                numerator = 1;
 
-            StrNum = Convert.ToString(Chisel) + "/" + Convert.ToString(Znam);
+            StrNum = Convert.ToString(numerator) + "/" + Convert.ToString(denominator);
             return StrNum;
         }
         private string DateToString(decimal num, string format)

@@ -397,11 +397,11 @@ namespace Docs.Excel
         private int _ColIndex;
         private int _WsheetIndex;
         //Constructors
-        internal ExcelCellAddress(int IndexOfRow, int IndexOfColumn, int IndexOfWorkseet)
+        internal ExcelCellAddress(int IndexOfRow, int IndexOfColumn, int IndexOfWorksheet)
         {
             _RowIndex = IndexOfRow;
             _ColIndex = IndexOfColumn;
-            _WsheetIndex = IndexOfWorkseet;
+            _WsheetIndex = IndexOfWorksheet;
         }
         #region Properties
         public int RowIndex

@@ -98,8 +98,8 @@ namespace Docs.Excel
         /// <param name="ColumnIndex">Source column index.</param>
         /// <param name="RowPosition">Destination row index.</param>
         /// <param name="ColumnPosition">Destination column index.</param>
-        /// <param name="IsRecounFormulas">Indicates, that there will be formulass recountness or not.</param>
-        internal void MoveCell(int RowIndex, int ColumnIndex, int RowPosition, int ColumnPosition, bool IsRecounFormulas)
+        /// <param name="IsRecountFormulas">Indicates, that there will be formulass recountness or not.</param>
+        internal void MoveCell(int RowIndex, int ColumnIndex, int RowPosition, int ColumnPosition, bool IsRecountFormulas)
         {
             BasicExcelCell Source = Rows[RowIndex][ColumnIndex];
             // The moved cell's address is updated first so it matches its new slot. The source
@@ -110,7 +110,7 @@ namespace Docs.Excel
                                                               ColumnIndex);
 
             Rows[RowPosition][ColumnPosition] = Source;
-            if (IsRecounFormulas) ParentWsheet.ParentWbook.RecountFormulas();
+            if (IsRecountFormulas) ParentWsheet.ParentWbook.RecountFormulas();
         }
 
 		/// <summary>

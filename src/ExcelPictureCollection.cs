@@ -292,18 +292,18 @@ namespace Docs.Excel
                 return false;
             else
             {
-                int Pickindex = ExcelPictureList[PictureIndex]._ImageIndex;
-                int countpick = 0;
+                int imageIndex = ExcelPictureList[PictureIndex]._ImageIndex;
+                int imageUseCount = 0;
                 foreach (ExcelPicture item in ExcelPictureList)
                 {
-                    if (item._ImageIndex == Pickindex)
+                    if (item._ImageIndex == imageIndex)
                     {                       
-                        ++countpick;
+                        ++imageUseCount;
                     }
                 }
                 // If another picture still uses the same image, only the picture entry is removed
                 // and the image stays stored.
-                if (countpick > 1)
+                if (imageUseCount > 1)
                 {
                     this.ExcelPictureList.RemoveAt(PictureIndex);
                     for (int i = PictureIndex; i < this.ExcelPictureList.Count; ++i)
@@ -320,14 +320,14 @@ namespace Docs.Excel
                     // This was the image's only user, so the image is dropped. Earlier and later
                     // pictures pointing past it shift their _ImageIndex down by one so the indices
                     // stay aligned.
-                    this.OriginalImageList.RemoveAt(Pickindex);
+                    this.OriginalImageList.RemoveAt(imageIndex);
                     this.ExcelPictureList.RemoveAt(PictureIndex);
                     for (int i = 0; i < PictureIndex; ++i)
-                        if (ExcelPictureList[i]._ImageIndex > Pickindex)
+                        if (ExcelPictureList[i]._ImageIndex > imageIndex)
                             ExcelPictureList[i]._ImageIndex -= 1;
                     for (int i = PictureIndex; i < this.ExcelPictureList.Count; ++i)
                     {
-                        if (ExcelPictureList[i]._ImageIndex >= Pickindex)
+                        if (ExcelPictureList[i]._ImageIndex >= imageIndex)
                         {
                             this.ExcelPictureList[i]._ImageIndex -= 1;
                         }

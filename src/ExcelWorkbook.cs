@@ -1261,26 +1261,26 @@ namespace Docs.Excel
 				Worksheet._ViewOptions.SetViewOptions(sheetViews[0]);
 			
 			//Ширина вертикальных колонок
-			XmlNodeList xmlnodecole = XmlWorksheet.GetElementsByTagName("cols");
-			if (xmlnodecole.Count > 0)
+			XmlNodeList elements = XmlWorksheet.GetElementsByTagName("cols");
+			if (elements.Count > 0)
 			{
-				foreach (XmlNode child in xmlnodecole)
+				foreach (XmlNode child in elements)
 					Worksheet.ColumnWidths.AddColumnInfo(child);
 			}
 			OnProgress(sheetPercent * 0.05f);
 
 			//Данные
-			xmlnodecole = XmlWorksheet.GetElementsByTagName("row");
-			if (xmlnodecole.Count > 0) 
+			elements = XmlWorksheet.GetElementsByTagName("row");
+			if (elements.Count > 0) 
 			{
 				int count = 0;
-				if (xmlnodecole.Count < 10)
+				if (elements.Count < 10)
 					OnProgress(sheetPercent * 0.8f);
 				float percentFor10Rows = 0;
-				if (xmlnodecole.Count >= 10)
-					percentFor10Rows = (sheetPercent * 0.8f) / (xmlnodecole.Count / 10);
+				if (elements.Count >= 10)
+					percentFor10Rows = (sheetPercent * 0.8f) / (elements.Count / 10);
 
-				foreach (XmlNode child in xmlnodecole)
+				foreach (XmlNode child in elements)
 				{
 					if (count >= 64)
 						child.RemoveAll();
@@ -1293,10 +1293,10 @@ namespace Docs.Excel
 			else OnProgress(sheetPercent * 0.8f);
 			
 			//Объединенные ячейки
-			xmlnodecole = XmlWorksheet.GetElementsByTagName("mergeCell");
-			if (xmlnodecole.Count > 0) 
+			elements = XmlWorksheet.GetElementsByTagName("mergeCell");
+			if (elements.Count > 0) 
 			{
-				foreach (XmlNode child in xmlnodecole)
+				foreach (XmlNode child in elements)
 				{
 					XmlAttribute attr = child.Attributes[0];
 					if (attr.Name != "ref")
@@ -1306,10 +1306,10 @@ namespace Docs.Excel
 			}
 
 			//Гиперссылки
-			xmlnodecole = XmlWorksheet.GetElementsByTagName("hyperlink");
-			if (xmlnodecole.Count > 0) 
+			elements = XmlWorksheet.GetElementsByTagName("hyperlink");
+			if (elements.Count > 0) 
 			{
-				foreach (XmlNode child in xmlnodecole)
+				foreach (XmlNode child in elements)
 				{
 					XmlHyperlink _XmlHyperlink = new XmlHyperlink(child, WorksheetPart);
 					if (_XmlHyperlink.IsExternal)
@@ -1326,15 +1326,15 @@ namespace Docs.Excel
 			}
 
 			//Пути к странице изображения
-			xmlnodecole = XmlWorksheet.GetElementsByTagName("drawing");
-			if (xmlnodecole.Count > 0)
+			elements = XmlWorksheet.GetElementsByTagName("drawing");
+			if (elements.Count > 0)
 			{
 				XmlAttribute _XmlAttribute;
 				Relationship _Relationship;
 				string URIString;
 				Uri _Uri;
 				PackagePart drawingPart;
-				foreach (XmlNode child in xmlnodecole)
+				foreach (XmlNode child in elements)
 				{
 					_XmlAttribute = child.Attributes["r:id"];
 					_Relationship = WorksheetPart.GetRelationship(_XmlAttribute.Value);
@@ -1347,10 +1347,10 @@ namespace Docs.Excel
 			}
 
 			//Верхний и нижний колонтитул
-			xmlnodecole = XmlWorksheet.GetElementsByTagName("headerFooter");
-			if (xmlnodecole.Count > 0) 
+			elements = XmlWorksheet.GetElementsByTagName("headerFooter");
+			if (elements.Count > 0) 
 			{
-				foreach (XmlAttribute xmlattr in xmlnodecole[0].Attributes)
+				foreach (XmlAttribute xmlattr in elements[0].Attributes)
 					switch (xmlattr.Name)
 					{
 						case "differentFirst":
@@ -1380,7 +1380,7 @@ namespace Docs.Excel
 						default:
 							break;
 					}
-				XmlNodeList headerFooters = xmlnodecole[0].ChildNodes;
+				XmlNodeList headerFooters = elements[0].ChildNodes;
 				foreach (XmlNode child in headerFooters)
 				{
 					switch (child.Name)
@@ -1410,8 +1410,8 @@ namespace Docs.Excel
 			}
 
 			//Защита листа
-			xmlnodecole = XmlWorksheet.GetElementsByTagName("sheetProtection");
-			if (xmlnodecole.Count > 0) 
+			elements = XmlWorksheet.GetElementsByTagName("sheetProtection");
+			if (elements.Count > 0) 
 			{	
 				Worksheet._ProtectedSheet.IsProtected = true;
 				Worksheet._ProtectedSheet.SelectLockedCells = true;
@@ -1421,9 +1421,9 @@ namespace Docs.Excel
 				Worksheet._ProtectedSheet.Scenarios = true;
 
 				// The cases below compare with "1"/"0"; ST_Boolean may also be "true"/"false".
-				foreach (XmlAttribute attr in xmlnodecole[0].Attributes)
+				foreach (XmlAttribute attr in elements[0].Attributes)
 					attr.Value = XmlBoolean.ToBit(attr.Value);
-				foreach (XmlAttribute attr in xmlnodecole[0].Attributes)
+				foreach (XmlAttribute attr in elements[0].Attributes)
 					switch (attr.Name)
 					{
 						case "password":
@@ -1480,10 +1480,10 @@ namespace Docs.Excel
 			}
 
 			//Страница с установкой
-			xmlnodecole = XmlWorksheet.GetElementsByTagName("pageSetup");
-			if (xmlnodecole.Count > 0) 
+			elements = XmlWorksheet.GetElementsByTagName("pageSetup");
+			if (elements.Count > 0) 
 			{
-				foreach (XmlAttribute xmlattr in xmlnodecole[0].Attributes)
+				foreach (XmlAttribute xmlattr in elements[0].Attributes)
 					if (xmlattr.Name == "orientation")
 					{
 						if (xmlattr.Value == "landscape")
@@ -1492,16 +1492,16 @@ namespace Docs.Excel
 					}
 			}
 			
-			xmlnodecole = XmlWorksheet.GetElementsByTagName("rowBreaks");
-			if (xmlnodecole.Count > 0)
+			elements = XmlWorksheet.GetElementsByTagName("rowBreaks");
+			if (elements.Count > 0)
 			{
-				Worksheet._HorizontalPageBreaks = new HorizontalPageBreakCollection(xmlnodecole[0]);
+				Worksheet._HorizontalPageBreaks = new HorizontalPageBreakCollection(elements[0]);
 			}
 
-			xmlnodecole = XmlWorksheet.GetElementsByTagName("colBreaks");
-			if (xmlnodecole.Count > 0)
+			elements = XmlWorksheet.GetElementsByTagName("colBreaks");
+			if (elements.Count > 0)
 			{
-				Worksheet._VerticalPageBreaks = new VerticalPageBreakCollection(xmlnodecole[0]);
+				Worksheet._VerticalPageBreaks = new VerticalPageBreakCollection(elements[0]);
 			}
 
 			List<Relationship> worksheetRelationships = WorksheetPart.GetRelationshipList();
@@ -1512,9 +1512,9 @@ namespace Docs.Excel
 					break;
 				}
 
-			xmlnodecole = XmlWorksheet.GetElementsByTagName("legacyDrawing");
-			if (xmlnodecole.Count > 0)
-				ReadVmlDocument(Worksheet, xmlnodecole[0], WorksheetPart);
+			elements = XmlWorksheet.GetElementsByTagName("legacyDrawing");
+			if (elements.Count > 0)
+				ReadVmlDocument(Worksheet, elements[0], WorksheetPart);
 
 			OnProgress(sheetPercent * 0.15f);
 		}

@@ -14,7 +14,7 @@ namespace Docs.Excel
 		/// <summary>
 		/// Both constructors set this true; only a default-constructed value starts false.
 		/// </summary>
-		private bool Mergered;
+		private bool Merged;
 
 		/// <summary>
 		/// Constructor for Biff record data
@@ -29,7 +29,7 @@ namespace Docs.Excel
 				_LastRow = reader.ReadUInt16();
 				_FirstColumn = reader.ReadInt16();
 				_LastColumn = reader.ReadInt16();
-				this.Mergered = true;
+				this.Merged = true;
 			}
 			catch (Exception ex)
 			{
@@ -43,7 +43,7 @@ namespace Docs.Excel
 			_LastRow = LastRow;
 			_FirstColumn = FirstColumn;
 			_LastColumn = LastColumn;
-			this.Mergered = true;
+			this.Merged = true;
 		}
 
 		public int FirstRow
@@ -72,8 +72,8 @@ namespace Docs.Excel
 
 		public bool IsMergered
 		{
-			get { return Mergered; }
-			set { Mergered = value; }
+			get { return Merged; }
+			set { Merged = value; }
 		}
 
 		internal string CreateTagMergeCell()

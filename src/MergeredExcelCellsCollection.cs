@@ -8,20 +8,20 @@ namespace Docs.Excel
 	internal class MergeredExcelCellsCollection
 	{
 		private Int16 Num;
-		private System.Collections.Generic.List<MergedExcelCells> MegeredCells;
+		private System.Collections.Generic.List<MergedExcelCells> MergedCells;
 		public MergeredExcelCellsCollection(GenericBiff Biff)
 		{
 			
 			try
 			{
-				MegeredCells = new System.Collections.Generic.List<MergedExcelCells>();
-				Stream Strem = new MemoryStream(Biff.Data);
-				BinaryReader BinRead = new BinaryReader(Strem);
+				MergedCells = new System.Collections.Generic.List<MergedExcelCells>();
+				Stream DataStream = new MemoryStream(Biff.Data);
+				BinaryReader BinRead = new BinaryReader(DataStream);
 				// A short body throws and is wrapped as a format error; a negative count reads
 				// nothing.
 				Num = BinRead.ReadInt16();
 				for(int i=0; i< Num; i++)
-				MegeredCells.Add(new MergedExcelCells(BinRead));
+				MergedCells.Add(new MergedExcelCells(BinRead));
 			}
 			catch (Exception ex)
 			{
@@ -31,13 +31,13 @@ namespace Docs.Excel
 		public MergeredExcelCellsCollection()
 		{
 			Num = 0;
-			MegeredCells = new System.Collections.Generic.List<MergedExcelCells>();
+			MergedCells = new System.Collections.Generic.List<MergedExcelCells>();
 		}
 		public MergedExcelCells this[int Index]
 		{
 			get
 			{
-				return MegeredCells[Index];
+				return MergedCells[Index];
 			}
 		}
 		public void AddMERGEDCELLS(MergedExcelCells MegeredCell)
@@ -45,12 +45,12 @@ namespace Docs.Excel
 			
 			// Duplicates by Equals are dropped so Num and the list stay equal in size.
 			bool OK = true;
-			foreach(MergedExcelCells Cell in MegeredCells)
+			foreach(MergedExcelCells Cell in MergedCells)
 				if (Cell.Equals(MegeredCell))
 					OK = false;
 			if (OK)
 			{
-				MegeredCells.Add(MegeredCell);
+				MergedCells.Add(MegeredCell);
 				Num++;
 			}
 		}
@@ -69,7 +69,7 @@ namespace Docs.Excel
 			writer.NotCryptedWrite((Int16)0xE5);
 			writer.NotCryptedWrite((Int16)(2+Num*8));
 			writer.Write(Num);
-			foreach (MergedExcelCells Cell in MegeredCells)
+			foreach (MergedExcelCells Cell in MergedCells)
 			{
 				writer.Write((Int16)Cell.FirstRow);
 				writer.Write((Int16)Cell.LastRow);

@@ -47,22 +47,22 @@ namespace Docs.Excel
 			PackagePart new_packagePart = new PackagePart(this, partUri, contentType);
 			this.packagePartList.Add(new_packagePart);
 
-			string targetContentType = partUri.OriginalString;
+			string contentTypeKey = partUri.OriginalString;
 			// Throws if contentType is shorter than four characters.
 			if (contentType.Substring(contentType.Length - 4, 4) == "+xml")
 				{
-				if (overrideContentTypes.ContainsKey(targetContentType) == false)
-					this.overrideContentTypes.Add(targetContentType, contentType);
+				if (overrideContentTypes.ContainsKey(contentTypeKey) == false)
+					this.overrideContentTypes.Add(contentTypeKey, contentType);
 				}
 			else
 				{
 				// For "/xl/media/image1.png" this yields "png". A part name with no extension
 				// gives an empty string and Substring(1) throws.
-				targetContentType = System.IO.Path.GetExtension(targetContentType);
-				targetContentType = targetContentType.Substring(1, targetContentType.Length - 1);
+				contentTypeKey = System.IO.Path.GetExtension(contentTypeKey);
+				contentTypeKey = contentTypeKey.Substring(1, contentTypeKey.Length - 1);
 
-				if (defaultContentTypes.ContainsKey(targetContentType) == false)
-					this.defaultContentTypes.Add(targetContentType, contentType);
+				if (defaultContentTypes.ContainsKey(contentTypeKey) == false)
+					this.defaultContentTypes.Add(contentTypeKey, contentType);
 				}
 			
 			return new_packagePart;
@@ -233,7 +233,7 @@ namespace Docs.Excel
 
 			// 创建 Part
 			IList<string> tempPartList = partList.Keys;
-			PackagePart currentPakcagePart = null;
+			PackagePart currentPackagePart = null;
 			string currentEntryName = null;
 			string currentExtension = null;
 
@@ -242,7 +242,7 @@ namespace Docs.Excel
 				// An override by full name wins over the extension default.
 				if (overrideContentTypes.ContainsKey("/" + partName) == true)
 					{
-					currentPakcagePart = new PackagePart(this, new Uri("/" + partName, UriKind.Relative)
+					currentPackagePart = new PackagePart(this, new Uri("/" + partName, UriKind.Relative)
 						, overrideContentTypes["/" + partName], partList[partName]);
 					}
 				else
@@ -255,19 +255,19 @@ namespace Docs.Excel
 						{ continue; }
 
 					// Throws KeyNotFoundException if the extension has no Default entry.
-					currentPakcagePart = new PackagePart(this, new Uri("/" + partName, UriKind.Relative)
+					currentPackagePart = new PackagePart(this, new Uri("/" + partName, UriKind.Relative)
 						, defaultContentTypes[currentExtension.Substring(1)], partList[partName]);
 					}
 
 				// 读取关联.
-				currentEntryName = CreateRelationshipEntryName(currentPakcagePart.Uri.OriginalString);
+				currentEntryName = CreateRelationshipEntryName(currentPackagePart.Uri.OriginalString);
 				if (partList.ContainsKey(currentEntryName))
 					{
-					ReadRelationship(currentPakcagePart, partList[currentEntryName]);
+					ReadRelationship(currentPackagePart, partList[currentEntryName]);
 					}
 
 				// 添加.
-				packagePartList.Add(currentPakcagePart);
+				packagePartList.Add(currentPackagePart);
 				}
 			#endregion
 			}

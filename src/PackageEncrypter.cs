@@ -106,14 +106,14 @@ namespace Docs.Excel
             long realLength = uncryptedPackageLength;
 
             // Bytes beyond the last whole block.
-            int pudding = uncryptedPackageLength % AES_128_BlockLength;
-            byte[] uncryptedPackageDataPudded;
+            int padding = uncryptedPackageLength % AES_128_BlockLength;
+            byte[] uncryptedPackageDataPadded;
 
-            if (pudding != 0)
+            if (padding != 0)
             {
-                uncryptedPackageDataPudded = new byte[uncryptedPackageLength + AES_128_BlockLength - pudding];
-                Array.Copy(uncryptedPackageData, uncryptedPackageDataPudded, uncryptedPackageLength);
-                uncryptedPackageData = uncryptedPackageDataPudded;
+                uncryptedPackageDataPadded = new byte[uncryptedPackageLength + AES_128_BlockLength - padding];
+                Array.Copy(uncryptedPackageData, uncryptedPackageDataPadded, uncryptedPackageLength);
+                uncryptedPackageData = uncryptedPackageDataPadded;
             }
             #endregion Padding the Encrypted Data
 
