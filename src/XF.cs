@@ -379,14 +379,14 @@ namespace Docs.Excel
 		{
 			switch (Value)
 			{
-				case "center"			: return 2;
-				case "centerContinuous" : return 6;
-				case "distributed"		: return 7;
-				case "fill"				: return 4;
-				case "general"			: return 0;
-				case "justify"			: return 5;
-				case "left"				: return 1;
-				case "right"			: return 3;
+				case "center"			: return (byte)TypeOfHAlignment.Center;
+				case "centerContinuous" : return (byte)TypeOfHAlignment.CenterAcrossSelection;
+				case "distributed"		: return (byte)TypeOfHAlignment.Distributed;
+				case "fill"				: return (byte)TypeOfHAlignment.Fill;
+				case "general"			: return (byte)TypeOfHAlignment.General;
+				case "justify"			: return (byte)TypeOfHAlignment.Justify;
+				case "left"				: return (byte)TypeOfHAlignment.Left;
+				case "right"			: return (byte)TypeOfHAlignment.Right;
 				default: throw new ExcelDataFormatException("Unknown value of horizontal alignment attribute of xf. Value of horizontal alignment attribute = \"" + Value + "\".");
 			}
 		}
@@ -398,11 +398,11 @@ namespace Docs.Excel
 		{
 			switch (Value)
 			{
-				case "bottom"			: return 2;
-				case "center"			: return 1;
-				case "distributed"		: return 4;
-				case "justify"			: return 3;
-				case "top"				: return 0;
+				case "bottom"			: return (byte)TypeOfVAlignment.Bottom;
+				case "center"			: return (byte)TypeOfVAlignment.Center;
+				case "distributed"		: return (byte)TypeOfVAlignment.Distributed;
+				case "justify"			: return (byte)TypeOfVAlignment.Justify;
+				case "top"				: return (byte)TypeOfVAlignment.Top;
 				default: throw new ExcelDataFormatException("Unknown value of vertical alignment attribute of xf. Value of vertical alignment attribute = \"" + Value + "\".");
 			}
 		}
@@ -514,14 +514,14 @@ namespace Docs.Excel
 		{
 			switch (Value)
 			{
-				case 2: return "center";
-				case 6: return "centerContinuous";
-				case 7: return "distributed";
-				case 4: return "fill";
-				case 0: return "general";
-				case 5: return "justify";
-				case 1: return "left";
-				case 3: return "right";
+				case (byte)TypeOfHAlignment.Center: return "center";
+				case (byte)TypeOfHAlignment.CenterAcrossSelection: return "centerContinuous";
+				case (byte)TypeOfHAlignment.Distributed: return "distributed";
+				case (byte)TypeOfHAlignment.Fill: return "fill";
+				case (byte)TypeOfHAlignment.General: return "general";
+				case (byte)TypeOfHAlignment.Justify: return "justify";
+				case (byte)TypeOfHAlignment.Left: return "left";
+				case (byte)TypeOfHAlignment.Right: return "right";
 				default: throw new ExcelDataFormatException("incorrect value of horizontal alignment. Value of horizontal alignment = \"" + Value.ToString() + "\".");
 			}
 		}
@@ -530,11 +530,11 @@ namespace Docs.Excel
 		{
 			switch (Value)
 			{
-				case 2: return "bottom";
-				case 1: return "center";
-				case 4: return "distributed";
-				case 3: return "justify";
-				case 0: return "top";
+				case (byte)TypeOfVAlignment.Bottom: return "bottom";
+				case (byte)TypeOfVAlignment.Center: return "center";
+				case (byte)TypeOfVAlignment.Distributed: return "distributed";
+				case (byte)TypeOfVAlignment.Justify: return "justify";
+				case (byte)TypeOfVAlignment.Top: return "top";
 				default: throw new ExcelDataFormatException("Unknown value of vertical alignment attribute of xf. Value of vertical alignment attribute = \"" + Value + "\".");
 			}
 		}

@@ -180,81 +180,81 @@ namespace Docs.Excel
         {
             StringBuilder FillTag = new StringBuilder();            
             FillTag.Append("<fill><gradientFill ");
-            // Each linear case pairs with the one at the opposite angle (19/20, 22/23, 25/26,
-            // 28/29). Cases 21, 24, 27 and 30 put the foreground in a middle stop at 0.5, with the
-            // background at both ends. Cases 31 to 35 are path gradients, and their insets are the
-            // five combinations XmlGradientFill.GetPathGradientFill accepts.
+            // Each linear case pairs with its Revers case at the opposite angle. The Center cases
+            // put the foreground in a middle stop at 0.5, with the background at both ends. The
+            // FromCorner and FromCenter cases are path gradients, and their insets are the five
+            // combinations XmlGradientFill.GetPathGradientFill accepts.
             switch (FillType)
             { 
-                case 19:
+                case (byte)PatternFill.GradientHorizontal:
                     FillTag.Append("degree=\"90\"><stop position=\"0\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>" +
                         "<stop position=\"1\"><color rgb=\"" + GetForegroundColor()+"\" /></stop>");
                     break;
-                case 21:
+                case (byte)PatternFill.GradientHorizontalCenter:
                     FillTag.Append("degree=\"90\"><stop position=\"0\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>" +
                         "<stop position=\"0.5\"><color rgb=\"" + GetForegroundColor() + "\" /></stop>" +
                         "<stop position=\"1\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>");
                     break;
-                case 20:
+                case (byte)PatternFill.GradientHorizontalRevers:
                     FillTag.Append("degree=\"270\"><stop position=\"0\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>" +
                         "<stop position=\"1\"><color rgb=\"" + GetForegroundColor() + "\" /></stop>");
                     break;
-                case 22:
+                case (byte)PatternFill.GradientVertical:
                     FillTag.Append("degree=\"0\"><stop position=\"0\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>" +
                         "<stop position=\"1\"><color rgb=\"" + GetForegroundColor() + "\" /></stop>");
                     break;
-                case 24:
+                case (byte)PatternFill.GradientVarticalCenter:
                     FillTag.Append("degree=\"0\"><stop position=\"0\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>" +
                         "<stop position=\"0.5\"><color rgb=\"" + GetForegroundColor() + "\" /></stop>" +
                         "<stop position=\"1\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>");
                     break;
-                case 23:
+                case (byte)PatternFill.GradientVerticalRevers:
                     FillTag.Append("degree=\"180\"><stop position=\"0\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>" +
                         "<stop position=\"1\"><color rgb=\"" + GetForegroundColor() + "\" /></stop>");
                     break;
-                case 25:
+                case (byte)PatternFill.GradientDiagonalUp:
                     FillTag.Append("degree=\"45\"><stop position=\"0\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>" +
                         "<stop position=\"1\"><color rgb=\"" + GetForegroundColor() + "\" /></stop>");
                     break;
-                case 27:
+                case (byte)PatternFill.GradientDiagonalUpCenter:
                     FillTag.Append("degree=\"45\"><stop position=\"0\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>" +
                         "<stop position=\"0.5\"><color rgb=\"" + GetForegroundColor() + "\" /></stop>" +
                         "<stop position=\"1\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>");
                     break;
-                case 26:
+                case (byte)PatternFill.GradientDiagonalUpRevers:
                     FillTag.Append("degree=\"225\"><stop position=\"0\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>" +
                         "<stop position=\"1\"><color rgb=\"" + GetForegroundColor() + "\" /></stop>");
                     break;
-                case 28:
+                case (byte)PatternFill.GradientDiagonalDown:
                     FillTag.Append("degree=\"135\"><stop position=\"0\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>" +
                         "<stop position=\"1\"><color rgb=\"" + GetForegroundColor() + "\" /></stop>");                        
                     break;
-                case 30:
+                case (byte)PatternFill.GradientDiagonalDownCenter:
                     FillTag.Append("degree=\"135\"><stop position=\"0\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>" +
                         "<stop position=\"0.5\"><color rgb=\"" + GetForegroundColor() + "\" /></stop>" +
                         "<stop position=\"1\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>");
                     break;
-                case 29:
+                case (byte)PatternFill.GradientDiagonalDownRevers:
                     FillTag.Append("degree=\"315\"><stop position=\"0\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>" +
                         "<stop position=\"1\"><color rgb=\"" + GetForegroundColor() + "\" /></stop>");
                     break;
-                case 31:
+                case (byte)PatternFill.GradientFromCornerTopLeft:
                     FillTag.Append("type=\"path\"><stop position=\"0\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>" +
                         "<stop position=\"1\"><color rgb=\"" + GetForegroundColor() + "\" /></stop>");
                     break;
-                case 32:
+                case (byte)PatternFill.GradientFromCornerTopRight:
                     FillTag.Append("type=\"path\" left=\"1\" right=\"1\"><stop position=\"0\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>" +
                         "<stop position=\"1\"><color rgb=\"" + GetForegroundColor() + "\" /></stop>");
                     break;
-                case 33:
+                case (byte)PatternFill.GradientFromCornerBottomLeft:
                     FillTag.Append("type=\"path\" top=\"1\" bottom=\"1\"><stop position=\"0\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>" +
                         "<stop position=\"1\"><color rgb=\"" + GetForegroundColor() + "\" /></stop>");
                     break;
-                case 34:
+                case (byte)PatternFill.GradientFromCornerBottomRigth:
                     FillTag.Append("type=\"path\" left=\"1\" right=\"1\" top=\"1\" bottom=\"1\"><stop position=\"0\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>" +
                         "<stop position=\"1\"><color rgb=\"" + GetForegroundColor() + "\" /></stop>");
                     break;
-                case 35:
+                case (byte)PatternFill.GradientFromCenter:
                     FillTag.Append("type=\"path\" left=\"0.5\" right=\"0.5\" top=\"0.5\" bottom=\"0.5\"><stop position=\"0\"><color rgb=\"" + GetBackgroundColor() + "\" /></stop>" +
                         "<stop position=\"1\"><color rgb=\"" + GetForegroundColor() + "\" /></stop>");
                     break;
@@ -271,43 +271,43 @@ namespace Docs.Excel
             // them back into numbers on reading.
             switch (FillType)
             {
-                case 7:
+                case (byte)PatternFill.DarkDown:
                     return "darkDown";
-                case 3:
+                case (byte)PatternFill.DarkGray:
                     return "darkGray";
-                case 9:
+                case (byte)PatternFill.DarkGrid:
                     return "darkGrid";
-                case 5:
+                case (byte)PatternFill.DarkHorizontal:
                     return "darkHorizontal";
-                case 10:
+                case (byte)PatternFill.DarkTrellis:
                     return "darkTrellis";
-                case 8:
+                case (byte)PatternFill.DarkUp:
                     return "darkUp";
-                case 6:
+                case (byte)PatternFill.DarkVertical:
                     return "darkVertical";
-                case 18:
+                case (byte)PatternFill.Gray0625:
                     return "gray0625";
-                case 17:
+                case (byte)PatternFill.Gray125:
                     return "gray125";
-                case 13:
+                case (byte)PatternFill.LightDown:
                     return "lightDown";
-                case 4:
+                case (byte)PatternFill.LightGray:
                     return "lightGray";
-                case 15:
+                case (byte)PatternFill.LightGrid:
                     return "lightGrid";
-                case 16:
+                case (byte)PatternFill.LightTrellis:
                     return "lightTrellis";
-                case 11:
+                case (byte)PatternFill.LightHorizontal:
                     return "lightHorizontal";
-                case 14:
+                case (byte)PatternFill.LightUp:
                     return "lightUp";
-                case 12:
+                case (byte)PatternFill.LightVertical:
                     return "lightVertical";
-                case 2:
+                case (byte)PatternFill.MediumGray:
                     return "mediumGray";
-                case 0:
+                case (byte)PatternFill.None:
                     return "none";
-                case 1:
+                case (byte)PatternFill.Solid:
                     return "solid";
                 default:
                     throw new ExcelDataFormatException("Unknown value of \"FillType\". Value = " + FillType + ".");
