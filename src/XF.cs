@@ -438,8 +438,8 @@ namespace Docs.Excel
             bool alignment = false;
             bool protection = false;
 
-            if(HAlignment != 0 ||
-               VAlignment != 2 ||
+            if(HAlignment != (byte)TypeOfHAlignment.General ||
+               VAlignment != (byte)TypeOfVAlignment.Bottom ||
 			   Rotation != 0 ||
                Wrapped != 0)
                 alignment = true;
@@ -489,8 +489,8 @@ namespace Docs.Excel
                 {
                     xfTag.Append("<alignment");
 
-                    if (HAlignment != 0) xfTag.Append(" horizontal=\"" + GetHAlignmentName(HAlignment) + "\"");
-                    if (VAlignment != 2) xfTag.Append(" vertical=\"" + GetVAlignmentName (VAlignment) + "\"");
+                    if (HAlignment != (byte)TypeOfHAlignment.General) xfTag.Append(" horizontal=\"" + GetHAlignmentName(HAlignment) + "\"");
+                    if (VAlignment != (byte)TypeOfVAlignment.Bottom) xfTag.Append(" vertical=\"" + GetVAlignmentName (VAlignment) + "\"");
                     
 					if (Rotation != 0) xfTag.Append(" textRotation=\"" + Rotation.ToString() + "\"");
                     if (Wrapped != 0) xfTag.Append(" wrapText=\"1\"");

@@ -31,10 +31,10 @@ namespace Docs.Excel
         public XFRecord(XF Xf)
         {
             // With no pattern, a background unlike GetColor(WindowBackground) and a foreground
-            // equal to GetColor(Automatic), the fill becomes 1 and the two colours swap slots.
-            if ((Xf.PatternFill == 0) & (Xf.BackGroundColor != ColorPalette.GetColor(ExcelColor.WindowBackground)) & (Xf.PatternForeColor == ColorPalette.GetColor(ExcelColor.Automatic)))
+            // equal to GetColor(Automatic), the fill becomes Solid and the two colours swap slots.
+            if ((Xf.PatternFill == (byte)TypeOfFillPattern.None) & (Xf.BackGroundColor != ColorPalette.GetColor(ExcelColor.WindowBackground)) & (Xf.PatternForeColor == ColorPalette.GetColor(ExcelColor.Automatic)))
             {
-                FillPattern = 1;
+                FillPattern = (byte)TypeOfFillPattern.Solid;
                 Color1 = (UInt16)ColorPalette.GetIdColor(Xf.PatternForeColor);
                 Color2 = (UInt16)ColorPalette.GetIdColor(Xf.BackGroundColor);
             }

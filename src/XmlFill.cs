@@ -129,7 +129,7 @@ namespace Docs.Excel
             {
                 // This is the first entry XmlFillCollection puts in its table, so formats with
                 // this fill point at index 0 and are not added again.
-                if (FillType == 0 && BackgroundColor == ColorPalette.KnownColor_Window && ForegroundColor == ColorPalette.KnownColor_ActiveBorder)
+                if (FillType == (byte)PatternFill.None && BackgroundColor == ColorPalette.KnownColor_Window && ForegroundColor == ColorPalette.KnownColor_ActiveBorder)
                     return true;
                 else
                     return false;            
