@@ -2506,7 +2506,7 @@ namespace Docs.Excel
 									{
 										for (int k = 0; k < cells[j]._RichString.Count; k++)
 											cells[j]._RichString.RichString[k].IndFont =
-												NewFontTable.AddFont(cells[j]._RichString.RichString[k]._UsingFont, true);
+												NewFontTable.AddFont(cells[j]._RichString.RichString[k]._Font, true);
 
 										int traceIndexSST = NewSST.AddUserStrings(cells[j]._RichString);
 										Worksheets[sheetIt].Rows[rows[i].RowIndex][cells[j].CellIndex.ColumnIndex].IndSst = traceIndexSST;

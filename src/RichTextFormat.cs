@@ -36,7 +36,7 @@ namespace Docs.Excel
 
 			for ( int j=0; j<UserRichString.Count-1; j++)
 			{
-				MemCharIndex += UserRichString.RichString[j]._RichString.Length;
+				MemCharIndex += UserRichString.RichString[j]._Text.Length;
 				
 				this.CharIndexes.Add(MemCharIndex);
 				this.FontIndexes.Add( UserRichString.RichString[j+1].IndFont );

@@ -7,8 +7,8 @@ namespace Docs.Excel
 	/// </summary>
 	public class RichTextRun
 	{
-		internal string _RichString;
-		internal ExcelCellFont _UsingFont;
+		internal string _Text;
+		internal ExcelCellFont _Font;
 		/// <summary>
 		/// Index of the font in the font table of the file the run is read from or written to.
 		/// </summary>
@@ -16,8 +16,8 @@ namespace Docs.Excel
 
 		internal RichTextRun(string text, ExcelCellFont font, int indFont)
 		{
-			_RichString = text;
-			_UsingFont = font;
+			_Text = text;
+			_Font = font;
 			IndFont = indFont;
 		}
 
@@ -26,7 +26,7 @@ namespace Docs.Excel
 		/// </summary>
 		public string Text
 		{
-			get { return _RichString; }
+			get { return _Text; }
 		}
 
 		/// <summary>
@@ -34,7 +34,7 @@ namespace Docs.Excel
 		/// </summary>
 		public ExcelCellFont Font
 		{
-			get { return _UsingFont; }
+			get { return _Font; }
 		}
 	}
 }

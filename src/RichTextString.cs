@@ -25,7 +25,7 @@ namespace Docs.Excel
 		internal RichTextString(List<RichTextRun> runs, BasicExcelCell ParentCell) : this(ParentCell)
 		{
 			foreach (RichTextRun run in runs)
-				RichString.Add(new RichTextRun(run._RichString, run._UsingFont, run.IndFont));
+				RichString.Add(new RichTextRun(run._Text, run._Font, run.IndFont));
 		}
 
 		/// <summary>
@@ -52,7 +52,7 @@ namespace Docs.Excel
 			get
 			{
 				foreach (RichTextRun run in RichString)
-					if (run._UsingFont != null)
+					if (run._Font != null)
 						return true;
 				return false;
 			}
@@ -70,7 +70,7 @@ namespace Docs.Excel
 		{
 			StringBuilder text = new StringBuilder();
 			foreach (RichTextRun run in RichString)
-				text.Append(run._RichString);
+				text.Append(run._Text);
 			return text.ToString();
 		}
 	}

@@ -164,7 +164,7 @@ namespace Docs.Excel
 			string key = UserString.ToString();
 			if (UserString.IsRichString)
 				foreach (RichTextRun run in UserString.RichString)
-					key += "\0" + run._RichString.Length + "," + run.IndFont;
+					key += "\0" + run._Text.Length + "," + run.IndFont;
 			int index;
 			if (!indexes.TryGetValue(key, out index))
 			{
@@ -255,8 +255,8 @@ namespace Docs.Excel
 				if (rich.IsRichString)
 				{
 					foreach (RichTextRun run in rich.RichString)
-						sw.Write("<r><rPr>" + run._UsingFont.CreateTagRichFont() + "</rPr><t xml:space=\"preserve\">" +
-							package.XmlValidateString(run._RichString) + "</t></r>");
+						sw.Write("<r><rPr>" + run._Font.CreateTagRichFont() + "</rPr><t xml:space=\"preserve\">" +
+							package.XmlValidateString(run._Text) + "</t></r>");
 				}
 				else
 					sw.Write("<t xml:space=\"preserve\">" + package.XmlValidateString(rich.ToString()) + "</t>");

@@ -124,8 +124,8 @@ namespace Docs.Excel.Converting
 			{
 				foreach (RichTextRun run in cell.richText.RichString)
 				{
-					table.Open("span", run._UsingFont == null ? null : Attributes("style", FontRules(run._UsingFont)));
-					table.Text(run._RichString);
+					table.Open("span", run._Font == null ? null : Attributes("style", FontRules(run._Font)));
+					table.Text(run._Text);
 					table.Close("span");
 				}
 			}
